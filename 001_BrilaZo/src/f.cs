@@ -1,0 +1,122 @@
+using System.Collections;
+
+public class MailSender {
+	SmtpSettings fSmtpSettings;
+	MailHeaders fMailHeaders;
+	string[] fLogsElements;
+	ArrayList attachements;
+	string fLastError;
+	
+	public MailSender() {
+		this.fSmtpSettings = new SmtpSettings();
+		this.fMailHeaders = new MailHeaders();
+		this.fLogsElements = new string[ 0 ];
+		this.attachements = new ArrayList();
+	}
+	
+	public SmtpSettings SmtpSettings {
+		get {
+			return this.fSmtpSettings;
+		}
+		set {
+			this.fSmtpSettings = value;
+		}
+	}
+	
+	public MailHeaders MailHeaders {
+		get {
+			return this.fMailHeaders;
+		}
+		set {
+			this.fMailHeaders = value;
+		}
+	}
+	
+	public string[] BodyLines {
+		get {
+			return this.fLogsElements;
+		}
+		set {
+			this.fLogsElements = value;
+		}
+	}
+	
+	public string LastError {
+		get{
+			return this.fLastError;
+		}
+		set {
+			this.fLastError = value;
+		}
+	}
+	
+	public void AddAttachments(string[] elements, bool clearAll) {
+		if ( clearAll ) {
+			this.attachements.Clear();
+		}
+		
+		this.attachements.AddRange( elements );
+	}
+	
+	public bool Send() {
+		fLastError = string.Empty;
+		
+		try	{
+			System.Net.Mail.MailMessage mailMessage;
+			
+			mailMessage = new System.Net.Mail.MailMessage();
+			mailMessage.From = new System.Net.Mail.MailAddress( this.fMailHeaders.From );
+			mailMessage.To.Add( this.fMailHeaders.To );
+			mailMessage.Subject = this.fMailHeaders.Subject;
+			mailMessage.Body = string.Join( System.Environment.NewLine, this.fLogsElements );
+
+			System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient( this.fSmtpSettings.Host );
+			smtpClient.Port = this.fSmtpSettings.Port;
+			
+			if ( this.fSmtpSettings.UserName != null && this.fSmtpSettings.UserName.Length > 0 && this.fSmtpSettings.Password != null && this.fSmtpSettings.Password.Length > 0 ) {
+				smtpClient.Credentials = new System.Net.NetworkCredential( this.fSmtpSettings.UserName, this.fSmtpSettings.Password );
+			}
+			
+			if ( this.attachements != null && this.attachements.Count > 0 ) {
+				System.Collections.Hashtable hTable = new System.Collections.Hashtable( this.attachements.Count );
+				
+				foreach( string filename in this.attachements ) {
+					if ( System.IO.File.Exists( filename ) == true && !hTable.ContainsKey( filename ) ) {
+						hTable[ filename ] = filename;
+
+						mailMessage.Attachments.Add( new System.Net.Mail.Attachment( filename ) );
+					}
+				}
+			}
+			
+			smtpClient.Send( mailMessage );
+			
+			return true;
+		}
+		catch(System.Exception e){
+			this.fLastError = e.Message;
+			
+			return false;
+		}
+	}
+	
+	public void AddBodyLines(string header, string[] lines) {
+		if ( lines == null ) {
+			return;
+		}
+		
+		ArrayList list = new ArrayList();
+		
+		if ( this.fLogsElements != null ) {
+			list.AddRange( this.fLogsElements );
+		}
+		
+		if ( header != null ) {
+			list.Add( header );
+		}
+		
+		list.AddRange( lines );
+		
+		this.fLogsElements = (string[])list.ToArray( typeof(string) );
+	}
+}

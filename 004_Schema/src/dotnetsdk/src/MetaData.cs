@@ -1,0 +1,963 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+
+public class ImageHeader 
+{
+    UInt32 pres;
+    UInt32 sec;
+    UInt32 mod;
+    UInt16 link1;
+    UInt16 link2;
+    UInt16 link3;
+    UInt16 link4;
+    UInt16 link5;
+    UInt16 link6;
+    UInt32 typelimit;
+    UInt32 typeoffset;
+    UInt32 options;
+    UInt32 funclimit;
+    PeConstants.TableKind kind;
+    PeConstants.ImageFlags imageFlags;
+    UInt32 funcoffset;
+    UInt32 interface_library_mi;
+    UInt32 varlimit;
+    UInt32 varoffset;
+    UInt32 minorfile_version;
+    UInt32 removed_local_mi;
+
+    public ImageHeader(BinaryReader reader)
+    {
+        pres = reader.ReadUInt32();
+        sec = reader.ReadUInt32();
+        mod = reader.ReadUInt32();
+        link1 = reader.ReadUInt16();
+        link2 = reader.ReadUInt16();
+        link3 = reader.ReadUInt16();
+        link4 = reader.ReadUInt16();
+        link5 = reader.ReadUInt16();
+        link6 = reader.ReadUInt16();
+        typelimit = reader.ReadUInt32();
+        typeoffset = reader.ReadUInt32();
+        options = reader.ReadUInt32();
+        funclimit = reader.ReadUInt32();
+        kind = (PeConstants.TableKind)reader.ReadUInt16();
+        imageFlags = (PeConstants.ImageFlags)reader.ReadUInt16();
+        funcoffset = reader.ReadUInt32();
+        interface_library_mi = reader.ReadUInt32();
+        varlimit = reader.ReadUInt32();
+        varoffset = reader.ReadUInt32();
+        minorfile_version = reader.ReadUInt32();
+        removed_local_mi = reader.ReadUInt32();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 Checksum()
+    {
+        return removed_local_mi;
+    }
+}
+
+
+public class IndexRange 
+{
+    UInt32 Size;
+    UInt32 Offs;
+
+    
+    public IndexRange(BinaryReader @as)
+    {
+        this.Size = (UInt32)@as.ReadUInt32();
+        this.Offs = (UInt32)@as.ReadUInt32();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 Start()
+    {
+        return this.Size;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 End() 
+    {
+        return this.Offs;
+    }
+}
+
+
+public class SectionHeader 
+{
+    string Name;
+    UInt32 Field_8;
+    UInt32 Field_C;
+    UInt32 Field_10;
+    UInt32 Field_14;
+    UInt32 Field_18;
+    UInt32 Field_1C;
+    UInt16 Field_20;
+    UInt16 MsOffset;
+    PeConstants.MetadataFlags Field_24;
+
+    public SectionHeader(BinaryReader @as)
+    {
+        Name = new string(@as.ReadChars(8));
+        Field_8 = @as.ReadUInt32();
+        Field_C = @as.ReadUInt32();
+        Field_10 = @as.ReadUInt32();
+        Field_14 = @as.ReadUInt32();
+        Field_18 = @as.ReadUInt32();
+        Field_1C = @as.ReadUInt32();
+        Field_20 = (UInt16)@as.ReadUInt16();
+        MsOffset = (UInt16)@as.ReadUInt16();
+        Field_24 = (PeConstants.MetadataFlags)@as.ReadUInt32();
+    }
+
+    public UInt32 RvaToFileOffset(UInt32 @as)
+    {
+        if (@as >= Field_C && @as < Field_C + Field_10)
+        {
+            return Field_14 + (@as - Field_C);
+        }
+        return 0U;
+    }
+
+
+}
+
+
+public class ClrHeader
+{
+    UInt32 MetaDataSignature;
+    UInt16 MetaDataMajorVersion;
+    UInt16 MetaDataMinorVersion;
+    IndexRange Zuluload;
+    UInt32 RecordCountAndSomeShit;
+    UInt32 StreamCount;
+    IndexRange MetaDataHeaderThing_2;
+    IndexRange MetaDataHeaderThing_3;
+    IndexRange MetaDataHeaderThing_4;
+    IndexRange MetaDataHeaderThing_5;
+    IndexRange MetaDataHeaderThing_6;
+    IndexRange MetaDataHeaderThing_7;
+
+    public ClrHeader(BinaryReader @as)
+    {
+        MetaDataSignature = (UInt32)@as.ReadUInt32();
+        MetaDataMajorVersion = (UInt16)@as.ReadUInt16();
+        MetaDataMinorVersion = (UInt16)@as.ReadUInt16();
+        Zuluload = new IndexRange(@as);
+        RecordCountAndSomeShit = @as.ReadUInt32();
+        StreamCount = @as.ReadUInt32();
+        MetaDataHeaderThing_2 = new IndexRange(@as);
+        MetaDataHeaderThing_3 = new IndexRange(@as);
+        MetaDataHeaderThing_4 = new IndexRange(@as);
+        MetaDataHeaderThing_5 = new IndexRange(@as);
+        MetaDataHeaderThing_6 = new IndexRange(@as);
+        MetaDataHeaderThing_7 = new IndexRange(@as);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public IndexRange VersionRange()
+    {
+        return this.Zuluload;
+    }
+}
+
+
+public sealed class TableFactory 
+{
+    public static MetadataTable CreateTable(MetadataConstants.ElementType tab, UInt32 rows, MetadataTables tables)
+    {
+        MetadataConstants.ElementType num = tab;
+        switch (num)
+        {
+            case MetadataConstants.ElementType.Void: return new ModuleTable(rows, tables);
+            case MetadataConstants.ElementType.TypeRef: return new TypeRefTable(rows, tables);
+            case MetadataConstants.ElementType.TypeDef: return new TypeDefTable(rows, tables);
+            case MetadataConstants.ElementType.FieldPtr: return null;
+            case MetadataConstants.ElementType.Field: return new FieldTable(rows, tables);
+            case MetadataConstants.ElementType.MethodPtr: return null;
+            case MetadataConstants.ElementType.MethodDef: return new MethodTable(rows, tables);
+            case MetadataConstants.ElementType.ParamPtr: return null;
+            case MetadataConstants.ElementType.U4: return new ParamTable(rows, tables);
+            case MetadataConstants.ElementType.InterfaceImpl: return new InterfaceImplTable(rows, tables);
+            case MetadataConstants.ElementType.MemberRef: return new MemberRefTable(rows, tables);
+            case MetadataConstants.ElementType.R4: return new ConstantTable(rows, tables);
+            case MetadataConstants.ElementType.CustomAttribute: return new CustomAttributeTable(rows, tables);
+            case MetadataConstants.ElementType.FieldMarshal: return new FieldMarshalTable(rows, tables);
+            case MetadataConstants.ElementType.DeclSecurity: return new DeclSecurityTable(rows, tables);
+            case MetadataConstants.ElementType.ClassLayout: return new ClassLayoutTable(rows, tables);
+            case MetadataConstants.ElementType.FieldLayout: return new FieldLayoutTable(rows, tables);
+            case MetadataConstants.ElementType.StandAloneSig: return new StandAloneSigTable(rows, tables);
+            case MetadataConstants.ElementType.EventMap: return new EventMapTable(rows, tables);
+            case MetadataConstants.ElementType.EventPtr: return null;
+            case MetadataConstants.ElementType.Event: return new EventTable(rows, tables);
+            case MetadataConstants.ElementType.PropertyMap: return new PropertyMapTable(rows, tables);
+            case MetadataConstants.ElementType.PropertyPtr: return null;
+            case MetadataConstants.ElementType.Property: return new PropertyTable(rows, tables);
+            case MetadataConstants.ElementType.MethodSemantics: return new MethodSemanticsTable(rows, tables);
+            case MetadataConstants.ElementType.MethodImpl: return new MethodImplTable(rows, tables);
+            case MetadataConstants.ElementType.SzArray: return new ModuleRefTable(rows, tables);
+            case MetadataConstants.ElementType.TypeSpec: return new TypeSpecTable(rows, tables);
+            case MetadataConstants.ElementType.ImplMap: return new ImplMapTable2(rows, tables);
+            case MetadataConstants.ElementType.FieldRVA: return new FieldRvaTable(rows, tables);
+            case MetadataConstants.ElementType.EncLog: return null;
+            case MetadataConstants.ElementType.EncMap: return null;
+            case MetadataConstants.ElementType.Assembly: return new AssemblyTable(rows, tables);
+            case MetadataConstants.ElementType.AssemblyProcessor: return null;
+            case MetadataConstants.ElementType.Ptr2: return null;
+            case MetadataConstants.ElementType.AssemblyRef: return new AssemblyRefTable(rows, tables);
+            case MetadataConstants.ElementType.AssemblyRefProcessor: return null;
+            case MetadataConstants.ElementType.Reserved3: return null;
+            case MetadataConstants.ElementType.File: return new FileTable(rows, tables);
+            case MetadataConstants.ElementType.ExportedType: return new ImplMapTable(rows, tables);
+            case MetadataConstants.ElementType.ManifestResource: return new ManifestResourceTable(rows, tables);
+            case MetadataConstants.ElementType.Reserved7: return new NestedClassTable(rows, tables);
+            case MetadataConstants.ElementType.GenericParam: return new GenericParamTable(rows, tables);
+            case MetadataConstants.ElementType.MethodSpec: return new MethodSpecTable(rows, tables);
+            case MetadataConstants.ElementType.GenericParamConstraint: return new GenericParamConstraintTable(rows, tables);
+            default: return null;
+        }
+    }
+}
+
+
+public abstract class MetadataTable : DataTable
+{
+    private readonly MetadataConstants.ElementType tableType;
+    protected readonly UInt32 ExpectedRowCount;
+    protected byte[] ColumnWidths;
+
+	public MetadataTable(MetadataConstants.ElementType tableType, UInt32 rows) : base(tableType.ToString())
+	{
+        this.tableType = tableType;
+        this.ExpectedRowCount = rows;
+	}
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public MetadataConstants.ElementType TableKind() 
+    {
+        return this.tableType;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 RowCount() 
+    {
+        return this.ExpectedRowCount;
+    }
+
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 LiveRowCount()
+    {
+        return (UInt32)this.Rows.Count;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 ExpectedByteSize()
+    {
+        return this.ExpectedRowCount * this.Size();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public UInt32 LiveByteSize()
+    {
+        return (UInt32)this.Rows.Count * this.Size();
+    }
+
+	public virtual void LoadRows(BinaryReader @as, MetadataTables flags)
+	{
+        this.MinimumCapacity = (Int32)this.ExpectedRowCount;
+	}
+
+    public virtual void SaveRows(BinaryWriter @as, MetadataTables flags)
+    {
+    }
+    
+    private UInt32 Size()
+    {
+        if (this.ColumnWidths == null)
+        {
+            return 0U;
+        }
+        uint @as = 0U;
+        byte[] array = this.ColumnWidths;
+        for (Int32 i = 0; i < array.Length; i++)
+        {
+            byte by = array[i];
+            @as += (UInt32)by;
+        }
+        return @as;
+    }
+
+    protected void WriteIndex(BinaryWriter @as, object colValue, bool is4byteIndex) 
+    {
+        colValue.GetType();
+
+        if (is4byteIndex)
+        {
+            @as.Write((uint)colValue);
+        }
+        else 
+        {
+            @as.Write(Convert.ToUInt16(colValue));
+        }
+    }
+    
+    protected void WriteCodedIndex(BinaryWriter @as, object value, UInt32 by)
+    {
+        CodedToken @do = value as CodedToken;
+        if (by == 4U)
+        {
+            @as.Write(@do.Encode());
+            return;
+        }
+        if (by == 2U)  
+        {
+            @as.Write(System.Convert.ToUInt16(@do.Encode()));
+        }
+    }
+}
+
+
+public class AssemblyTable : MetadataTable
+{
+    public AssemblyTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.Assembly, rows)
+    {
+        this.Columns.Add(new DataColumn("HashAlgId", typeof(MetadataConstants.ResultKind)));
+        this.Columns.Add(new DataColumn("MajorVersion", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("MinorVersion", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("BuildNumber", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("Revision", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.MethodImplFlags)));
+        this.Columns.Add(new DataColumn("PublicKey", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
+
+        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        AssemblyTable _access1 = this;
+        byte[] _siz= new byte[]
+		{
+            4,
+            2,
+            2,
+            2,
+            2,
+            4,
+            0,
+            0,
+            0
+		};
+        _siz[6] = (@by ? (byte)4 : (byte)2);
+        _siz[7] = (@do ? (byte)4 : (byte)2);
+        _siz[8] = (@do ? (byte)4 : (byte)2);
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        bool @by = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["HashAlgId"] = (MetadataConstants.ResultKind)@as.ReadInt32();
+            dataRow["MajorVersion"] = @as.ReadUInt16();
+            dataRow["MinorVersion"] = @as.ReadUInt16();
+            dataRow["BuildNumber"] = @as.ReadUInt16();
+            dataRow["Revision"] = @as.ReadUInt16();
+            dataRow["Flags"] = (MetadataConstants.MethodImplFlags)@as.ReadInt32();
+            dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        for (int @if = 0; @if < this.Rows.Count; @if++)
+        {
+            DataRow dataRow = this.Rows[@if];
+            @as.Write((uint)((int)((MetadataConstants.ResultKind)dataRow["HashAlgId"])));
+            @as.Write((ushort)dataRow["MajorVersion"]);
+            @as.Write((ushort)dataRow["MinorVersion"]);
+            @as.Write((ushort)dataRow["BuildNumber"]);
+            @as.Write((ushort)dataRow["Revision"]);
+            @as.Write((uint)((int)((MetadataConstants.MethodImplFlags)dataRow["Flags"])));
+            this.WriteIndex(@as, dataRow["PublicKey"], @by);
+            this.WriteIndex(@as, dataRow["Name"], @do);
+            this.WriteIndex(@as, dataRow["Culture"], @do);
+        }
+    }
+}
+
+public class AssemblyRefTable : MetadataTable
+{
+    public AssemblyRefTable(UInt32 rows, MetadataTables opts) : base(MetadataConstants.ElementType.AssemblyRef, rows)
+    {
+        this.Columns.Add(new DataColumn("MajorVersion", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("MinorVersion", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("BuildNumber", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("Revision", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.MethodImplFlags)));
+        this.Columns.Add(new DataColumn("PublicKey", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("HashValue", typeof (UInt32)));
+
+        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        AssemblyRefTable _access1 = this;
+        byte[] _siz= new byte[]
+		{
+            2,
+            2,
+            2,
+            2,
+            4,
+            0,
+            0,
+            0,
+            0
+		};
+        _siz[5] = (@by ? (byte)4 : (byte)2);
+        _siz[6] = (@do ? (byte)4 : (byte)2);
+        _siz[7] = (@do ? (byte)4 : (byte)2);
+        _siz[8] = (@by ? (byte)4 : (byte)2);
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        bool @by = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["MajorVersion"] = @as.ReadUInt16();
+            dataRow["MinorVersion"] = @as.ReadUInt16();
+            dataRow["BuildNumber"] = @as.ReadUInt16();
+            dataRow["Revision"] = @as.ReadUInt16();
+            dataRow["Flags"] = (MetadataConstants.MethodImplFlags)@as.ReadInt32();
+            dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["HashValue"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        for (int @if = 0; @if < this.Rows.Count; @if++)
+        {
+            DataRow dataRow = this.Rows[@if];
+            @as.Write((ushort)dataRow["MajorVersion"]);
+            @as.Write((ushort)dataRow["MinorVersion"]);
+            @as.Write((ushort)dataRow["BuildNumber"]);
+            @as.Write((ushort)dataRow["Revision"]);
+            @as.Write((uint)((int)((MetadataConstants.MethodImplFlags)dataRow["Flags"])));
+            this.WriteIndex(@as, dataRow["PublicKey"], @by);
+            this.WriteIndex(@as, dataRow["Name"], @do);
+            this.WriteIndex(@as, dataRow["Culture"], @do);
+            this.WriteIndex(@as, dataRow["HashValue"], @by);
+        }
+    }
+}
+
+public class ClassLayoutTable : MetadataTable
+{
+    public ClassLayoutTable(uint @as, MetadataTables opts) : base(MetadataConstants.ElementType.ClassLayout, @as)
+    {
+        this.Columns.Add(new DataColumn("PackingSize", typeof (UInt16)));
+        this.Columns.Add(new DataColumn("ClassSize", typeof (uint)));
+        DataColumn dataColumn = new DataColumn("Parent", typeof (CodedToken));
+        this.Columns.Add(dataColumn);
+        DataColumn[] key = new DataColumn[]
+		{
+			dataColumn
+		};
+        this.PrimaryKey = key;
+        UInt32 num = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        ClassLayoutTable @for = this;
+        byte[] siz = new byte[]
+        {
+            2,
+            4,
+            (byte) num
+        };
+        @for.ColumnWidths = siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint @by = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        this.BeginLoadData();
+        for (uint @do = 0U; @do < this.ExpectedRowCount; @do++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["PackingSize"] = @as.ReadUInt16();
+            dataRow["ClassSize"] = @as.ReadUInt32();
+            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((@by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((ushort)dataRow["PackingSize"]);
+            @as.Write((uint)dataRow["ClassSize"]);
+            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+        }
+    }
+}
+
+
+
+public class ConstantTable : MetadataTable
+{
+    public ConstantTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.R4, rows)
+    {
+        this.Columns.Add(new DataColumn("ElementType", typeof (MetadataConstants.ElementCode)));
+        DataColumn dataColumn = new DataColumn("Parent", typeof (HasConstantToken));
+        this.Columns.Add(dataColumn);
+        this.Columns.Add(new DataColumn("Value", typeof (UInt32)));
+        DataColumn[] key = new DataColumn[]
+		{
+			dataColumn
+		};
+        this.PrimaryKey = key;
+        uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        ConstantTable _access1 = this;
+        byte[] _siz= new byte[]
+        {
+            2,
+            (byte) @by,
+            (@do ? (byte)4 : (byte)2)
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint by = flags.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
+        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["ElementType"] = (MetadataConstants.ElementCode)@as.ReadUInt16();
+            dataRow["Parent"] = new HasConstantToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["Value"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((ushort)((int)((MetadataConstants.ElementCode)dataRow["ElementType"])));
+            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+            this.WriteIndex(@as, dataRow["Value"], @do);
+        }
+    }
+}
+
+internal class CustomAttributeComparer : IComparer
+{
+    public int Compare(object left, object right)
+    {
+        DataRow dataRow = left as DataRow;
+        DataRow dataRow2 = right as DataRow;
+        if (dataRow != null && dataRow2 != null)
+        {
+            HasCustomAttributeToken parent = dataRow["Parent"] as HasCustomAttributeToken;
+            HasCustomAttributeToken parent2 = dataRow2["Parent"] as HasCustomAttributeToken;
+            if (parent.GetRid() > parent2.GetRid())
+            {
+                return 1;
+            }
+            if (parent2.GetRid() > parent.GetRid())
+            {
+                return -1;
+            }
+            return ((Enum) parent.GetTable()).CompareTo(parent2.GetTable());
+        }
+        else
+        {
+            if (dataRow != null)
+            {
+                if (dataRow2 != null)
+                {
+                    return 0;
+                }
+                return 1;
+            }
+            return -1;
+        }
+    }
+}
+
+public class CustomAttributeTable : MetadataTable
+{
+    public CustomAttributeTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.CustomAttribute, rows)
+    {
+        DataColumn dataColumn = new DataColumn("Parent", typeof (HasCustomAttributeToken));
+        this.Columns.Add(dataColumn);
+        this.Columns.Add(new DataColumn("Type", typeof (CustomAttributeTypeToken)));
+        this.Columns.Add(new DataColumn("Value", typeof (UInt32)));
+        uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
+        uint @type = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        CustomAttributeTable _access1 = this;
+        byte[] _siz= new byte[]
+        {
+            (byte) @by,
+            (byte) @type,
+            (@do ? (byte)4 : (byte)2)
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint by = flags.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
+        uint @do = flags.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool @if = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        this.BeginLoadData();
+        for (uint @in = 0U; @in < this.ExpectedRowCount; @in++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["Parent"] = new HasCustomAttributeToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["Type"] = new CustomAttributeTypeToken(((@do == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["Value"] = (@if ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
+        uint @do = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool @if = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+
+        ArrayList arrayList = new ArrayList(this.Rows.Count);
+        arrayList.AddRange(this.Rows);
+        arrayList.Sort(new CustomAttributeComparer());
+        foreach (DataRow dataRow in arrayList)
+        {
+            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+            this.WriteCodedIndex(@as, dataRow["Type"], @do);
+            this.WriteIndex(@as, dataRow["Value"], @if);
+        }
+    }
+}
+
+public class DeclSecurityTable : MetadataTable
+{
+    public DeclSecurityTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.DeclSecurity, rows)
+    {
+        this.Columns.Add(new DataColumn("Action", typeof (UInt16)));
+        DataColumn dataColumn = new DataColumn("Parent", typeof (HasDeclSecurityToken));
+        this.Columns.Add(dataColumn);
+        this.Columns.Add(new DataColumn("PermissionSet", typeof (UInt32)));
+        uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        DeclSecurityTable _access1 = this;
+        byte[] _siz= new byte[]
+        {
+            2,
+            (byte) @by,
+            (@do ? (byte)4 : (byte)2)
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint @by = flags.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["Action"] = @as.ReadUInt16();
+            dataRow["Parent"] = new HasDeclSecurityToken(((@by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["PermissionSet"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((ushort)dataRow["Action"]);
+            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+            this.WriteIndex(@as, dataRow["PermissionSet"], @do);
+        }
+    }
+}
+
+public class EventMapTable : MetadataTable
+{
+    public EventMapTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.EventMap, rows)
+    {
+        DataColumn dataColumn = new DataColumn("Parent", typeof (CodedToken));
+        this.Columns.Add(dataColumn);
+        this.Columns.Add(new DataColumn("EventList", typeof (CodedToken)));
+        DataColumn[] key = new DataColumn[]
+		{
+			dataColumn
+		};
+        this.PrimaryKey = key;
+        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint @do = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        EventMapTable _access1 = this;
+        byte[] _siz= new byte[]
+        {
+            (byte) @by,
+            (byte) @do
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint @by = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint @do = flags.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["EventList"] = new CodedToken(MetadataConstants.ElementType.Event, ((@do == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint @do = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+            this.WriteCodedIndex(@as, dataRow["EventList"], @do);
+        }
+    }
+}
+
+
+
+public class EventTable : MetadataTable
+{
+    public EventTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.Event, rows)
+    {
+        this.Columns.Add(new DataColumn("EventFlags", typeof (MetadataConstants.FieldLayoutFlags)));
+        this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
+        DataColumn dataColumn = new DataColumn("EventType", typeof (TypeDefOrRefToken));
+        this.Columns.Add(dataColumn);
+
+        uint @by = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+        bool strings = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        EventTable _access1 = this;
+        byte[] _siz= new byte[]
+        {
+            2,
+            (strings ? (byte)4 : (byte)2),
+            (byte) @by
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint stridx = flags.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+
+        this.BeginLoadData();
+        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["EventFlags"] = (MetadataConstants.FieldLayoutFlags)@as.ReadUInt16();
+            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["EventType"] = new TypeDefOrRefToken((stridx == 2U) ? @as.ReadUInt16() : @as.ReadUInt32());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint referenceIndex = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((ushort)((int)((MetadataConstants.FieldLayoutFlags)dataRow["EventFlags"])));
+            this.WriteIndex(@as, dataRow["Name"], stringIndex);
+            this.WriteCodedIndex(@as, dataRow["EventType"], referenceIndex);
+        }
+    }
+}
+
+public class ImplMapTable : MetadataTable
+{
+    public ImplMapTable(uint rows, MetadataTables sizeOpts) : base(MetadataConstants.ElementType.ExportedType, rows)
+    {
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.TypeFlags)));
+        this.Columns.Add(new DataColumn("TypeDefId", typeof (CodedToken)));
+        this.Columns.Add(new DataColumn("TypeName", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("TypeNamespace", typeof (UInt32)));
+        DataColumn dataColumn = new DataColumn("Implementation", typeof (ImplementationToken));
+        this.Columns.Add(dataColumn);
+
+        uint @by = sizeOpts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        bool stringIndex = sizeOpts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        byte[] _metSize= new byte[]
+        {
+            4,
+            4,
+            (byte) (stringIndex ? (byte)4 : (byte)2),
+            (byte) (stringIndex ? (byte)4 : (byte)2),
+            (byte) @by
+        };
+        this.ColumnWidths = _metSize;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+        uint @by = flags.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+
+        this.BeginLoadData();
+        for (uint i = 0U; i < this.ExpectedRowCount; i++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["Flags"] = (MetadataConstants.TypeFlags)(Int32)@as.ReadUInt32();
+            dataRow["TypeDefId"] = new CodedToken(MetadataConstants.ElementType.TypeDef, (UInt32)@as.ReadUInt32());
+            dataRow["TypeName"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["TypeNamespace"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Implementation"] = new ImplementationToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        uint @by = opts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((uint)((int)((MetadataConstants.TypeFlags)dataRow["Flags"])));
+            this.WriteCodedIndex(@as, dataRow["TypeDefId"], 4U);
+            this.WriteIndex(@as, dataRow["TypeName"], stringIndex);
+            this.WriteIndex(@as, dataRow["TypeNamespace"], stringIndex);
+            this.WriteCodedIndex(@as, dataRow["Implementation"], @by);
+        }
+    }
+}
+
+
+
+public class FieldTable : MetadataTable
+{
+    public FieldTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.Field, rows)
+    {
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.FieldAttributes)));
+        this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
+        this.Columns.Add(new DataColumn("Signature", typeof (UInt32)));
+        
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        FieldTable _access1 = this;
+        byte[] _siz = new byte[]
+        {
+            2,
+            (byte) (stringIndex ? (byte)4 : (byte)2),
+            (byte) (@by ? (byte)4 : (byte)2)
+        };
+        _access1.ColumnWidths = _siz;
+    }
+    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    {
+        base.LoadRows(@as, flags);
+
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool extendedReference = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+
+        BeginLoadData();
+        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        {
+            DataRow dataRow = this.NewRow();
+            dataRow["Flags"] = (MetadataConstants.FieldAttributes)@as.ReadUInt16();
+            dataRow["Name"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Signature"] = (extendedReference ? @as.ReadUInt32() : @as.ReadUInt16());
+            this.Rows.Add(dataRow);
+        }
+        this.EndLoadData();
+        this.AcceptChanges();
+    }
+    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    {
+        long position = @as.BaseStream.Position;
+        base.SaveRows(@as, opts);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool hasExtendedReference = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
+        {
+            DataRow dataRow = this.Rows[i];
+            @as.Write((ushort)((int)((MetadataConstants.FieldAttributes)dataRow["Flags"])));
+            this.WriteIndex(@as, dataRow["Name"], stringIndex);
+            this.WriteIndex(@as, dataRow["Signature"], hasExtendedReference);
+        }
+    }
+}

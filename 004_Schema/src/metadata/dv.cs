@@ -1,0 +1,3 @@
+public interface IVisitable {
+    void Accept(IInstructionVisitor visitor);
+}
