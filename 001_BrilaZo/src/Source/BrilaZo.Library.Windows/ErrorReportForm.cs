@@ -675,11 +675,11 @@ public class ErrorReportForm : Form
             textBoxSmtpServerPort.Text = report.SmtpSettings.Port.ToString();
         }
 
-        if (report.SmtpSettings.Username != null &&
-            report.SmtpSettings.Username.Length > 0)
+        if (report.SmtpSettings.UserName != null &&
+            report.SmtpSettings.UserName.Length > 0)
         {
             checkBoxServerAuthentication.Checked = true;
-            textBoxSmtpUsername.Text = report.SmtpSettings.Username;
+            textBoxSmtpUsername.Text = report.SmtpSettings.UserName;
 
             if (report.SmtpSettings.Password != null)
             {
@@ -724,12 +724,12 @@ public class ErrorReportForm : Form
 
         if (checkBoxServerAuthentication.Checked && textBoxSmtpUsername.Text.Length > 0)
         {
-            report.SmtpSettings.Username = textBoxSmtpUsername.Text;
+            report.SmtpSettings.UserName = textBoxSmtpUsername.Text;
             report.SmtpSettings.Password = textBoxSmtpPassword.Text;
         }
         else
         {
-            report.SmtpSettings.Username = String.Empty;
+            report.SmtpSettings.UserName = String.Empty;
             report.SmtpSettings.Password = String.Empty;
         }
 

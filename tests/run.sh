@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs the xunit tests under Mono (windows under Xvfb).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+dotnet build BrilaZo.slnx -nologo -v q
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/BrilaZo.Tests.dll -parallel none "$@"
