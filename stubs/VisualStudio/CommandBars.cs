@@ -61,22 +61,9 @@ namespace VisualStudio.StandIn
         public CommandBar AddEx(object TbidOrName, object Position, object MenuBar, object Temporary, object TbtrProtection) => throw new NotImplementedException();
     }
 
-    public class Menu : CommandBar
+    // What a menu and a menu item share.
+    public abstract class MenuPart
     {
-        readonly MenuControls controls = new MenuControls();
-
-        public Menu(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; set; }
-        public CommandBarControls Controls => controls;
-
-        internal void Insert(int position, MenuItem item)
-        {
-            controls.items.Insert(Math.Min(Math.Max(position, 1), controls.items.Count + 1) - 1, item);
-        }
         public object accParent { get => throw new NotImplementedException(); }
         public int accChildCount { get => throw new NotImplementedException(); }
         public object get_accChild(object varChild) => throw new NotImplementedException();
@@ -96,11 +83,38 @@ namespace VisualStudio.StandIn
         public object Application { get => throw new NotImplementedException(); }
         public int Creator { get => throw new NotImplementedException(); }
         public bool BuiltIn { get => throw new NotImplementedException(); }
-        public string Context { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool Enabled { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int Height { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int Index { get => throw new NotImplementedException(); }
         public int InstanceId { get => throw new NotImplementedException(); }
+        public bool Visible { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Width { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Id { get => throw new NotImplementedException(); }
+        public void accSelect(int flagsSelect, object varChild) => throw new NotImplementedException();
+        public void accLocation(out int pxLeft, out int pyTop, out int pcxWidth, out int pcyHeight, object varChild) => throw new NotImplementedException();
+        public object accNavigate(int navDir, object varStart) => throw new NotImplementedException();
+        public object accHitTest(int xLeft, int yTop) => throw new NotImplementedException();
+        public void accDoDefaultAction(object varChild) => throw new NotImplementedException();
+        public void Reset() => throw new NotImplementedException();
+    }
+
+    public class Menu : MenuPart, CommandBar
+    {
+        readonly MenuControls controls = new MenuControls();
+
+        public Menu(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+        public CommandBarControls Controls => controls;
+
+        internal void Insert(int position, MenuItem item)
+        {
+            controls.items.Insert(Math.Min(Math.Max(position, 1), controls.items.Count + 1) - 1, item);
+        }
+        public string Context { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int Left { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public string NameLocal { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public object Parent { get => throw new NotImplementedException(); }
@@ -109,18 +123,9 @@ namespace VisualStudio.StandIn
         public MsoBarProtection Protection { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int Top { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public MsoBarType Type { get => throw new NotImplementedException(); }
-        public bool Visible { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Width { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool AdaptiveMenu { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Id { get => throw new NotImplementedException(); }
-        public void accSelect(int flagsSelect, object varChild) => throw new NotImplementedException();
-        public void accLocation(out int pxLeft, out int pyTop, out int pcxWidth, out int pcyHeight, object varChild) => throw new NotImplementedException();
-        public object accNavigate(int navDir, object varStart) => throw new NotImplementedException();
-        public object accHitTest(int xLeft, int yTop) => throw new NotImplementedException();
-        public void accDoDefaultAction(object varChild) => throw new NotImplementedException();
         public void Delete() => throw new NotImplementedException();
         public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible, object Recursive) => throw new NotImplementedException();
-        public void Reset() => throw new NotImplementedException();
         public void ShowPopup(object x, object y) => throw new NotImplementedException();
     }
 
@@ -156,7 +161,7 @@ namespace VisualStudio.StandIn
     }
 
     // A menu item: a popup when it opens a menu, a button when it runs a command.
-    public class MenuItem : CommandBarPopup, CommandBarButton
+    public class MenuItem : MenuPart, CommandBarPopup, CommandBarButton
     {
         readonly NamedCommand command;
 
@@ -182,35 +187,11 @@ namespace VisualStudio.StandIn
                 command.Execute();
             }
         }
-        public object accParent { get => throw new NotImplementedException(); }
-        public int accChildCount { get => throw new NotImplementedException(); }
-        public object get_accChild(object varChild) => throw new NotImplementedException();
-        public string get_accName(object varChild) => throw new NotImplementedException();
-        public void set_accName(object varChild, string pszName) => throw new NotImplementedException();
-        public string get_accValue(object varChild) => throw new NotImplementedException();
-        public void set_accValue(object varChild, string pszValue) => throw new NotImplementedException();
-        public string get_accDescription(object varChild) => throw new NotImplementedException();
-        public object get_accRole(object varChild) => throw new NotImplementedException();
-        public object get_accState(object varChild) => throw new NotImplementedException();
-        public string get_accHelp(object varChild) => throw new NotImplementedException();
-        public int get_accHelpTopic(out string pszHelpFile, object varChild) => throw new NotImplementedException();
-        public string get_accKeyboardShortcut(object varChild) => throw new NotImplementedException();
-        public object accFocus { get => throw new NotImplementedException(); }
-        public object accSelection { get => throw new NotImplementedException(); }
-        public string get_accDefaultAction(object varChild) => throw new NotImplementedException();
-        public object Application { get => throw new NotImplementedException(); }
-        public int Creator { get => throw new NotImplementedException(); }
         public bool BeginGroup { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public bool BuiltIn { get => throw new NotImplementedException(); }
         public object Control { get => throw new NotImplementedException(); }
         public string DescriptionText { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public bool Enabled { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Height { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int HelpContextId { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public string HelpFile { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Id { get => throw new NotImplementedException(); }
-        public int Index { get => throw new NotImplementedException(); }
-        public int InstanceId { get => throw new NotImplementedException(); }
         public int Left { get => throw new NotImplementedException(); }
         public MsoControlOLEUsage OLEUsage { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public string OnAction { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
@@ -221,20 +202,12 @@ namespace VisualStudio.StandIn
         public string TooltipText { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public int Top { get => throw new NotImplementedException(); }
         public MsoControlType Type { get => throw new NotImplementedException(); }
-        public bool Visible { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Width { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool IsPriorityDropped { get => throw new NotImplementedException(); }
         public CommandBarControls Controls { get => throw new NotImplementedException(); }
         public MsoOLEMenuGroup OLEMenuGroup { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public void accSelect(int flagsSelect, object varChild) => throw new NotImplementedException();
-        public void accLocation(out int pxLeft, out int pyTop, out int pcxWidth, out int pcyHeight, object varChild) => throw new NotImplementedException();
-        public object accNavigate(int navDir, object varStart) => throw new NotImplementedException();
-        public object accHitTest(int xLeft, int yTop) => throw new NotImplementedException();
-        public void accDoDefaultAction(object varChild) => throw new NotImplementedException();
         public CommandBarControl Copy(object Bar, object Before) => throw new NotImplementedException();
         public void Delete(object Temporary) => throw new NotImplementedException();
         public CommandBarControl Move(object Bar, object Before) => throw new NotImplementedException();
-        public void Reset() => throw new NotImplementedException();
         public void SetFocus() => throw new NotImplementedException();
         public void Reserved1() => throw new NotImplementedException();
         public void Reserved2() => throw new NotImplementedException();
