@@ -208,12 +208,11 @@ public class ErrorReporter {
 				crashForm.GetReport().BodyLines = new string[ 0 ];
 			}
 			
-			crashForm.SetCaption( this.fContactInfo );
+			crashForm.SetCaption( this.fAppTitle );
 			
 			crashForm.SetLocalizer( this.fErrorLog );
 			
 			crashForm.SetResourceManager( this.fResources );
-			crashForm.SetCultureName( this.fAppTitle );
 			
 			crashForm.SetMode( ex != null ? ErrorReportForm.ReportMode.Error : ErrorReportForm.ReportMode.Submit );
 			

@@ -168,7 +168,7 @@ public class XmlConfiguration : SettingsTree
             }
             else
             {
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file.ToString()));
+                System.IO.Directory.CreateDirectory(file.DirectoryName);
             }
 
             fs = file.Open(fileMode, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
@@ -241,12 +241,13 @@ public class XmlConfiguration : SettingsTree
                     ConfigurationNode childNode = parent.GetOrAddNode(p);
                     string culture = nav.GetAttribute(CultureAttributeName, String.Empty);
                     childNode.SetCulture(culture);
+                    bool hasChildren = nav.HasChildren;
                     if ((childNode.GetCulture().Length > 0) && 
                         (String.Compare(childNode.GetCulture(), tempCulture.Name, true) != 0))
                         LoadNode(childNode, nav, new CultureInfo(childNode.GetCulture()));
                     else
                         LoadNode(childNode, nav, tempCulture);
-                    nav.MoveToParent();
+                    if (hasChildren) nav.MoveToParent();
                 }
                 else if (nav.Name == KeyNodeName)  // If it is a key node, get the name, type and value attributes
                 {

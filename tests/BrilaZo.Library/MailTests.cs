@@ -1,0 +1,104 @@
+using System;
+using System.Resources;
+using System.Windows.Forms;
+using Xunit;
+
+public class MailTests
+{
+    static MailSender NewSender(string host, int port)
+    {
+        var sender = new MailSender();
+        sender.SmtpSettings.Host = host;
+        sender.SmtpSettings.Port = port;
+        sender.MailHeaders.From = "app@localhost";
+        sender.MailHeaders.To = "support@localhost";
+        sender.MailHeaders.Subject = "Report";
+        return sender;
+    }
+
+    [Fact]
+    public void SendDeliversBodyToServer()
+    {
+        using (var server = new SmtpListener())
+        {
+            MailSender sender = NewSender("127.0.0.1", server.Port);
+            sender.BodyLines = new[] { "first line" };
+            sender.AddBodyLines("[User Comments]", new[] { "it broke" });
+            Assert.True(sender.Send(), sender.LastError);
+            string mail = server.Received();
+            Assert.Contains("RCPT TO:<support@localhost>", mail);
+            Assert.Contains("Subject: Report", mail);
+            Assert.Contains("first line\n[User Comments]\nit broke", mail.Replace("\r", ""));
+        }
+    }
+
+    [Fact]
+    public void SendWithoutHostFailsWithLastError()
+    {
+        MailSender sender = NewSender("", 25);
+        Assert.False(sender.Send());
+        Assert.NotEmpty(sender.LastError);
+    }
+
+    // Runs the dialog that ReportException opens, lets inspect look at it, then presses one of its buttons.
+    static void WithDialog(ErrorReporter reporter, Exception ex, Action<ErrorReportForm> inspect, string button)
+    {
+        EventHandler idle = null;
+        idle = (s, e) =>
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form is ErrorReportForm dialog && dialog.Visible)
+                {
+                    Application.Idle -= idle;
+                    inspect(dialog);
+                    ((Button)dialog.Controls.Find(button, true)[0]).PerformClick();
+                    return;
+                }
+            }
+        };
+        Application.Idle += idle;
+        try { reporter.ReportException(ex); }
+        finally { Application.Idle -= idle; }
+    }
+
+    static string TextOf(Form form, string name) => form.Controls.Find(name, true)[0].Text;
+
+    [Fact]
+    public void ReportExceptionMailsReportFromDialog()
+    {
+        using (var server = new SmtpListener())
+        {
+            var reporter = new ErrorReporter();
+            reporter.SmtpSettings.Host = "127.0.0.1";
+            reporter.SmtpSettings.Port = server.Port;
+            reporter.MailHeaders.From = "app@localhost";
+            reporter.MailHeaders.To = "support@localhost";
+            reporter.Resources = new MapResources(new System.Collections.Hashtable());
+            reporter.AppTitle = "Assemblur";
+            string caption = null;
+            try { throw new InvalidOperationException("disk on fire"); }
+            catch (InvalidOperationException ex)
+            {
+                WithDialog(reporter, ex, dialog => caption = dialog.GetCaption(), "buttonSend");
+            }
+            Assert.Equal("Assemblur", caption);
+            string mail = server.Received();
+            Assert.Contains("[Exception]", mail);
+            Assert.Contains("Message: disk on fire", mail);
+            Assert.Contains("[Environment]", mail);
+        }
+    }
+
+    [Fact]
+    public void ReportNullOpensSubmitMode()
+    {
+        var reporter = new ErrorReporter { ErrorLog = new ResourceLocalizer(null) };
+        string title = null;
+        ErrorReportForm.ReportMode mode = ErrorReportForm.ReportMode.Error;
+        WithDialog(reporter, null, dialog => { title = TextOf(dialog, "labelTitle"); mode = dialog.GetMode(); }, "buttonDoNotSend");
+        Assert.Equal(ErrorReportForm.ReportMode.Submit, mode);
+        Assert.Equal("ErrorReportForm.Title.Submit", title);
+        Assert.DoesNotContain("[Exception]", string.Join("\n", reporter.MessageLines));
+    }
+}
