@@ -1,5 +1,6 @@
 using System;
-using System.Resources;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -91,14 +92,57 @@ public class MailTests
     }
 
     [Fact]
-    public void ReportNullOpensSubmitMode()
+    public void SubmitModeSendsAttachmentsKeptByPlusAndMinus()
     {
-        var reporter = new ErrorReporter { ErrorLog = new ResourceLocalizer(null) };
-        string title = null;
-        ErrorReportForm.ReportMode mode = ErrorReportForm.ReportMode.Error;
-        WithDialog(reporter, null, dialog => { title = TextOf(dialog, "labelTitle"); mode = dialog.GetMode(); }, "buttonDoNotSend");
-        Assert.Equal(ErrorReportForm.ReportMode.Submit, mode);
-        Assert.Equal("ErrorReportForm.Title.Submit", title);
-        Assert.DoesNotContain("[Exception]", string.Join("\n", reporter.MessageLines));
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        string kept = Path.Combine(dir, "kept.txt"), dropped = Path.Combine(dir, "dropped.txt");
+        File.WriteAllText(kept, "kept");
+        File.WriteAllText(dropped, "dropped");
+        string pick = null;
+        EventHandler chooser = (s, e) =>
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (pick != null && !(form is ErrorReportForm) && form.Visible)
+                {
+                    form.Controls.OfType<ComboBox>().First(c => c.Text.Length == 0).Text = pick;
+                    pick = null;
+                    form.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                    return;
+                }
+            }
+        };
+        using (var server = new SmtpListener())
+        {
+            var reporter = new ErrorReporter { ErrorLog = new ResourceLocalizer(null) };
+            reporter.SmtpSettings.Host = "127.0.0.1";
+            reporter.SmtpSettings.Port = server.Port;
+            reporter.MailHeaders.From = "app@localhost";
+            reporter.MailHeaders.To = "support@localhost";
+            string title = null;
+            Application.Idle += chooser;
+            try
+            {
+                WithDialog(reporter, null, dialog =>
+                {
+                    title = TextOf(dialog, "labelTitle");
+                    var plus = (Button)dialog.Controls.Find("buttonAddAttachment", true)[0];
+                    pick = kept;
+                    plus.PerformClick();
+                    pick = dropped;
+                    plus.PerformClick();
+                    var list = (ListView)dialog.Controls.Find("listViewAttachments", true)[0];
+                    list.Items.Cast<ListViewItem>().First(i => i.Text == "dropped.txt").Selected = true;
+                    ((Button)dialog.Controls.Find("buttonRemoveAttachment", true)[0]).PerformClick();
+                }, "buttonSend");
+            }
+            finally { Application.Idle -= chooser; }
+            Assert.Equal("ErrorReportForm.Title.Submit", title);
+            string mail = server.Received();
+            Assert.DoesNotContain("[Exception]", mail);
+            Assert.Contains("name=kept.txt", mail);
+            Assert.DoesNotContain("dropped.txt", mail);
+        }
+        Directory.Delete(dir, true);
     }
 }
