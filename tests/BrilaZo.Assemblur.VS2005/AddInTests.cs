@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml;
 using EnvDTE;
 using Extensibility;
 using Microsoft.VisualStudio.CommandBars;
@@ -57,13 +56,6 @@ public class AddInTests : IDisposable
         return Application.OpenForms.OfType<ToggleForm>().Single();
     }
 
-    static string SavedEnabled(Connect connect)
-    {
-        XmlDocument saved = new XmlDocument();
-        saved.Load(((SettingsStore) connect.GetSettings()).GetFilePath());
-        return saved.SelectSingleNode("//*[@name='Enabled']/@value").Value;
-    }
-
     Project FindProject(string name)
     {
         return ProjectHelper.GetAllProjects(dte.Solution).Single(project => project.Name == name);
@@ -93,11 +85,11 @@ public class AddInTests : IDisposable
         toggle.PerformClick();
         Assert.Equal(new[] { "Assemblur is enabled.", "Disable" }, new[] { status.Text, toggle.Text });
         Assert.Same(ImageCatalog.Images[(int) BrilaZo.Resources.Images.Id.Green_X], toggle.Image);
-        Assert.Equal("True", SavedEnabled(connect));
+        Assert.Equal(true, ((SettingsStore) StartAddIn().GetSettings()).GetValue("/Enabled"));
 
         toggle.PerformClick();
         Assert.Equal("Assemblur is disabled.", status.Text);
-        Assert.Equal("False", SavedEnabled(connect));
+        Assert.Equal(false, ((SettingsStore) StartAddIn().GetSettings()).GetValue("/Enabled"));
     }
 
     [Fact]
