@@ -57,6 +57,7 @@ namespace BrilaZo.Assemblur.VS2005
         }
     }
 
+    // ToggleForm.cs sets this field and declares it nowhere.
     public partial class ToggleForm
     {
         EnvDTE80.DTE2 dte;

@@ -18,14 +18,16 @@ namespace BrilaZo.Assemblur
 
         DTE2 applicationObject;
         AddIn addInInstance;
+        string commandFullName;
         SettingsStore settings;
 
         public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom)
         {
             applicationObject = (DTE2) application;
             addInInstance = (AddIn) addInInst;
-            settings = new SettingsStore(Path.Combine(Path.Combine(Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BrilaZo"), "Assemblur"), "Settings.xml"));
+            commandFullName = addInInstance.ProgID + "." + CommandName;
+            settings = new SettingsStore(Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BrilaZo", "Assemblur", "Settings.xml"));
 
             CultureInfo culture = new CultureInfo(applicationObject.LocaleID);
             string language = culture.TwoLetterISOLanguageName == "zh" ? culture.Parent.Name : culture.TwoLetterISOLanguageName;
@@ -70,7 +72,7 @@ namespace BrilaZo.Assemblur
 
         public void QueryStatus(string commandName, vsCommandStatusTextWanted neededText, ref vsCommandStatus status, ref object commandText)
         {
-            if (neededText == vsCommandStatusTextWanted.vsCommandStatusTextWantedNone && commandName == GetType().FullName + "." + CommandName)
+            if (neededText == vsCommandStatusTextWanted.vsCommandStatusTextWantedNone && commandName == commandFullName)
             {
                 status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
             }
@@ -79,7 +81,7 @@ namespace BrilaZo.Assemblur
         public void Exec(string commandName, vsCommandExecOption executeOption, ref object varIn, ref object varOut, ref bool handled)
         {
             handled = false;
-            if (executeOption == vsCommandExecOption.vsCommandExecOptionDoDefault && commandName == GetType().FullName + "." + CommandName)
+            if (executeOption == vsCommandExecOption.vsCommandExecOptionDoDefault && commandName == commandFullName)
             {
                 new ToggleForm(applicationObject, this).Show();
                 handled = true;
