@@ -37,7 +37,6 @@ namespace BrilaZo.Assemblur
             info.Caption = CommandName;
             info.Description = "Opens the Assemblur window";
             info.Position = 1;
-            info.IsEnabled = true;
             Microsoft.VisualStudio.CommandBars.CommandBar menuBar = ((CommandBars) applicationObject.CommandBars)["MenuBar"];
             info.ParentBar = ((CommandBarPopup) menuBar.Controls[toolsMenuName]).CommandBar;
             try
