@@ -25,12 +25,12 @@ public abstract class BlobEntry
         this.offset = offset;
     }
 
-    public CustomAttribute Context
+    public CustomAttribute Context()
     {
-        get { return moduleContext; }
+        return moduleContext;
     }
-    public MemberResolver Scope
+    public MemberResolver Scope()
     {
-        get { return scopeRef; }
+        return scopeRef;
     }
 }

@@ -29,7 +29,7 @@ public class FnPtrSig : TypeSig
 		{
 			throw new NullReferenceException(); 
 		}
-		index += this.methodSig.Length();
+		index += this.methodSig.Length;
 		this.length = index - left; 
 	} 
 

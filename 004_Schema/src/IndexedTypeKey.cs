@@ -11,21 +11,21 @@ public class IndexedTypeKey
         typeRef = type;
     }
 
-    public int Index
+    public int Index()
     {
-        get { return index; }
+        return index;
     }
-    public CodedToken TypeRef
+    public CodedToken TypeRef()
     {
-        get { return typeRef; }
+        return typeRef;
     }
 
     public override bool Equals(object obj)
     {
         if (obj == null || GetType() != obj.GetType()) return false;
         IndexedTypeKey comp = obj as IndexedTypeKey;
-        return (index == comp.Index
-            && typeRef.Equals(comp.TypeRef));
+        return (index == comp.Index()
+            && typeRef.Equals(comp.TypeRef()));
     }
     public override int GetHashCode()
     {

@@ -9,7 +9,7 @@ public class LocalsSignature : FlaggedBlobEntry
 
     public LocalsSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
-        if ((CallingConvention & MetadataConstants.CallingConventionKind.Generic) == 0)
+        if ((CallingConvention & MetadataConstants.CallingConventionKind.LocalSig) == 0)
             throw new ArgumentException();
 
         uint pos = 1;

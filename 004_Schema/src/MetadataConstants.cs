@@ -158,11 +158,11 @@ public sealed class MetadataConstants
         FastCall = 0x04,
         VarArg = 0x05,
         Unmanaged = 0x06,
-        Generic = 0x07,
+        LocalSig = 0x07,
         Value8 = 0x08,
-        HasThis = 0x10,
-        ExplicitThis = 0x20,
-        Value64 = 0x40,
+        Generic = 0x10,
+        HasThis = 0x20,
+        ExplicitThis = 0x40,
         FieldSignature = 0x41,
     };
     public enum ModuleFlags
@@ -236,7 +236,9 @@ public sealed class MetadataConstants
     {
         Value1 = 0x01,
         Value2 = 0x02,
-        Value4 = 0x04
+        Value4 = 0x04,
+        StringIndexSize = Value1,
+        BlobIndexSize = Value4
     }
 
     public enum FieldLayoutFlags
@@ -297,7 +299,15 @@ public sealed class MetadataConstants
         Reserved7 = 0x29,
         Reserved8 = 0x2a,
         Reserved9 = 0x2b,
-        Reserved10 = 0x2c
+        Reserved10 = 0x2c,
+        NotUsed = 0xff,
+        TypeRef = 0x1, TypeDef = 0x2, FieldPtr = 0x3, Field = 0x4, MethodPtr = 0x5, MethodDef = 0x6, Method = 0x6, ParamPtr = 0x7,
+        InterfaceImpl = 0x9, MemberRef = 0xa, CustomAttribute = 0xc, FieldMarshal = 0xd, DeclSecurity = 0xe, ClassLayout = 0xf,
+        FieldLayout = 0x10, StandAloneSig = 0x11, EventMap = 0x12, EventPtr = 0x13, Event = 0x14, PropertyMap = 0x15,
+        PropertyPtr = 0x16, Property = 0x17, MethodSemantics = 0x18, MethodImpl = 0x19, TypeSpec = 0x1b, ImplMap = 0x1c,
+        FieldRVA = 0x1d, FieldRva = 0x1d, EncLog = 0x1e, EncMap = 0x1f, Assembly = 0x20, AssemblyProcessor = 0x21,
+        AssemblyRef = 0x23, AssemblyRefProcessor = 0x24, File = 0x26, ExportedType = 0x27, ManifestResource = 0x28,
+        GenericParam = 0x2a, MethodSpec = 0x2b, GenericParamConstraint = 0x2c, FASTCALL = TypeDef, THISCALL = MethodDef
     };
     public enum ElementCode
     {
@@ -342,5 +352,11 @@ public sealed class MetadataConstants
         Code83 = 0x53,
         Code84 = 0x54,
         Code85 = 0x55,
+        END = Code0, VOID = Code1, BOOLEAN = Code2, CHAR = Code3, I1 = Code4, U1 = Code5, I2 = Code6, U2 = Code7, I4 = Code8,
+        U4 = Code9, I8 = Code10, U8 = Code11, R4 = Code12, R8 = Code13, STRING = Code14, PTR = Code15, BYREF = Code16,
+        VALUETYPE = Code17, CLASS = Code18, VAR = Code19, ARRAY = Code20, GENERICINST = Code21, TYPEDBYREF = Code22,
+        I = Code24, U = Code25, FNPTR = Code27, OBJECT = Code28, SZARRAY = Code29, MVAR = Code30, CMOD_REQD = Code31,
+        CMOD_OPT = Code32, INTERNAL = Code33, MODIFIER = Code64, SENTINEL = Code65, PINNED = Code69, BOXED = Code81,
+        RESERVED = Code82, PROPERTY = Code84, ENUM = Code85,
     };
 }

@@ -54,7 +54,7 @@ public class MethodSignature : FlaggedBlobEntry
     {
         get
         {
-            return (CallingConvention & MetadataConstants.CallingConventionKind.HasThis) != 0;
+            return (CallingConvention & MetadataConstants.CallingConventionKind.Generic) != 0;
         }
     }
     public new bool Scope
@@ -105,7 +105,7 @@ public class MethodSignature : FlaggedBlobEntry
         sb.Append(returnType.ToString());
         if (IsGeneric && moduleContext != null && scopeRef != null)
         {
-            CodedToken[] nResult = moduleContext.GetGenericParameters(scopeRef.RootType);
+            CodedToken[] nResult = moduleContext.GetGenericParameters(scopeRef.RootType());
             for (int i = 0; i < nResult.Length; ++i)
             {
                 CodedToken tti = nResult[i];

@@ -225,9 +225,12 @@ public abstract class TypeSig : SigBase
 				return "Boolean";
 			}
 			case MetadataConstants.ElementCode.CHAR: 
-			case MetadataConstants.ElementCode.I1: 
 			{
 				return "Char";
+			}
+			case MetadataConstants.ElementCode.I1: 
+			{
+				return "SByte";
 			}
 			case MetadataConstants.ElementCode.U1: 
 			{

@@ -45,7 +45,7 @@ public class ManagedImage
                 }
 
                 var clrDataDirectory = this.peHeaders.OptionalHeader.DataDirectories[14];
-                uint clrDirectoryOffset = this.RvaToFileOffset(clrDataDirectory.Start);
+                uint clrDirectoryOffset = this.RvaToFileOffset(clrDataDirectory.Start());
                 binaryReader.BaseStream.Seek(clrDirectoryOffset, SeekOrigin.Begin);
                 this.clrHeader = new ClrHeader(binaryReader);
 
@@ -54,7 +54,7 @@ public class ManagedImage
                     return;
                 }
 
-                uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange.Start);
+                uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange().Start());
                 if (metaDataAddress <= 0)
                 {
                     return;
@@ -73,7 +73,7 @@ public class ManagedImage
             return false;
         }
 
-        uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange.Start);
+        uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange().Start());
         if (metaDataAddress == 0)
         {
             return false;

@@ -12,8 +12,8 @@ public class PeOptionalHeader
     public PeOptionalHeader(BinaryReader binaryReader)
     {
         this.standardFields = new StandardFields(binaryReader);
-        this.imageHeader = new ImageHeader(binaryReader);
-        this.dataDirectories = new IndexRange[this.imageHeader.Checksum];
+        this.imageHeader = new ImageHeader(binaryReader, this.standardFields.IsPe32Plus);
+        this.dataDirectories = new IndexRange[this.imageHeader.Checksum()];
         for (int i = 0; i < this.dataDirectories.Length; i++)
         {
             this.dataDirectories[i] = new IndexRange(binaryReader);

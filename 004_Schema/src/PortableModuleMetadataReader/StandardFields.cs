@@ -33,4 +33,7 @@ public class StandardFields
         this.baseOfCode = binaryReader.ReadUInt32();
         this.baseOfData = binaryReader.ReadUInt32();
     }
+
+    // PE32+ has no BaseOfData: the four bytes read there are the low half of its 8-byte ImageBase
+    public bool IsPe32Plus => this.magic == PeConstants.Pe32PlusMagic;
 }

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-public class SentinelSignature : PrimitiveSig
+public class SentinelSignature : TypeSig
 {
 	public SentinelSignature (BlobEntry context) : base(context, MetadataConstants.ElementCode.Code69)
 	{}
@@ -21,7 +21,7 @@ public class SentinelSignature : PrimitiveSig
 
 }
 
-public class IndexedSignature : PrimitiveSig
+public class IndexedSignature : TypeSig
 {
 	private readonly int index;
 
@@ -80,9 +80,9 @@ public class TypeNameLexer
 	}
 
 	[SpecialName]
-	public bool AtEnd()
+	public bool AtEnd
 	{
-		return (index >= source.Length);
+		get { return (index >= source.Length); }
 	}
 
 	[SpecialName]
@@ -98,22 +98,22 @@ public class TypeNameLexer
 	}
 
 	[SpecialName]
-	public TypeNameLexer.TokenKind CurrentToken()
+	public TypeNameLexer.TokenKind CurrentToken
 	{
-		return kind;
+		get { return kind; }
 	}
 
 	[SpecialName]
-	public TypeNameLexer.TokenKind NextToken()
-	{
-		if (AtEnd()) return TypeNameLexer.TokenKind.End;
+	public TypeNameLexer.TokenKind NextToken
+	{ get {
+		if (AtEnd) return TypeNameLexer.TokenKind.End;
 		SetMark();
 
 		Advance();
 		TypeNameLexer.TokenKind next = kind;
 		this.SeekMark();
 		return next;
-	}
+	} }
 
 	public void Reset()
 	{
@@ -137,7 +137,7 @@ public class TypeNameLexer
 	{
 		SkipWhitespace();
 
-		if (AtEnd())
+		if (AtEnd)
 		{
 			kind = TypeNameLexer.TokenKind.End;
 			return;
@@ -205,7 +205,7 @@ public class TypeNameLexer
 		}
 
 		int oldIndex = index;
-		while (!AtEnd() && (!IsDelimiter(CurrentChar()) || ((index > 0) && (PreviousChar() == '\\'))))
+		while (!AtEnd && (!IsDelimiter(CurrentChar()) || ((index > 0) && (PreviousChar() == '\\'))))
 		{
 			index ++;
 		}
@@ -263,6 +263,7 @@ public class TypeNameLexer
 		End,
 		Literal,
 		Star,
+		Asterisk = Star,
 		Ampersand,
 		Plus,
 		OpenBracket,
@@ -336,7 +337,7 @@ public class SignatureFormatter : IInstructionVisitor
 
 	void IInstructionVisitor.VisitItem01(FlaggedBlobEntry entry)
 	{
-		sb.Append(System.Enum.GetName(typeof(MetadataConstants.CallingConventionKind), entry.CallingConvention()));
+		sb.Append(System.Enum.GetName(typeof(MetadataConstants.CallingConventionKind), entry.CallingConvention));
 	}
 
 	void IInstructionVisitor.VisitItem02(MethodSignature msig)
@@ -348,7 +349,7 @@ public class SignatureFormatter : IInstructionVisitor
 		CustomAttribute dtable = msig.Context();
 		CodedToken root = ((BlobEntry)msig).Scope().RootType();
 
-		if (msig.IsGeneric())
+		if (msig.IsGeneric)
 		{
 			if (root.GetTable() == MetadataConstants.ElementType.MethodDef)
 			{
@@ -364,50 +365,50 @@ public class SignatureFormatter : IInstructionVisitor
 			}
 			else if (root.GetTable() == MetadataConstants.ElementType.MemberRef)
 			{
-				for (int i = 0; i < msig.GenericCount(); i++)
+				for (int i = 0; i < msig.GenericCount; i++)
 				{
 					if (i == 0) sb.Append("<");
 					if (i > 0) sb.Append(", ");
 					sb.Append("M");
 					sb.Append(Convert.ToString(i));
 				}
-				if (msig.GenericCount() > 0) sb.Append(">");
+				if (msig.GenericCount > 0) sb.Append(">");
 			}
 		}
 
 		sb.Append("(");
-		for (int i = 0; i < msig.Parameters().Length; i++)
+		for (int i = 0; i < msig.Parameters.Length; i++)
 		{
-			MethodSig ps = msig.Parameters()[i];
+			MethodSig ps = msig.Parameters[i];
 			if (i > 0) sb.Append(", ");
 			ps.Accept(this);
 		}
 		sb.Append(") : ");
-		msig.ReturnType().Accept(this);
+		msig.ReturnType.Accept(this);
 	}
 
 	void IInstructionVisitor.VisitItem03(LocalSignature ms)
 	{
-		WriteCustomMods(ms.LocalTypes());
-		ms.Scope().Accept(this);
+		WriteCustomMods(ms.LocalTypes);
+		ms.Scope.Accept(this);
 	}
 
 	void IInstructionVisitor.VisitItem04(GenericMethodSignature na)
 	{
-		WriteCustomMods(na.Modifiers());
-		for (int i = 0; i < na.Scope().Length; i++)
+		WriteCustomMods(na.Modifiers);
+		for (int i = 0; i < na.Scope.Length; i++)
 		{
-			MethodSig arg = na.Scope()[i];
+			MethodSig arg = na.Scope[i];
 			if (i > 0) sb.Append(", ");
 			arg.Accept(this);
 		}
 		sb.Append(": ");
-		na.ReturnType().Accept(this);
+		na.ReturnType.Accept(this);
 	}
 
 	void IInstructionVisitor.VisitItem05(LocalsSignature ns)
 	{
-		foreach (TypeSig[] inf in ns.TypeLists())
+		foreach (TypeSig[] inf in ns.TypeLists)
 		{
 			foreach (TypeSig asb in inf)
 			{
@@ -419,20 +420,20 @@ public class SignatureFormatter : IInstructionVisitor
 
 	void IInstructionVisitor.VisitItem06(TypeSpecSignature gsig)
 	{
-		gsig.TypeSpec().Accept(this);
+		gsig.TypeSpec.Accept(this);
 	}
 
 	void IInstructionVisitor.VisitItem07(TypeListSignature gps)
 	{
-		for (int i = 0; i < gps.Types().Length; i++)
+		for (int i = 0; i < gps.Types.Length; i++)
 		{
 			if (i == 0) sb.Append("<");
 			if (i > 0) sb.Append(", ");
 
-			MethodSig ngPair = gps.Types()[i];
+			MethodSig ngPair = gps.Types[i];
 			ngPair.Accept(this);
 		}
-		if (gps.Types().Length > 0) sb.Append(">");
+		if (gps.Types.Length > 0) sb.Append(">");
 	}
 
 	void IInstructionVisitor.VisitItem08(PrimitiveSig gs)
@@ -870,7 +871,7 @@ public class FatMethodBody : MethodBody
 		this.headerSize = (byte)(cb >> 12);
 		this.maxStack = val.ReadUInt16();
 		this.codeSize = val.ReadUInt32();
-		this.localSignature = new CodedToken(MetadataConstants.ElementType.StandAloneSig, val.ReadUInt32() & 0x3FFF);
+		this.localSignature = new CodedToken(MetadataConstants.ElementType.StandAloneSig, val.ReadUInt32() & 0xFFFFFF);
 		this.position = val.BaseStream.Position;
 		if ((this.flags & MetadataConstants.ExtraFlagsA.Value8) == MetadataConstants.ExtraFlagsA.Value8)
 		{
@@ -1316,7 +1317,7 @@ public class MemberResolver
 			as TypeSpecSignature;
 		if (spec == null) return false;
 
-		GenericInstSig sig = spec.TypeSpec() as GenericInstSig;
+		GenericInstSig sig = spec.TypeSpec as GenericInstSig;
 
 		if (sig == null) return false;
 		if (sig.GetTypeArguments() != null &&

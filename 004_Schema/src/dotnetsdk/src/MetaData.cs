@@ -27,7 +27,7 @@ public class ImageHeader
     UInt32 minorfile_version;
     UInt32 removed_local_mi;
 
-    public ImageHeader(BinaryReader reader)
+    public ImageHeader(BinaryReader reader, bool pe32Plus)
     {
         pres = reader.ReadUInt32();
         sec = reader.ReadUInt32();
@@ -44,10 +44,10 @@ public class ImageHeader
         funclimit = reader.ReadUInt32();
         kind = (PeConstants.TableKind)reader.ReadUInt16();
         imageFlags = (PeConstants.ImageFlags)reader.ReadUInt16();
-        funcoffset = reader.ReadUInt32();
-        interface_library_mi = reader.ReadUInt32();
-        varlimit = reader.ReadUInt32();
-        varoffset = reader.ReadUInt32();
+        funcoffset = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        interface_library_mi = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        varlimit = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        varoffset = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
         minorfile_version = reader.ReadUInt32();
         removed_local_mi = reader.ReadUInt32();
     }
@@ -233,33 +233,33 @@ public abstract class MetadataTable : DataTable
 	}
 
     [System.Runtime.CompilerServices.SpecialName]
-    public MetadataConstants.ElementType TableKind() 
+    public MetadataConstants.ElementType TableKind
     {
-        return this.tableType;
+        get { return this.tableType; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 RowCount() 
+    public UInt32 RowCount
     {
-        return this.ExpectedRowCount;
+        get { return this.ExpectedRowCount; }
     }
 
 
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 LiveRowCount()
+    public UInt32 LiveRowCount
     {
-        return (UInt32)this.Rows.Count;
+        get { return (UInt32)this.Rows.Count; }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 ExpectedByteSize()
+    public UInt32 ExpectedByteSize
     {
-        return this.ExpectedRowCount * this.Size();
+        get { return this.ExpectedRowCount * this.Size(); }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 LiveByteSize()
+    public UInt32 LiveByteSize
     {
-        return (UInt32)this.Rows.Count * this.Size();
+        get { return (UInt32)this.Rows.Count * this.Size(); }
     }
 
 	public virtual void LoadRows(BinaryReader @as, MetadataTables flags)

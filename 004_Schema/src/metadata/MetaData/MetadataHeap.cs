@@ -9,7 +9,7 @@ public abstract class MetadataHeap
 	{
 		this.streamHeader = streamHeader;
 		this.m_refOffset = Reader.BaseStream.Position;
-		this.data = Reader.ReadBytes((Int32)(streamHeader.Size));
+		this.data = Reader.ReadBytes((Int32)(streamHeader.Size()));
 	}
 
 	// the descriptive header

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 
 /// <summary>
@@ -43,6 +44,9 @@ public class MetadataTables
 	// header size in bytes, including the table, string, etc. counts
 	private readonly UInt32 _Size;
 
+	// each table id once, in order: ElementType also holds aliases of the same ids
+	private static readonly MetadataConstants.ElementType[] TableIds = Enum.GetValues(typeof(MetadataConstants.ElementType)).Cast<MetadataConstants.ElementType>().Distinct().ToArray();
+
 
 	public MetadataTables(BinaryReader Reader, string descriptiveName, MetadataConstants.ElementType[] PreserveTables)
 	{
@@ -61,7 +65,7 @@ public class MetadataTables
 
 		// read count of rows in each table
 		UInt32 num;
-		foreach (MetadataConstants.ElementType table in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+		foreach (MetadataConstants.ElementType table in TableIds)
 		{
 			if (!HasTable(table))
 				continue;
@@ -73,7 +77,7 @@ public class MetadataTables
 
 		// read tables
 		MetadataTable tab;
-		foreach (MetadataConstants.ElementType table in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+		foreach (MetadataConstants.ElementType table in TableIds)
 		{
 			// skip over any nonexistent table
 			if (!HasTable(table))
@@ -127,7 +131,7 @@ public class MetadataTables
 		{
 			UInt32 ret = (UInt32)(24 + this._PresentTables.Count * 4);
 			MetadataTable tab;
-			foreach (MetadataConstants.ElementType table in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+			foreach (MetadataConstants.ElementType table in TableIds)
 			{
 				if (!HasTable(table))
 					continue;
@@ -311,7 +315,7 @@ public class MetadataTables
 	{
 		long expect = this._FirstTableOffset;
 		MetadataTable tab;
-		foreach (MetadataConstants.ElementType type in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+		foreach (MetadataConstants.ElementType type in TableIds)
 		{
 			if (!HasTable(type))
 				continue;
@@ -648,9 +652,9 @@ public class MetadataTables
 		foreach (TypeKey info in newConstructors)
 		{
 			row = methodDef.NewRow();
-			row["Class"] = info.First;
-			row["MethodBody"] = new MethodDefOrRefToken(info.Second.GetTable(), info.Second.GetRid());
-			row["MethodDeclaration"] = new MethodDefOrRefToken(info.Third.GetTable(), info.Third.GetRid());
+			row["Class"] = info.First();
+			row["MethodBody"] = new MethodDefOrRefToken(info.Second().GetTable(), info.Second().GetRid());
+			row["MethodDeclaration"] = new MethodDefOrRefToken(info.Third().GetTable(), info.Third().GetRid());
 
 			// keep sorted
 			curIndex = 0;
@@ -658,7 +662,7 @@ public class MetadataTables
 			{
 				CodedToken first = curRow["Class"] as CodedToken;
 				MethodDefOrRefToken second = curRow["MethodBody"] as MethodDefOrRefToken;
-				if ( first.CompareTo(info.First) > 0 && second.CompareTo(info.Second) > 0 )
+				if ( first.CompareTo(info.First()) > 0 && second.CompareTo(info.Second()) > 0 )
 					break;
 				curIndex++;
 			}
@@ -709,7 +713,7 @@ public class MetadataTables
 		MetadataTable curHeap;
 
 		// write LIST of tables number of rows
-		foreach (MetadataConstants.ElementType type in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+		foreach (MetadataConstants.ElementType type in TableIds)
 		{
 			if (!HasTable(type))
 				continue;
@@ -722,7 +726,7 @@ public class MetadataTables
 		MetadataTable tab;
 
 		// write TABLES
-		foreach (MetadataConstants.ElementType type in Enum.GetValues(typeof(MetadataConstants.ElementType)))
+		foreach (MetadataConstants.ElementType type in TableIds)
 		{
 			if (!HasTable(type))
 				continue;

@@ -194,6 +194,8 @@ public class SecurityAttributeParser
 					rank++;
 					m_lexer.Advance();
 				}
+				else if (m_lexer.CurrentToken != TypeNameLexer.TokenKind.CloseBracket)
+					m_lexer.Advance();
 			}
 			while (!m_lexer.AtEnd && m_lexer.CurrentToken != TypeNameLexer.TokenKind.CloseBracket);
 
@@ -201,6 +203,7 @@ public class SecurityAttributeParser
 				return false;
 
 			ret.AddModifier(new ArrayModifier(rank));
+			m_lexer.Advance();
 			return ParseModifiers(ret);
 		}
 

@@ -86,11 +86,11 @@ public class StringHeap : MetadataHeap
 			{
 				begin = this._Offsets[n];
 				UInt32 end = this._Offsets[n+1];
-				res.Add(enc.GetString(this.data, (int)begin, (int)(end - begin)));
+				res.Add(enc.GetString(this.data, (int)begin, (int)(end - begin - 1)));
 			}
 			else	// last string
 			{
-				res.Add(string.Empty);
+				res.Add(ReadString(this._Offsets[n]));
 			}
 		}
 
@@ -108,7 +108,7 @@ public class StringHeap : MetadataHeap
 			curOne = enc.GetByteCount(curString);
 			sum += curOne + 1;
 		}
-		if (sum > this.streamHeader.Size)
+		if (sum > this.streamHeader.Size())
 			return false;
 		this._RealSize = (UInt32)sum;
 		Int32 wp = 0;

@@ -1,0 +1,20 @@
+/// <summary>
+/// A permission set blob of the DeclSecurity table.
+/// </summary>
+public class DeclSecurity : BlobEntry
+{
+    public DeclSecurity(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    {
+    }
+
+    public override uint Length
+    {
+        get { return (uint)data.Length; }
+    }
+
+    public override void Accept(IInstructionVisitor visitor)
+    {
+        if (visitor != null)
+            visitor.VisitItem22(this);
+    }
+}
