@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 using System.IO;
 
@@ -609,7 +611,7 @@ internal class CustomAttributeComparer : IComparer
             {
                 return -1;
             }
-            return ((Enum) parent.GetTable()).CompareTo(parent2.GetTable());
+            return parent.Encode().CompareTo(parent2.Encode());
         }
         else
         {
@@ -673,8 +675,7 @@ public class CustomAttributeTable : MetadataTable
         bool @if = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
 
         ArrayList arrayList = new ArrayList(this.Rows.Count);
-        arrayList.AddRange(this.Rows);
-        arrayList.Sort(new CustomAttributeComparer());
+        arrayList.AddRange(this.Rows.Cast<DataRow>().OrderBy(row => row, Comparer<DataRow>.Create(new CustomAttributeComparer().Compare)).ToArray());
         foreach (DataRow dataRow in arrayList)
         {
             this.WriteCodedIndex(@as, dataRow["Parent"], @by);
