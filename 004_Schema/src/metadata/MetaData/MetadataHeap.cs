@@ -89,10 +89,10 @@ public abstract class MetadataHeap
 		if (num < 128)
 			return 1;	// the biggest 1-byte-compressed number < 2^7
 		UInt16 big1 = 0x3FFF;
-		if (num < big1)
+		if (num <= big1)
 			return 2;	// the biggest compressed number < 2^14
 		UInt32 big3 = 0x1FFFFFFF;
-		if (num < big3)
+		if (num <= big3)
 			return 4;	// the biggest compressed num < 2^29
 		return -1;
 	}
@@ -111,7 +111,7 @@ public abstract class MetadataHeap
 			return 1;
 		}
 		UInt16 big1 = 0x3FFF;
-		if (num < big1)
+		if (num <= big1)
 		{
 			if ((Int64)offset >= data.Length - 1)
 				return -1;
