@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Reflection.Emit;
 
@@ -87,189 +88,88 @@ public class NoOperandInstruction : OpCodeInstruction {
 	}
 }
 
-public class ShortIntInstruction : OpCodeInstruction {
-	private readonly sbyte operand;
+// an instruction with one operand read by the subclass's constructor
+public abstract class ValueInstruction<T> : OpCodeInstruction {
+	private readonly T operand;
+	private readonly uint size;
 
+	protected ValueInstruction (OpCode op, T operand, uint size)
+	: base (op)
+	{
+		this.operand = operand;
+		this.size = size;
+	}
+
+	public T GetValue ()
+	{
+		return operand;
+	}
+
+	protected override uint GetOperandSize ()
+	{
+		return size;
+	}
+
+	public override string ToText ()
+	{
+		return Code.ToString () + " " + Convert.ToString (operand, CultureInfo.InvariantCulture);
+	}
+
+	public override bool Equals (object o)
+	{
+		var other = o as ValueInstruction<T>;
+		return base.Equals (o) && other != null && other.GetType () == GetType () && Equals (operand, other.operand);
+	}
+}
+
+public class ShortIntInstruction : ValueInstruction<sbyte> {
 	public ShortIntInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, (sbyte) bytes [OperandStart (op, OperandType.ShortInlineI, bytes, ptr, 1)], 1)
 	{
-		operand = (sbyte) bytes [OperandStart (op, OperandType.ShortInlineI, bytes, ptr, 1)];
-	}
-
-	public sbyte GetValue ()
-	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 1;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand;
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as ShortIntInstruction;
-		return base.Equals (o) && other != null && operand == other.operand;
 	}
 }
 
-public class IntInstruction : OpCodeInstruction {
-	private readonly int operand;
-
+public class IntInstruction : ValueInstruction<int> {
 	public IntInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, BitConverter.ToInt32 (bytes, OperandStart (op, OperandType.InlineI, bytes, ptr, 4)), 4)
 	{
-		operand = BitConverter.ToInt32 (bytes, OperandStart (op, OperandType.InlineI, bytes, ptr, 4));
-	}
-
-	public int GetValue ()
-	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 4;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand;
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as IntInstruction;
-		return base.Equals (o) && other != null && operand == other.operand;
 	}
 }
 
-public class LongInstruction : OpCodeInstruction {
-	private readonly long operand;
-
+public class LongInstruction : ValueInstruction<long> {
 	public LongInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, BitConverter.ToInt64 (bytes, OperandStart (op, OperandType.InlineI8, bytes, ptr, 8)), 8)
 	{
-		operand = BitConverter.ToInt64 (bytes, OperandStart (op, OperandType.InlineI8, bytes, ptr, 8));
-	}
-
-	public long GetValue ()
-	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 8;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand;
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as LongInstruction;
-		return base.Equals (o) && other != null && operand == other.operand;
 	}
 }
 
-public class ShortFloatInstruction : OpCodeInstruction {
-	private readonly float operand;
-
+public class ShortFloatInstruction : ValueInstruction<float> {
 	public ShortFloatInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, BitConverter.ToSingle (bytes, OperandStart (op, OperandType.ShortInlineR, bytes, ptr, 4)), 4)
 	{
-		operand = BitConverter.ToSingle (bytes, OperandStart (op, OperandType.ShortInlineR, bytes, ptr, 4));
-	}
-
-	public float GetValue ()
-	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 4;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand.ToString (System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as ShortFloatInstruction;
-		return base.Equals (o) && other != null && operand.Equals (other.operand);
 	}
 }
 
-public class DoubleInstruction : OpCodeInstruction {
-	private readonly double operand;
-
+public class DoubleInstruction : ValueInstruction<double> {
 	public DoubleInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, BitConverter.ToDouble (bytes, OperandStart (op, OperandType.InlineR, bytes, ptr, 8)), 8)
 	{
-		operand = BitConverter.ToDouble (bytes, OperandStart (op, OperandType.InlineR, bytes, ptr, 8));
-	}
-
-	public double GetValue ()
-	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 8;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand.ToString (System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as DoubleInstruction;
-		return base.Equals (o) && other != null && operand.Equals (other.operand);
 	}
 }
 
-public class FieldInstruction : OpCodeInstruction {
-	private readonly CodedToken operand;
-
+public class FieldInstruction : ValueInstruction<CodedToken> {
 	public FieldInstruction (OpCode op, byte [] bytes, uint ptr)
-	: base (op)
+	: base (op, ReadToken (BitConverter.ToUInt32 (bytes, OperandStart (op, OperandType.InlineField, bytes, ptr, 4))), 4)
 	{
-		uint token = BitConverter.ToUInt32 (bytes, OperandStart (op, OperandType.InlineField, bytes, ptr, 4));
-		operand = new CodedToken ((MetadataConstants.ElementType) (int) (token >> 24), token & 0x00ffffff);
+	}
+
+	private static CodedToken ReadToken (uint token)
+	{
+		return new CodedToken ((MetadataConstants.ElementType) (int) (token >> 24), token & 0x00ffffff);
 	}
 
 	public CodedToken GetToken ()
 	{
-		return operand;
-	}
-
-	protected override uint GetOperandSize ()
-	{
-		return 4;
-	}
-
-	public override string ToText ()
-	{
-		return Code.ToString () + " " + operand;
-	}
-
-	public override bool Equals (object o)
-	{
-		var other = o as FieldInstruction;
-		return base.Equals (o) && other != null && operand.Equals (other.operand);
+		return GetValue ();
 	}
 }
