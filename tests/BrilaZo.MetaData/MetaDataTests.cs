@@ -108,8 +108,12 @@ public class MetaDataTests
         File.Copy(SampleAssembly.Pe32, copy, true);
         var image = new ManagedImage(copy);
         MetadataTables tables = image.Metadata.Tables;
+        StringHeap strings = image.Metadata.Strings;
         using (var writer = new BinaryWriter(File.Open(copy, FileMode.Open, FileAccess.ReadWrite)))
+        {
             Assert.True(tables.Save(writer));
+            Assert.True(strings.WriteStrings(strings.GetAllStrings()) && strings.WriteTo(writer));
+        }
         Assert.Equal(File.ReadAllBytes(SampleAssembly.Pe32), File.ReadAllBytes(copy));
 
         // keep the property only: the event, its map and its methods' semantics go
