@@ -234,6 +234,9 @@ public class HasCustomAttributeToken : CodedToken
 			case 0x10: this.table = MetadataConstants.ElementType.File; break;
 			case 0x11: this.table = MetadataConstants.ElementType.ExportedType; break;
 			case 0x12: this.table = MetadataConstants.ElementType.ManifestResource; break;
+			case 0x13: this.table = MetadataConstants.ElementType.GenericParam; break;
+			case 0x14: this.table = MetadataConstants.ElementType.GenericParamConstraint; break;
+			case 0x15: this.table = MetadataConstants.ElementType.MethodSpec; break;
 		}
 		rid = (codedIndex >> 5);
 	}
@@ -276,6 +279,9 @@ public class HasCustomAttributeToken : CodedToken
 			case MetadataConstants.ElementType.File: packed = 16; break;
 			case MetadataConstants.ElementType.ExportedType: packed = 17; break;
 			case MetadataConstants.ElementType.ManifestResource: packed = 18; break;
+			case MetadataConstants.ElementType.GenericParam: packed = 19; break;
+			case MetadataConstants.ElementType.GenericParamConstraint: packed = 20; break;
+			case MetadataConstants.ElementType.MethodSpec: packed = 21; break;
 			default: return 0;
 		}
 		packed |= (this.rid << 5);
@@ -285,7 +291,7 @@ public class HasCustomAttributeToken : CodedToken
 
 	
 	public static MetadataConstants.ElementType[] GetHasCustomAttributeTables() {
-		return new MetadataConstants.ElementType[] {MetadataConstants.ElementType.MethodDef, MetadataConstants.ElementType.Field, MetadataConstants.ElementType.TypeRef, MetadataConstants.ElementType.TypeDef, MetadataConstants.ElementType.U4, MetadataConstants.ElementType.InterfaceImpl, MetadataConstants.ElementType.MemberRef, MetadataConstants.ElementType.Void, MetadataConstants.ElementType.DeclSecurity, MetadataConstants.ElementType.Property, MetadataConstants.ElementType.Event, MetadataConstants.ElementType.StandAloneSig, MetadataConstants.ElementType.SzArray, MetadataConstants.ElementType.TypeSpec, MetadataConstants.ElementType.Assembly, MetadataConstants.ElementType.AssemblyRef, MetadataConstants.ElementType.File, MetadataConstants.ElementType.ExportedType, MetadataConstants.ElementType.ManifestResource};
+		return new MetadataConstants.ElementType[] {MetadataConstants.ElementType.MethodDef, MetadataConstants.ElementType.Field, MetadataConstants.ElementType.TypeRef, MetadataConstants.ElementType.TypeDef, MetadataConstants.ElementType.U4, MetadataConstants.ElementType.InterfaceImpl, MetadataConstants.ElementType.MemberRef, MetadataConstants.ElementType.Void, MetadataConstants.ElementType.DeclSecurity, MetadataConstants.ElementType.Property, MetadataConstants.ElementType.Event, MetadataConstants.ElementType.StandAloneSig, MetadataConstants.ElementType.SzArray, MetadataConstants.ElementType.TypeSpec, MetadataConstants.ElementType.Assembly, MetadataConstants.ElementType.AssemblyRef, MetadataConstants.ElementType.File, MetadataConstants.ElementType.ExportedType, MetadataConstants.ElementType.ManifestResource, MetadataConstants.ElementType.GenericParam, MetadataConstants.ElementType.GenericParamConstraint, MetadataConstants.ElementType.MethodSpec};
 	}
 }
 

@@ -57,8 +57,8 @@ public class MetaDataTests
         foreach (string path in new[] { SampleAssembly.Pe32, SampleAssembly.Pe32Plus })
         {
             var image = new ManagedImage(path);
-            Assert.Equal(3u, image.Metadata.Tables.GetRowCount(ET.TypeDef));
-            Assert.Equal(14u, image.Metadata.Tables.GetRowCount(ET.MethodDef));
+            Assert.Equal(4u, image.Metadata.Tables.GetRowCount(ET.TypeDef));
+            Assert.Equal(15u, image.Metadata.Tables.GetRowCount(ET.MethodDef));
             Assert.Equal("Sample.Box`1.Inner", image.Metadata.GetTypeName(Token(ET.TypeDef, 3)));
             uint rva = (uint)image.Metadata.Tables.FindRow(Find(image.Metadata, ET.MethodDef, "Add"))["RVA"];
             Assert.Equal(0x12, File.ReadAllBytes(path)[image.RvaToFileOffset(rva)]); // tiny header of 4 code bytes
@@ -67,7 +67,7 @@ public class MetaDataTests
         var filtered = new ManagedImage(SampleAssembly.Pe32, false);
         Assert.Null(filtered.Metadata);
         Assert.True(filtered.LoadFilteredMetadata(new[] { ET.TypeDef }));
-        Assert.Equal(3u, filtered.Metadata.Tables.GetRowCount(ET.TypeDef));
+        Assert.Equal(4u, filtered.Metadata.Tables.GetRowCount(ET.TypeDef));
         Assert.Equal(0u, filtered.Metadata.Tables.GetRowCount(ET.MethodDef));
     }
 
@@ -79,7 +79,7 @@ public class MetaDataTests
         CodedToken add = Find(metadata, ET.MethodDef, "Add");
         Assert.Same(tables.GetRow(ET.MethodDef, add.GetRid()), tables.FindRow(add));
         Assert.Equal(new byte[] { 0x00, 0x02, 0x08, 0x08, 0x08 }, metadata.Blobs.ReadBlob((uint)tables.GetValue(add, "Signature")));
-        Assert.Null(tables.FindRow(Token(ET.MethodDef, 15)));
+        Assert.Null(tables.FindRow(Token(ET.MethodDef, 16)));
         Assert.Equal(Token(ET.TypeDef, 2), tables.FindRowByKey(ET.Reserved7, Token(ET.TypeDef, 3))["EnclosingClass"]);
 
         // every string whole and without its terminator, the last one too
@@ -98,7 +98,7 @@ public class MetaDataTests
         Directory.CreateDirectory(dir);
         tables.ExportXml(dir);
         string xml = File.ReadAllText(dir + "{" + tables.GetTable(ET.TypeDef).TableName + "}.xml");
-        Assert.Equal(3, xml.Split(new[] { "<TypeName>" }, StringSplitOptions.None).Length - 1);
+        Assert.Equal(4, xml.Split(new[] { "<TypeName>" }, StringSplitOptions.None).Length - 1);
     }
 
     [Fact]
@@ -135,7 +135,7 @@ public class MetaDataTests
 
         CustomAttribute reloaded = new ManagedImage(copy).Metadata;
         Assert.Equal(tables.GetRowCount(ET.CustomAttribute), reloaded.Tables.GetRowCount(ET.CustomAttribute));
-        Assert.Equal(7u, reloaded.Tables.GetRowCount(ET.CustomAttribute));
+        Assert.Equal(8u, reloaded.Tables.GetRowCount(ET.CustomAttribute));
         Assert.False(reloaded.Tables.HasTable(ET.Event));
         Assert.Equal(2u, reloaded.Tables.GetRowCount(ET.MethodSemantics));
         Assert.Equal(1u, reloaded.Tables.GetRowCount(ET.MethodImpl));

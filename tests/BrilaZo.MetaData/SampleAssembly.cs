@@ -8,7 +8,7 @@ public static class SampleAssembly
 {
     public const string Source = @"
 namespace Sample {
-    public class Box<T> {
+    public class Box<[Mark] T> {
         public T Value;
         public int Count { get; set; }
         public event System.EventHandler Changed;
@@ -22,6 +22,7 @@ namespace Sample {
         public static void CallVarArgs() { VarArgs(__arglist(1, ""a"")); }
         public class Inner {}
     }
+    public class MarkAttribute : System.Attribute {}
 }";
 
     public static readonly string Pe32 = Compile("sample32.dll", "/unsafe /optimize+");
