@@ -54,16 +54,6 @@ public class AnalysisResult
 		return matches;
 	}
 
-	public bool IsKnown()
-	{
-		return known;
-	}
-
-	public string GetAnalyzerName()
-	{
-		return analyzerName;
-	}
-
 	public void SetAnalyzerName(string value)
 	{
 		analyzerName = value;
@@ -82,11 +72,6 @@ public class AnalysisMatch
 	{
 		this.text = text;
 		this.flags = flags;
-	}
-
-	public PatternMatcher.MatchFlags GetFlags()
-	{
-		return flags;
 	}
 
 	public override string ToString()
@@ -108,11 +93,6 @@ public class MatchGroup : AnalysisMatch
 	{
 		this.options = options;
 		this.member = member;
-	}
-
-	public PatternMatcher.MatchOptions GetOptions()
-	{
-		return options;
 	}
 
 	public override string ToString()
