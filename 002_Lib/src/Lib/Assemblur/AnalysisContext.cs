@@ -53,12 +53,18 @@ public class AnalysisContext
 	}
 
 	// the rows of a member list column of a type: from its own value to the next type's
-	private MemberRef[] GetMemberRange(uint type, string column, Table table)
+	private void GetMemberBounds(uint type, string column, Table table, out uint first, out uint end)
 	{
-		uint first = ((CodedToken)Metadata.Tables.GetRow(Table.TypeDef, type)[column]).GetRid();
-		uint end = type < Metadata.Tables.GetRowCount(Table.TypeDef)
+		first = ((CodedToken)Metadata.Tables.GetRow(Table.TypeDef, type)[column]).GetRid();
+		end = type < Metadata.Tables.GetRowCount(Table.TypeDef)
 			? ((CodedToken)Metadata.Tables.GetRow(Table.TypeDef, type + 1)[column]).GetRid()
 			: Metadata.Tables.GetRowCount(table) + 1;
+	}
+
+	private MemberRef[] GetMemberRange(uint type, string column, Table table)
+	{
+		uint first, end;
+		GetMemberBounds(type, column, table, out first, out end);
 		return GetRows(table, first, end);
 	}
 
@@ -92,11 +98,14 @@ public class AnalysisContext
 			return new MemberRef((CodedToken)Metadata.Tables.FindRow(token)["Class"]);
 		}
 		string column = token.GetTable() == Table.Field ? "FieldList" : "MethodList";
-		foreach (MemberRef type in GetTypes())
+		uint count = Metadata.Tables.GetRowCount(Table.TypeDef);
+		for (uint type = 1; type <= count; type++)
 		{
-			if (Array.IndexOf(GetMemberRange(type.GetToken().GetRid(), column, token.GetTable()), member) >= 0)
+			uint first, end;
+			GetMemberBounds(type, column, token.GetTable(), out first, out end);
+			if (token.GetRid() >= first && token.GetRid() < end)
 			{
-				return type;
+				return new MemberRef(new CodedToken(Table.TypeDef, type));
 			}
 		}
 		return null;
@@ -141,6 +150,7 @@ public class AnalysisContext
 	/// </summary>
 	public MemberRef[] GetModuleRefMethods()
 	{
+		// SzArray is the ModuleRef table's id (0x1A) in MetadataConstants.ElementType
 		ArrayList list = new ArrayList(GetRows(Table.SzArray, 1, Metadata.Tables.GetRowCount(Table.SzArray) + 1));
 		list.AddRange(GetRows(Table.File, 1, Metadata.Tables.GetRowCount(Table.File) + 1));
 		return (MemberRef[])list.ToArray(typeof(MemberRef));

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection.Emit;
-using Table = MetadataConstants.ElementType;
 
 /// <summary>
 /// The method being analysed: its decoded instructions, a position among them, and the depth of the
