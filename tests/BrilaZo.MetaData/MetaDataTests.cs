@@ -144,6 +144,28 @@ public class MetaDataTests
     }
 
     [Fact]
+    public void SavesAfterDeleteRowsAcrossAnIndexSize()
+    {
+        // 2048 fields make HasCustomAttribute indexes 4 bytes wide, 2047 make them 2
+        string fields = string.Concat(Enumerable.Range(0, 2048).Select(i => "public int f" + i + ";"));
+        string path = SampleAssembly.Compile("many-fields.dll", "",
+            "public class MarkAttribute : System.Attribute {} [Mark] public class Many { " + fields + " }");
+        var image = new ManagedImage(path);
+        MetadataTables tables = image.Metadata.Tables;
+        Assert.True(tables.DeleteRows(ET.Field, new[] { 2047 }));
+        using (var writer = new BinaryWriter(File.Open(path, FileMode.Open, FileAccess.ReadWrite)))
+            Assert.True(tables.Save(writer));
+
+        CustomAttribute reloaded = new ManagedImage(path).Metadata;
+        Assert.Equal(2047u, reloaded.Tables.GetRowCount(ET.Field));
+        CodedToken many = Find(reloaded, ET.TypeDef, "Many");
+        Assert.Contains(many, reloaded.Tables.GetTable(ET.CustomAttribute).Rows.Cast<DataRow>().Select(row => (CodedToken)row["Parent"]));
+        Type type = System.Reflection.Assembly.Load(File.ReadAllBytes(path)).GetType("Many");
+        Assert.Equal(2047, type.GetFields().Length);
+        Assert.Single(type.GetCustomAttributes(false));
+    }
+
+    [Fact]
     public void FormatsSignatures()
     {
         CustomAttribute metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;

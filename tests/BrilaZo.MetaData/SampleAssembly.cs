@@ -28,11 +28,11 @@ namespace Sample {
     public static readonly string Pe32 = Compile("sample32.dll", "/unsafe /optimize+");
     public static readonly string Pe32Plus = Compile("sample64.dll", "/unsafe /optimize+ /platform:x64");
 
-    private static string Compile(string name, string options)
+    public static string Compile(string name, string options, string source = Source)
     {
         string path = Path.Combine(Path.GetTempPath(), "brilazo-metadata-" + name);
         var parameters = new CompilerParameters { OutputAssembly = path, CompilerOptions = options };
-        CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, Source);
+        CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
         if (results.Errors.HasErrors)
             throw new InvalidOperationException(results.Errors[0].ToString());
         return path;

@@ -430,6 +430,7 @@ public class MetadataTables
 			row.Delete();
 		}
 		table.AcceptChanges();
+		this._PresentTables[table.TableKind] = table.LiveRowCount;
 		UInt32 newSize = table.LiveByteSize;
 		int diff = (int)(oldSize - newSize);
 		if (diff < 0)
