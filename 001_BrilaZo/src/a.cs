@@ -213,6 +213,7 @@ public class ErrorReporter {
 			crashForm.SetLocalizer( this.fErrorLog );
 			
 			crashForm.SetResourceManager( this.fResources );
+			crashForm.SetCultureName( System.Globalization.CultureInfo.CurrentUICulture.Name );
 			
 			crashForm.SetMode( ex != null ? ErrorReportForm.ReportMode.Error : ErrorReportForm.ReportMode.Submit );
 			

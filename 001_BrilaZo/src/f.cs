@@ -67,6 +67,14 @@ public class MailSender {
 			mailMessage = new System.Net.Mail.MailMessage();
 			mailMessage.From = new System.Net.Mail.MailAddress( this.fMailHeaders.From );
 			mailMessage.To.Add( this.fMailHeaders.To );
+			
+			if ( this.fMailHeaders.Cc != null && this.fMailHeaders.Cc.Length > 0 ) {
+				mailMessage.CC.Add( this.fMailHeaders.Cc );
+			}
+			
+			if ( this.fMailHeaders.Bcc != null && this.fMailHeaders.Bcc.Length > 0 ) {
+				mailMessage.Bcc.Add( this.fMailHeaders.Bcc );
+			}
 			mailMessage.Subject = this.fMailHeaders.Subject;
 			mailMessage.Body = string.Join( System.Environment.NewLine, this.fLogsElements );
 

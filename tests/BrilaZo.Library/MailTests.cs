@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,11 +25,15 @@ public class MailTests
         using (var server = new SmtpListener())
         {
             MailSender sender = NewSender("127.0.0.1", server.Port);
+            sender.MailHeaders.Cc = "team@localhost";
+            sender.MailHeaders.Bcc = "archive@localhost";
             sender.BodyLines = new[] { "first line" };
             sender.AddBodyLines("[User Comments]", new[] { "it broke" });
             Assert.True(sender.Send(), sender.LastError);
             string mail = server.Received();
             Assert.Contains("RCPT TO:<support@localhost>", mail);
+            Assert.Contains("RCPT TO:<team@localhost>", mail);
+            Assert.Contains("RCPT TO:<archive@localhost>", mail);
             Assert.Contains("Subject: Report", mail);
             Assert.Contains("first line\n[User Comments]\nit broke", mail.Replace("\r", ""));
         }
@@ -75,15 +81,19 @@ public class MailTests
             reporter.SmtpSettings.Port = server.Port;
             reporter.MailHeaders.From = "app@localhost";
             reporter.MailHeaders.To = "support@localhost";
-            reporter.Resources = new MapResources(new System.Collections.Hashtable());
+            reporter.Resources = new MapResources(new System.Collections.Hashtable { { "ErrorReportForm.panelBottom.buttonSend.Text", "&Abschicken" } });
             reporter.AppTitle = "Assemblur";
-            string caption = null;
+            string caption = null, send = null;
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
             try { throw new InvalidOperationException("disk on fire"); }
             catch (InvalidOperationException ex)
             {
-                WithDialog(reporter, ex, dialog => caption = dialog.GetCaption(), "buttonSend");
+                WithDialog(reporter, ex, dialog => { caption = dialog.GetCaption(); send = TextOf(dialog, "buttonSend"); }, "buttonSend");
             }
+            finally { Thread.CurrentThread.CurrentUICulture = culture; }
             Assert.Equal("Assemblur", caption);
+            Assert.Equal("&Abschicken", send);
             string mail = server.Received();
             Assert.Contains("[Exception]", mail);
             Assert.Contains("Message: disk on fire", mail);

@@ -17,18 +17,24 @@ public class ResourceTests
             var button = new Button { Name = "ok", Text = "OK" };
             panel.Controls.Add(button);
             form.Controls.Add(panel);
-            var resources = new MapResources(new Hashtable { { "Main.panel.ok.Text", "Bestätigen" } });
+            var resources = new MapResources(new Hashtable { { "Main.panel.ok.Text", "&Bestätigen <" } });
 
             var applier = new ControlResourceApplier(form, resources, CultureInfo.InvariantCulture);
             applier.ApplyResources();
-            Assert.Equal("Bestätigen", button.Text);
+            Assert.Equal("&Bestätigen <", button.Text);
             Assert.Equal("Main window", form.Text);
 
             var stream = new MemoryStream();
-            using (var writer = new StreamWriter(stream, Encoding.UTF8)) applier.WriteResources(writer);
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false))) applier.WriteResources(writer);
             string written = Encoding.UTF8.GetString(stream.ToArray());
-            Assert.Contains("<data name=\"Main.Text\">", written);
-            Assert.Contains("<data name=\"Main.panel.ok.Text\">\n<value>Bestätigen</value>", written.Replace("\r", ""));
+            var table = new Hashtable();
+            // the data elements pasted into a .resx
+            var resx = new StringWriter();
+            using (var header = new ResXResourceWriter(resx)) header.AddResource("Header", "");
+            using (var reader = new ResXResourceReader(new StringReader(resx.ToString().Replace("</root>", written + "</root>"))))
+                foreach (DictionaryEntry entry in reader) table[entry.Key] = entry.Value;
+            Assert.Equal("Main window", table["Main.Text"]);
+            Assert.Equal("&Bestätigen <", table["Main.panel.ok.Text"]);
         }
     }
 

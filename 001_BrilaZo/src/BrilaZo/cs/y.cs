@@ -172,8 +172,8 @@ public class ControlResourceApplier
     private void EmitResourceString(string key, string value, StreamWriter tw)
     {
         if (value == null || value.Length == 0) return;
-        tw.WriteLine("<data name=\"" + key + "\">");
-        tw.WriteLine("<value>" + value + "</value>");
+        tw.WriteLine("<data name=\"" + System.Security.SecurityElement.Escape(key) + "\">");
+        tw.WriteLine("<value>" + System.Security.SecurityElement.Escape(value) + "</value>");
         tw.WriteLine("</data>");
     }
 
