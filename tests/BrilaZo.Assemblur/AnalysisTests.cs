@@ -17,6 +17,15 @@ public class Sample {
     public void Bind() { ComboBox c = new ComboBox(); c.DataSource = new CustomerList(); c.DisplayMember = ""Name""; c.ValueMember = ""Id""; }
     public string Text() { ResourceManager r = new ResourceManager(""Sample.Strings"", typeof(Sample).Assembly); return r.GetString(""Greeting""); }
     public Bitmap Picture() { return new Bitmap(typeof(Sample), ""logo.png""); }
+}
+namespace Shop.UI {
+    public class MainForm : Form {
+        ComboBox townBox = new ComboBox();
+        BindingSource customerBindingSource = new BindingSource();
+        void InitializeComponent() { this.townBox.DataSource = this.customerBindingSource; this.townBox.DisplayMember = ""Town""; this.townBox.ValueMember = ""PostCode""; }
+        Bitmap Splash() { return new Bitmap(typeof(MainForm), ""splash.png""); }
+        ResourceManager Strings() { return new ResourceManager(typeof(MainForm)); }
+    }
 }";
 
     static readonly string SamplePath = Compile();
@@ -63,6 +72,9 @@ public class Sample {
         string[] findings = Analyze(new AnalysisEngine(Catalog(SamplePath), new AnalysisSource()));
         Assert.Contains("Sample.Bind: System.Windows.Forms.ListControl.set_DisplayMember CustomerList:Name", findings);
         Assert.Contains("Sample.Bind: System.Windows.Forms.ListControl.set_ValueMember CustomerList:Id", findings);
+        // designer style: the data source and the control are fields
+        Assert.Contains("Shop.UI.MainForm.InitializeComponent: System.Windows.Forms.ListControl.set_DisplayMember customerBindingSource:Town", findings);
+        Assert.Contains("Shop.UI.MainForm.InitializeComponent: System.Windows.Forms.ListControl.set_ValueMember customerBindingSource:PostCode", findings);
     }
 
     [Fact]
@@ -72,6 +84,8 @@ public class Sample {
         Assert.Contains("Sample.Text: System.Resources.ResourceManager.GetString Greeting", findings);
         Assert.Contains(@"Sample.Text: System.Resources.ResourceManager..ctor ^Sample\.Strings\..*resources$", findings);
         Assert.Contains("Sample.Picture: System.Drawing.Bitmap..ctor Sample Sample.logo.png", findings);
+        Assert.Contains("Shop.UI.MainForm.Splash: System.Drawing.Bitmap..ctor Shop.UI,MainForm Shop.UI.splash.png", findings);
+        Assert.Contains(@"Shop.UI.MainForm.Strings: System.Resources.ResourceManager..ctor ^Shop\.UI\.MainForm\..*resources$", findings);
     }
 
     [Fact]

@@ -189,10 +189,22 @@ public class AnalysisContext
 		if (instruction is FieldInstruction)
 			return GetTypeName(((FieldInstruction)instruction).GetToken());
 		if (instruction is InlineTypeInstruction)
-			return GetTypeName(((InlineTypeInstruction)instruction).GetToken());
+			return GetTypeOperandText(((InlineTypeInstruction)instruction).GetToken());
 		if (instruction is InlineTokInstruction)
-			return GetTypeName(((InlineTokInstruction)instruction).GetToken());
+			return GetTypeOperandText(((InlineTokInstruction)instruction).GetToken());
 		return null;
+	}
+
+	/// <summary>
+	/// A defined or referenced type's name as "Namespace,Name", the form the resource analyzer splits.
+	/// </summary>
+	private string GetTypeOperandText(CodedToken token)
+	{
+		string name = GetTypeName(token);
+		int dot = name.LastIndexOf('.');
+		if (dot < 0 || (token.GetTable() != Table.TypeDef && token.GetTable() != Table.TypeRef))
+			return name;
+		return name.Substring(0, dot) + "," + name.Substring(dot + 1);
 	}
 
 	public CallSite ResolveCallSite(MemberRef method)

@@ -115,15 +115,17 @@ public class AnalysisTarget
 	}
 
 	/// <summary>
-	/// Steps back to the instruction before the current one and returns it; null at the start.
+	/// Steps back to the instruction that pushed the stack slot beneath the current instruction's value
+	/// and returns it; null when there is none.
 	/// </summary>
 	public Instruction PeekInstruction()
 	{
-		if (position <= 0)
+		int index = FindReadStackForLoad(position - 1, stack.GetDepth(position) - 1);
+		if (index == -1)
 		{
 			return null;
 		}
-		position--;
+		position = index;
 		return GetCurrent();
 	}
 
@@ -147,6 +149,21 @@ public class AnalysisTarget
 	{
 		for (int i = Math.Min(index, instructions.Length - 1); i >= 0; i--)
 		{
+			if (stack.GetPoppedDepth(i) < depth)
+			{
+				return stack.GetDepth(i) >= depth ? i : -1;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// The first instruction, at or before index, of the expression that left the stack slot at the given depth.
+	/// </summary>
+	public int FindForwardOpCode(int index, int depth)
+	{
+		for (int i = Math.Min(index, instructions.Length - 1); i >= 0; i--)
+		{
 			if (stack.GetDepth(i) >= depth && stack.GetDepth(i - 1) < depth)
 			{
 				return i;
@@ -155,18 +172,15 @@ public class AnalysisTarget
 		return -1;
 	}
 
-	public int FindForwardOpCode(int index, int depth)
-	{
-		return FindReadStackForLoad(index, depth);
-	}
-
 	public class StackDepths
 	{
 		private readonly int[] depths;
+		private readonly int[] poppedDepths;
 
 		public StackDepths(AnalysisContext context, Instruction[] instructions)
 		{
 			depths = new int[instructions.Length];
+			poppedDepths = new int[instructions.Length];
 			int depth = 0;
 			for (int i = 0; i < instructions.Length; i++)
 			{
@@ -185,7 +199,8 @@ public class AnalysisTarget
 				{
 					pop = push = 0;
 				}
-				depth = Math.Max(0, depth - pop) + push;
+				poppedDepths[i] = Math.Max(0, depth - pop);
+				depth = poppedDepths[i] + push;
 				depths[i] = depth;
 			}
 		}
@@ -196,6 +211,14 @@ public class AnalysisTarget
 		public int GetDepth(int index)
 		{
 			return index < 0 || depths.Length == 0 ? 0 : depths[Math.Min(index, depths.Length - 1)];
+		}
+
+		/// <summary>
+		/// The depth of the stack after the instruction at index has taken its operands, before it pushes.
+		/// </summary>
+		public int GetPoppedDepth(int index)
+		{
+			return poppedDepths[index];
 		}
 
 		public int GetStackCount(int index)
