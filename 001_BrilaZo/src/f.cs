@@ -75,6 +75,7 @@ public class MailSender {
 			if ( this.fMailHeaders.Bcc != null && this.fMailHeaders.Bcc.Length > 0 ) {
 				mailMessage.Bcc.Add( this.fMailHeaders.Bcc );
 			}
+			
 			mailMessage.Subject = this.fMailHeaders.Subject;
 			mailMessage.Body = string.Join( System.Environment.NewLine, this.fLogsElements );
 
