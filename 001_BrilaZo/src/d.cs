@@ -277,7 +277,7 @@ public class SettingsTree {
 				
 				AssertHelper.Assert( node != null );
 				
-				return node.GetChildNodes();
+				return node.GetValueKeys();
 			}
 		}
 	}
@@ -296,7 +296,7 @@ public class SettingsTree {
 				
 				AssertHelper.Assert( node != null );
 				
-				return node.GetValueKeys();
+				return node.GetChildNodes();
 			}
 		}
 	}

@@ -60,10 +60,10 @@ public class MailSender {
 	
 	public bool Send() {
 		fLastError = string.Empty;
+		System.Net.Mail.MailMessage mailMessage = null;
+		System.Net.Mail.SmtpClient smtpClient = null;
 		
 		try	{
-			System.Net.Mail.MailMessage mailMessage;
-			
 			mailMessage = new System.Net.Mail.MailMessage();
 			mailMessage.From = new System.Net.Mail.MailAddress( this.fMailHeaders.From );
 			mailMessage.To.Add( this.fMailHeaders.To );
@@ -79,7 +79,7 @@ public class MailSender {
 			mailMessage.Subject = this.fMailHeaders.Subject;
 			mailMessage.Body = string.Join( System.Environment.NewLine, this.fLogsElements );
 
-			System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient( this.fSmtpSettings.Host );
+			smtpClient = new System.Net.Mail.SmtpClient( this.fSmtpSettings.Host );
 			smtpClient.Port = this.fSmtpSettings.Port;
 			
 			if ( this.fSmtpSettings.UserName != null && this.fSmtpSettings.UserName.Length > 0 && this.fSmtpSettings.Password != null && this.fSmtpSettings.Password.Length > 0 ) {
@@ -106,6 +106,16 @@ public class MailSender {
 			this.fLastError = e.Message;
 			
 			return false;
+		}
+		finally {
+			if ( mailMessage != null ) {
+				mailMessage.Attachments.Dispose();
+				mailMessage.Dispose();
+			}
+			
+			if ( smtpClient != null ) {
+				smtpClient.Dispose();
+			}
 		}
 	}
 	

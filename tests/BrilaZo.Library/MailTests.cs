@@ -29,7 +29,10 @@ public class MailTests
             sender.MailHeaders.Bcc = "archive@localhost";
             sender.BodyLines = new[] { "first line" };
             sender.AddBodyLines("[User Comments]", new[] { "it broke" });
+            string log = Path.GetTempFileName();
+            sender.AddAttachments(new[] { log }, false);
             Assert.True(sender.Send(), sender.LastError);
+            File.Open(log, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose(); // the attachment is closed
             string mail = server.Received();
             Assert.Contains("RCPT TO:<support@localhost>", mail);
             Assert.Contains("RCPT TO:<team@localhost>", mail);

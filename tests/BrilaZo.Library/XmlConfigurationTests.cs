@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 public class XmlConfigurationTests
@@ -19,6 +21,8 @@ public class XmlConfigurationTests
         Assert.Equal(true, loaded.GetValue("/Enabled"));
         Assert.Equal(640, loaded.GetValue("Window/Width"));
         Assert.Equal("Main", loaded.GetValue("Window/Title"));
+        Assert.Equal(new object[] { "Title", "Width" }, loaded.Values["Window"].Cast<object>().OrderBy(k => k));
+        Assert.Contains(loaded.FindNode("Window"), loaded.Children["/"].Cast<object>());
         Directory.Delete(Path.GetDirectoryName(path), true);
     }
 
@@ -48,6 +52,17 @@ public class XmlConfigurationTests
             Directory.SetCurrentDirectory(old);
             Directory.Delete(dir, true);
         }
+    }
+
+    [Fact]
+    public void LoadWithoutConfigurationOrNodeElementFails()
+    {
+        string other = Path.GetTempFileName(), empty = Path.GetTempFileName();
+        File.WriteAllText(other, "<Other />");
+        Assert.True(new XmlConfiguration(null, "Settings").SaveAs(empty)); // nothing set: no Node element
+        Task<bool> load = Task.Run(() => new XmlConfiguration(null, "Settings").LoadFrom(other) || new XmlConfiguration(null, "Settings").LoadFrom(empty));
+        Assert.True(load.Wait(10000), "load hangs");
+        Assert.False(load.Result);
     }
 
     [Fact]

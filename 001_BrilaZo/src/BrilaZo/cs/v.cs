@@ -42,6 +42,8 @@ public class XmlConfiguration : SettingsTree
 	    RootName = tempFilename;
 	    if (!IsReadOnly())
 	    {
+		    duplicatee.RootName = oldFilename;
+		    System.IO.File.Delete(tempFilename);
 		    throw new Exception();
 	    }
         System.IO.File.Delete(tempFilename);
@@ -94,7 +96,7 @@ public class XmlConfiguration : SettingsTree
             {
                 while ((nav.NodeType != XPathNodeType.Element) || (nav.Name != RootNodeName))
                 {
-                    nav.MoveToNext();
+                    if (!nav.MoveToNext()) return false;
                 }
 
                 // Get the root node
@@ -102,7 +104,7 @@ public class XmlConfiguration : SettingsTree
                 {
                     while ((nav.NodeType != XPathNodeType.Element) || (nav.Name != NodeNodeName))
                     {
-                        nav.MoveToNext();
+                        if (!nav.MoveToNext()) return false;
                     }
 
                     AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(MyResolveHandler);
@@ -110,7 +112,6 @@ public class XmlConfiguration : SettingsTree
                     if (culture.Length > 0) rootNode.SetCulture(culture);   
                     CultureInfo tempCulture = (rootNode.GetCulture().Length > 0) ? new CultureInfo(rootNode.GetCulture()) : CultureInfo.CurrentCulture;
                     result = LoadNode(rootNode, nav, tempCulture);
-                    AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(MyResolveHandler);
                 }
             }
             return result;
@@ -130,6 +131,7 @@ public class XmlConfiguration : SettingsTree
             if (reader != null) reader.Close();
             if (validator != null) validator.Close();
             if (seggaer != null) seggaer.Close();
+            AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(MyResolveHandler);
 
             base.OnChanged();
         }

@@ -756,7 +756,8 @@ public class ErrorReportForm : Form
             }
         }
 
-        // Add user comment to the body lines
+        // Add user comment to the body lines shown, not to those of an earlier try
+        report.BodyLines = textBoxContent.Lines;
         if (textBoxComments.Text.Length > 0)
         {
             report.AddBodyLines("[User Comments]", textBoxComments.Lines);
@@ -784,14 +785,17 @@ public class ErrorReportForm : Form
         bool result = report.Send();
 
         // If sending failed
-        if (!result && localizer != null)
+        if (!result)
         {
-            string msg = String.Format(
-                localizer.GetString("ErrorReport.SendingFailed.1"), report.LastError);
-            MessageBox.Show(msg,
-                caption,
-                MessageBoxButtons.OK,
-                MessageBoxIcon.Warning);
+            if (localizer != null)
+            {
+                string msg = String.Format(
+                    localizer.GetString("ErrorReport.SendingFailed.1"), report.LastError);
+                MessageBox.Show(msg,
+                    caption,
+                    MessageBoxButtons.OK,
+                    MessageBoxIcon.Warning);
+            }
             return;
         }
 
