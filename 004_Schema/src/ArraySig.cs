@@ -245,7 +245,7 @@ public class ArraySig : TypeSig
 		/// <returns>Code of this shape</returns>
 		public override int GetHashCode()
 		{
-			return (int)this.rank * 1000 + this.sizes.GetHashCode() + (int)this.byteLength; 
+			return (int)this.rank * 1000 + this.sizes.Length + (int)this.byteLength; 
 		}
 	}
 }

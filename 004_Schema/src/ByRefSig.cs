@@ -76,7 +76,7 @@ public class ByRefSig : TypeSig
 	/// <returns>code value of a type</returns>
 	public override int GetHashCode() 
 	{ 
-		return this.elementSig.GetHashCode() * 1000 + (int)this.length; 
+		return this.elementSig.GetHashCode() * 1000; 
 	}
 	/// <summary>
 	/// Return text of this type

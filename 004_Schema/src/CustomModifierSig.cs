@@ -75,7 +75,7 @@ public class CustomModifierSig : TypeSig
 	/// <returns>code value of a type</returns>
 	public override int GetHashCode()
 	{
-		return ((this.modifierType.GetHashCode() * 1000) + (int)this.length);
+		return this.context.Context().GetTypeName(this.modifierType).GetHashCode();
 	}
 
 	/// <summary>

@@ -121,7 +121,7 @@ public class MethodSig : SigBase
 	public override int GetHashCode()
 	{ 
 		return ((this.returnType.GetHashCode() * 1000) + 
-			(int)this.byteLength + (this.hasThis ? 1 : 0)); 
+			(this.hasThis ? 1 : 0)); 
 	}
 	/// <summary>
 	/// Return text of this type

@@ -106,7 +106,7 @@ public class PointerSig : TypeSig
 	/// <returns>code value of a type</returns>
 	public override int GetHashCode()
 	{
-		return this.pointedType.GetHashCode() * 100 + (int)this.length; 
+		return this.pointedType.GetHashCode() * 100; 
 	}
 
 	/// <summary>

@@ -107,7 +107,7 @@ public class SzArraySig : TypeSig
 	/// <returns>code value of a type</returns>
 	public override int GetHashCode()
 	{
-		return this.elementSig.GetHashCode() * 1000 + (int)this.length; 
+		return this.elementSig.GetHashCode() * 1000; 
 	}
 
 	/// <summary>

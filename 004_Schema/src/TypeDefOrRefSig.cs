@@ -111,6 +111,6 @@ public class TypeDefOrRefSig : TypeSig
 	///<returns>Code of this type</returns>
 	public override int GetHashCode()
 	{
-		return this.token.GetHashCode() + (int)length; 
+		return this.context.Context().GetTypeName(this.token).GetHashCode(); 
 	}
 }

@@ -192,6 +192,25 @@ public class MetaDataTests
     }
 
     [Fact]
+    public void TypesNamedThroughOtherTokensOfAnotherModuleAreEqual()
+    {
+        CustomAttribute sample = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        CustomAttribute other = new ManagedImage(SampleAssembly.Compile("other.dll", "",
+            "public class C { public System.Action A; public System.IDisposable D; public System.EventHandler E; }")).Metadata;
+        uint left = Find(sample, ET.TypeRef, "System.EventHandler").GetRid(), right = Find(other, ET.TypeRef, "System.EventHandler").GetRid();
+        Assert.NotEqual(left, right);
+        foreach (byte code in new byte[] { 0x12, 0x20 }) // class, optional modifier
+        {
+            uint index = 0;
+            TypeSig a = TypeSig.ReadSignature(sample.ResolveSignature(Token(ET.MethodDef, 1), null), new[] { code, (byte)(left << 2 | 1) }, ref index);
+            index = 0;
+            TypeSig b = TypeSig.ReadSignature(other.ResolveSignature(Token(ET.MethodDef, 1), null), new[] { code, (byte)(right << 2 | 1) }, ref index);
+            Assert.Equal(a, b);
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+        }
+    }
+
+    [Fact]
     public void DecodesMethodBodies()
     {
         var image = new ManagedImage(SampleAssembly.Pe32);
@@ -269,6 +288,12 @@ public class MetaDataTests
         string text = Path.GetTempFileName();
         File.WriteAllText(text, "not a PE file");
         Assert.Throws<InvalidOperationException>(() => new ManagedImage(text));
+
+        // a PE image without a runtime header opens with no metadata
+        byte[] native = File.ReadAllBytes(SampleAssembly.Pe32);
+        Array.Clear(native, BitConverter.ToInt32(native, 0x3c) + 24 + 96 + 14 * 8, 8);
+        File.WriteAllBytes(text, native);
+        Assert.Null(new ManagedImage(text).Metadata);
         Assert.Throws<FileNotFoundException>(() => new ManagedImage(text + ".missing"));
 
         // a method blob that announces three parameters and holds one byte

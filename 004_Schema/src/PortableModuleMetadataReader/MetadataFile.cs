@@ -46,6 +46,11 @@ public class ManagedImage
 
                 var clrDataDirectory = this.peHeaders.OptionalHeader.DataDirectories[14];
                 uint clrDirectoryOffset = this.RvaToFileOffset(clrDataDirectory.Start());
+                if (clrDirectoryOffset == 0)
+                {
+                    return;
+                }
+
                 binaryReader.BaseStream.Seek(clrDirectoryOffset, SeekOrigin.Begin);
                 this.clrHeader = new ClrHeader(binaryReader);
 
@@ -107,7 +112,7 @@ public class ManagedImage
             }
         }
 
-        throw new ArgumentException();
+        return 0;
     }
 
     public string FilePath

@@ -315,7 +315,7 @@ public class TypeKey
 		if (tip == null) return false;
 		if (object.ReferenceEquals(this, tip)) return true;
 
-		return second.Equals(tip.second) && third.Equals(tip.third);
+		return object.Equals(second, tip.second) && object.Equals(third, tip.third);
 	}
 
 	public override int GetHashCode()
