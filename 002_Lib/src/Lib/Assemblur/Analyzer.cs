@@ -122,7 +122,8 @@ public partial class AnalysisEngine
 	{
 		if (catalog == null)		return false;
 
-		LoadModules();
+		if (!LoadModules())
+			return false;
 		if (this.modules.Count <= 0)		
 			return false;
 

@@ -44,6 +44,17 @@ public class AssemblyFile
 	{
 		return path;
 	}
+
+	public override bool Equals(object obj)
+	{
+		AssemblyFile other = obj as AssemblyFile;
+		return other != null && path == other.path;
+	}
+
+	public override int GetHashCode()
+	{
+		return path.GetHashCode();
+	}
 }
 
 /// <summary>
