@@ -75,8 +75,7 @@ namespace BrilaZo.Assemblur
 			// Get the path of the installation folder from the installer context.
 			// Trim the file name from the end of the path (installer assembly filename).
 			string path = Context.Parameters["assemblypath"];
-			string folder = Path.GetDirectoryName(path);
-			return folder;
+			return Path.GetDirectoryName(path);
 		}
 
 		private string GetVisualStudioAddinsRoot()
