@@ -211,11 +211,11 @@ public class SettingsTree {
 		}
 	}
 	
-	public virtual bool IsReadOnly() {
+	public virtual bool Load() {
 		return(false);
 	}
 	
-	public virtual bool IsLocked() {
+	public virtual bool Save() {
 		return(false);
 	}
 	

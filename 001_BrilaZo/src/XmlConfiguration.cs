@@ -33,14 +33,14 @@ public class XmlConfiguration : SettingsTree
 	    string tempFilename = System.IO.Path.GetTempFileName();
 
 	    duplicatee.RootName = tempFilename;
-	    if (!duplicatee.IsLocked())
+	    if (!duplicatee.Save())
 	    {
 		    duplicatee.RootName = oldFilename;
 		    throw new Exception();
 	    }
 
 	    RootName = tempFilename;
-	    if (!IsReadOnly())
+	    if (!Load())
 	    {
 		    duplicatee.RootName = oldFilename;
 		    System.IO.File.Delete(tempFilename);
@@ -65,7 +65,7 @@ public class XmlConfiguration : SettingsTree
         set { filename = value; }
     }
 
-    public override bool IsReadOnly() 
+    public override bool Load() 
     {
         base.OnChanging();
 
@@ -151,7 +151,7 @@ public class XmlConfiguration : SettingsTree
         return null;
     }
 
-    public override bool IsLocked()
+    public override bool Save()
     {
         base.OnOpening();
 
@@ -226,7 +226,7 @@ public class XmlConfiguration : SettingsTree
     public bool LoadFrom(string f)
     {
         filename = f;
-        return this.IsReadOnly();
+        return this.Load();
     }
 
     protected bool LoadNode(ConfigurationNode parent, XPathNavigator nav, CultureInfo tempCulture)
@@ -284,7 +284,7 @@ public class XmlConfiguration : SettingsTree
     public bool SaveAs(string f)
     {
         filename = f;
-        return this.IsLocked();
+        return this.Save();
     }
     
     protected bool SaveNode(ConfigurationNode n, XmlTextWriter nav, CultureInfo tempCulture)

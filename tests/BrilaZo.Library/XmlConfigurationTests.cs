@@ -39,11 +39,11 @@ public class XmlConfigurationTests
             saved.SetValue("Empty/Inner/Gone", null);
             saved.SetValue("Window/Width", 640);
             saved.SetValue("Enabled", true);
-            Assert.True(saved.IsLocked());
+            Assert.True(saved.Save());
             Assert.Contains("<Node name=\"Empty\" />", File.ReadAllText("settings.xml"));
 
             var loaded = new XmlConfiguration("settings.xml", "Settings");
-            Assert.True(loaded.IsReadOnly());
+            Assert.True(loaded.Load());
             Assert.Equal(640, loaded.GetValue("Window/Width"));
             Assert.Equal(true, loaded.GetValue("Enabled"));
         }
