@@ -45,7 +45,7 @@ public class SettingsTree {
 		}
 	}
 	
-	public string Value {
+	public string Culture {
 		get{
 			return this.rootNode.GetCulture();
 		}

@@ -23,7 +23,7 @@ public class XmlConfiguration : SettingsTree
     public XmlConfiguration(string configFile, string name) : base(name)
     { 
         this.filename = configFile;
-        Value = System.Globalization.CultureInfo.CurrentCulture.Name;
+        Culture = System.Globalization.CultureInfo.CurrentCulture.Name;
     }
 
     // Create an independent duplicate of the given XmlConfiguration
@@ -50,7 +50,7 @@ public class XmlConfiguration : SettingsTree
 
 	    duplicatee.RootName = RootName = oldFilename;
         base.RootName = duplicatee.RootName;
-        Value = duplicatee.Value;
+        Culture = duplicatee.Culture;
     }
 
     public string GetFilePath()
