@@ -71,7 +71,7 @@ public class XmlConfiguration : SettingsTree
 
         XmlTextReader reader = null;
         XmlValidatingReader validator = null;
-        XmlReader seggaer = null;
+        XmlReader schemaReader = null;
         
         try
         {
@@ -80,8 +80,8 @@ public class XmlConfiguration : SettingsTree
             // Open and validate the config file
             reader = new XmlTextReader(filename);
             validator = new XmlValidatingReader(reader);
-	        seggaer = new XmlTextReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("BrilaZo.TreeConfiguration.xsd"));
-            validator.Schemas.Add(NamespaceURI, seggaer);
+	        schemaReader = new XmlTextReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("BrilaZo.TreeConfiguration.xsd"));
+            validator.Schemas.Add(NamespaceURI, schemaReader);
             validator.ValidationType = System.Xml.ValidationType.Schema;
             validator.ValidationEventHandler += new ValidationEventHandler(OnValidationEvent);
 
@@ -130,7 +130,7 @@ public class XmlConfiguration : SettingsTree
         {
             if (reader != null) reader.Close();
             if (validator != null) validator.Close();
-            if (seggaer != null) seggaer.Close();
+            if (schemaReader != null) schemaReader.Close();
             AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(MyResolveHandler);
 
             base.OnChanged();
@@ -287,13 +287,13 @@ public class XmlConfiguration : SettingsTree
         return this.Save();
     }
     
-    protected bool SaveNode(ConfigurationNode n, XmlTextWriter nav, CultureInfo tempCulture)
+    protected bool SaveNode(ConfigurationNode n, XmlTextWriter writer, CultureInfo tempCulture)
     {
         if (n.IsEmpty()) return true;
 
-        nav.WriteStartElement(NodeNodeName);
-        nav.WriteAttributeString(NameAttributeName, n.GetName());
-        if (n.GetCulture().Length > 0) nav.WriteAttributeString(CultureAttributeName, n.GetCulture());
+        writer.WriteStartElement(NodeNodeName);
+        writer.WriteAttributeString(NameAttributeName, n.GetName());
+        if (n.GetCulture().Length > 0) writer.WriteAttributeString(CultureAttributeName, n.GetCulture());
         CultureInfo nodeTempCulture;
         if ((n.GetCulture().Length > 0)  && 
             (String.Compare(n.GetCulture(), tempCulture.Name, true) != 0))
@@ -302,7 +302,7 @@ public class XmlConfiguration : SettingsTree
             nodeTempCulture = tempCulture;
         foreach (ConfigurationNode childNode in n.GetChildNodes()) 
         {
-            SaveNode(childNode, nav, nodeTempCulture);
+            SaveNode(childNode, writer, nodeTempCulture);
         }
         
         foreach (string key in n.GetValueKeys()) 
@@ -318,14 +318,14 @@ public class XmlConfiguration : SettingsTree
             }
 
             string str = typeConverter.ConvertToString(null, nodeTempCulture, obj);
-            nav.WriteStartElement(KeyNodeName);
-            nav.WriteAttributeString(NameAttributeName, key);
-            nav.WriteAttributeString(TypeAttributeName, obj.GetType().FullName + ", " + obj.GetType().Assembly.GetName().Name);
-            nav.WriteAttributeString(ValueAttributeName, (str != null) ? str : String.Empty);
-            nav.WriteEndElement();
+            writer.WriteStartElement(KeyNodeName);
+            writer.WriteAttributeString(NameAttributeName, key);
+            writer.WriteAttributeString(TypeAttributeName, obj.GetType().FullName + ", " + obj.GetType().Assembly.GetName().Name);
+            writer.WriteAttributeString(ValueAttributeName, (str != null) ? str : String.Empty);
+            writer.WriteEndElement();
         }
 
-        nav.WriteEndElement();
+        writer.WriteEndElement();
         return true;
     }
 
