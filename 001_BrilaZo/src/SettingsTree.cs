@@ -61,26 +61,26 @@ public class SettingsTree {
 			return null;
 		}
 		
-		string node = path.GetLastSegment();
+		string key = path.GetLastSegment();
 		
 		path.MoveToLast();
 		
 		
 		PathNavigator newPath = new PathNavigator( path.BuildPath() );
-		ConfigurationNode file;
+		ConfigurationNode target;
 
 		if( newPath.GetSegmentCount() == 0 ) {
-			file = this.rootNode;
+			target = this.rootNode;
 		}
 		else {
-			file = this.rootNode.FindNode( newPath );	
+			target = this.rootNode.FindNode( newPath );	
 		}
 		
-		if( file == ConfigurationNode.GetNullNode() ) {
+		if( target == ConfigurationNode.GetNullNode() ) {
 			return null;
 		}
 		
-		return file.GetValue( node );
+		return target.GetValue( key );
 	}
 	
 	public void SetValue(string name, object value) {
@@ -90,12 +90,12 @@ public class SettingsTree {
 			throw new ArgumentException("No configuration path specified");
 		}
 		
-		string node = path.GetLastSegment();
+		string key = path.GetLastSegment();
 		
-		ConfigurationNode file=null;
+		ConfigurationNode target=null;
 		
 		if( path.GetSegmentCount() == 1 ) {
-			file=this.rootNode;
+			target=this.rootNode;
 		}
 		else {
 			path.MoveToLast();
@@ -109,15 +109,15 @@ public class SettingsTree {
 				configNode = this.rootNode.GetOrAddNode( newPath );
 			}
 			
-			file = configNode;
+			target = configNode;
 		}
 		
-		if( file != null ) {
+		if( target != null ) {
 			if( value != null ) {
-				file.SetValue( node, value );
+				target.SetValue( key, value );
 			}
 			else {
-				file.RemoveValue( node );
+				target.RemoveValue( key );
 			}
 		}
 		else {
@@ -220,10 +220,10 @@ public class SettingsTree {
 	}
 	
 	public ConfigurationNode FindNode(string path) {
-		ConfigurationNode cFile=this.rootNode.FindNode( new PathNavigator( path ) );
+		ConfigurationNode node=this.rootNode.FindNode( new PathNavigator( path ) );
 		
-		if( cFile != ConfigurationNode.GetNullNode() ) {
-			return cFile;
+		if( node != ConfigurationNode.GetNullNode() ) {
+			return node;
 		}
 		
 		return(null);
@@ -266,8 +266,8 @@ public class SettingsTree {
 	public class ValueAccessor {
 		SettingsTree home;
 		
-		public ValueAccessor( SettingsTree file ) {
-			home = file;
+		public ValueAccessor( SettingsTree tree ) {
+			home = tree;
 		}
 		
 		[ System.Runtime.CompilerServices.IndexerName ( "ValueItems" ) ]
@@ -285,8 +285,8 @@ public class SettingsTree {
 	public class ChildAccessor {
 		SettingsTree home;
 		
-		public ChildAccessor( SettingsTree file ) {
-			home = file;
+		public ChildAccessor( SettingsTree tree ) {
+			home = tree;
 		}
 		
 		[ System.Runtime.CompilerServices.IndexerName ( "ChildItems" ) ]
@@ -304,8 +304,8 @@ public class SettingsTree {
 	public class AttributeAccessor {
 		SettingsTree home;
 		
-		public AttributeAccessor( SettingsTree file ) {
-			home = file;
+		public AttributeAccessor( SettingsTree tree ) {
+			home = tree;
 		}
 		
 		[ System.Runtime.CompilerServices.IndexerName ( "AttributeItems" ) ]
