@@ -20,7 +20,7 @@ public class ErrorReporter {
 	private MailHeaders fMailHeaders;
 	
 	private IWin32Window fOwner;
-	private ResourceLocalizer fErrorLog;
+	private ResourceLocalizer fLocalizer;
 	private string fContactInfo;
 	private ResourceManager fResources;
 	private string fAppTitle;
@@ -32,13 +32,13 @@ public class ErrorReporter {
 		: this( null, null ) {
 	}
 	
-	public ErrorReporter( SmtpSettings smtpManager, MailHeaders mailManager ) {
+	public ErrorReporter( SmtpSettings smtpSettings, MailHeaders mailHeaders ) {
 		this.messages = new ArrayList();
 		this.lineBuilder = new StringBuilder();
 		
 		this.fReportingEnabled = true;
-		this.fSmtpSettings = ( smtpManager != null ? smtpManager : new SmtpSettings() );
-		this.fMailHeaders = ( mailManager != null ? mailManager : new MailHeaders() );
+		this.fSmtpSettings = ( smtpSettings != null ? smtpSettings : new SmtpSettings() );
+		this.fMailHeaders = ( mailHeaders != null ? mailHeaders : new MailHeaders() );
 		
 		this.fContactInfo = String.Empty;
 	}
@@ -99,13 +99,13 @@ public class ErrorReporter {
 		}
 	}
 	
-	public ResourceLocalizer ErrorLog {
+	public ResourceLocalizer Localizer {
 		get {
-			return this.fErrorLog;
+			return this.fLocalizer;
 		}
 		
 		set {
-			this.fErrorLog = value;
+			this.fLocalizer = value;
 		}
 	}
 	
@@ -210,7 +210,7 @@ public class ErrorReporter {
 			
 			crashForm.SetCaption( this.fAppTitle );
 			
-			crashForm.SetLocalizer( this.fErrorLog );
+			crashForm.SetLocalizer( this.fLocalizer );
 			
 			crashForm.SetResourceManager( this.fResources );
 			crashForm.SetCultureName( System.Globalization.CultureInfo.CurrentUICulture.Name );

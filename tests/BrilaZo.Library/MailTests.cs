@@ -127,7 +127,7 @@ public class MailTests
         };
         using (var server = new SmtpListener())
         {
-            var reporter = new ErrorReporter { ErrorLog = new ResourceLocalizer(null) };
+            var reporter = new ErrorReporter { Localizer = new ResourceLocalizer(null) };
             reporter.SmtpSettings.Host = "127.0.0.1";
             reporter.SmtpSettings.Port = server.Port;
             reporter.MailHeaders.From = "app@localhost";
