@@ -3,14 +3,14 @@ using System.Collections;
 public class MailSender {
 	SmtpSettings fSmtpSettings;
 	MailHeaders fMailHeaders;
-	string[] fLogsElements;
+	string[] fBodyLines;
 	ArrayList attachements;
 	string fLastError;
 	
 	public MailSender() {
 		this.fSmtpSettings = new SmtpSettings();
 		this.fMailHeaders = new MailHeaders();
-		this.fLogsElements = new string[ 0 ];
+		this.fBodyLines = new string[ 0 ];
 		this.attachements = new ArrayList();
 	}
 	
@@ -34,10 +34,10 @@ public class MailSender {
 	
 	public string[] BodyLines {
 		get {
-			return this.fLogsElements;
+			return this.fBodyLines;
 		}
 		set {
-			this.fLogsElements = value;
+			this.fBodyLines = value;
 		}
 	}
 	
@@ -77,7 +77,7 @@ public class MailSender {
 			}
 			
 			mailMessage.Subject = this.fMailHeaders.Subject;
-			mailMessage.Body = string.Join( System.Environment.NewLine, this.fLogsElements );
+			mailMessage.Body = string.Join( System.Environment.NewLine, this.fBodyLines );
 
 			smtpClient = new System.Net.Mail.SmtpClient( this.fSmtpSettings.Host );
 			smtpClient.Port = this.fSmtpSettings.Port;
@@ -126,8 +126,8 @@ public class MailSender {
 		
 		ArrayList list = new ArrayList();
 		
-		if ( this.fLogsElements != null ) {
-			list.AddRange( this.fLogsElements );
+		if ( this.fBodyLines != null ) {
+			list.AddRange( this.fBodyLines );
 		}
 		
 		if ( header != null ) {
@@ -136,6 +136,6 @@ public class MailSender {
 		
 		list.AddRange( lines );
 		
-		this.fLogsElements = (string[])list.ToArray( typeof(string) );
+		this.fBodyLines = (string[])list.ToArray( typeof(string) );
 	}
 }
