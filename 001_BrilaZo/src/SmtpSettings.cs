@@ -7,10 +7,10 @@ public class SmtpSettings {
 
 	public SmtpSettings() {
 		fServer		= string.Empty;
-		fPort		= 0x19;
+		fPort		= 25;
 		fLogin		= string.Empty;
 		fPassword		= string.Empty;
-		fTimeOut		= 0x1e;
+		fTimeOut		= 30;
 	}
     
 	public string Host {
