@@ -10,10 +10,10 @@ public class PrivateKeyBlobReader {
 	private const byte PRIVATEKEYBLOB = 0x7;
 	private const byte PUBLICKEYBLOB = 0x6;
 
-	private const byte BLOBDLLTYPE = 0x2;
+	private const byte CUR_BLOB_VERSION = 0x2;
 	
-	private const uint DLL_FLAGS = 0x2400;
-	private const uint EXE_FLAGS = 0xA400;
+	private const uint CALG_RSA_SIGN = 0x2400;
+	private const uint CALG_RSA_KEYX = 0xA400;
 	
 	byte[] modulus;
 	byte[] exponent;
@@ -69,7 +69,7 @@ public class PrivateKeyBlobReader {
 			
 			this.blobheader.blobVersion = reader.ReadByte();
 
-			if( this.blobheader.blobVersion != BLOBDLLTYPE ) {
+			if( this.blobheader.blobVersion != CUR_BLOB_VERSION ) {
 				return false;
 			}
 			
@@ -81,7 +81,7 @@ public class PrivateKeyBlobReader {
 
 			this.blobheader.algorithmId = reader.ReadUInt32();
 
-			if( this.blobheader.algorithmId != DLL_FLAGS && this.blobheader.algorithmId != EXE_FLAGS ) {
+			if( this.blobheader.algorithmId != CALG_RSA_SIGN && this.blobheader.algorithmId != CALG_RSA_KEYX ) {
 				return false;
 			}
 			
