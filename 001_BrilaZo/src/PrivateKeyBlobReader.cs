@@ -43,8 +43,8 @@ public class PrivateKeyBlobReader {
 		}
 	}
 	
-	public PrivateKeyBlobReader( byte[] rawConfig ) {
-		using( MemoryStream memoryStream=new MemoryStream( rawConfig ) ) {
+	public PrivateKeyBlobReader( byte[] keyBlob ) {
+		using( MemoryStream memoryStream=new MemoryStream( keyBlob ) ) {
 			using( BinaryReader binaryReader=new BinaryReader( memoryStream ) ) {
 				if( !this.ReadPrivateBlob( binaryReader ) ) {
 					throw new InvalidOperationException();
