@@ -14,7 +14,7 @@ public class DynamicTypeHost
         AssemblyName myAsmName = new AssemblyName(guidAssemb.ToString("N"));
         AssemblyBuilder asmb = System.AppDomain.CurrentDomain.DefineDynamicAssembly(myAsmName, AssemblyBuilderAccess.Run);
         System.Type daAttrType = typeof(System.Diagnostics.DebuggableAttribute);
-        ConstructorInfo daAttrConstructorDA = daAttrType.GetConstructor(new System.Type[1] {typeof(System.Diagnostics.DebuggableAttribute.DebuggingModes)}) as ConstructorInfo;
+        ConstructorInfo daAttrConstructorDA = daAttrType.GetConstructor(new System.Type[1] {typeof(System.Diagnostics.DebuggableAttribute.DebuggingModes)});
         CustomAttributeBuilder daAttrBuilder = new CustomAttributeBuilder(daAttrConstructorDA, 
                                                                           new object[1] {System.Diagnostics.DebuggableAttribute.DebuggingModes.Default | System.Diagnostics.DebuggableAttribute.DebuggingModes.DisableOptimizations});
         asmb.SetCustomAttribute(daAttrBuilder);
