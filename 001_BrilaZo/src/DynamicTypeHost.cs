@@ -43,7 +43,7 @@ public class DynamicTypeHost
 
     public MethodBuilder DefinePInvokeMethod(string methodName, Type retType, Type[] args)
     {
-        MethodBuilder mb = tb.DefinePInvokeMethod(
+        MethodBuilder methodBuilder = tb.DefinePInvokeMethod(
             methodName, 
             nativeFunctionDLLName, 
             MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static | MethodAttributes.PinvokeImpl, 
@@ -52,8 +52,8 @@ public class DynamicTypeHost
             args, 
             CallingConvention.Winapi, 
             CharSet.Auto);
-        mb.SetImplementationFlags(MethodImplAttributes.PreserveSig | mb.GetMethodImplementationFlags());
-        return mb;
+        methodBuilder.SetImplementationFlags(MethodImplAttributes.PreserveSig | methodBuilder.GetMethodImplementationFlags());
+        return methodBuilder;
     }
 
     private string nativeFunctionDLLName;
