@@ -818,15 +818,15 @@ public class ErrorReportForm : Form
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 bool add;
-                string v;
+                string existing;
                 ListViewItem item;
                 foreach (string f in dialog.FileNames)
                 {
                     add = true;
                     foreach (ListViewItem it in listViewAttachments.Items)
                     {
-                        v = it.Tag as string;
-                        if (v != null && String.Compare(v, f, true) == 0)
+                        existing = it.Tag as string;
+                        if (existing != null && String.Compare(existing, f, true) == 0)
                         {
                             add = false;
                             break;
