@@ -122,9 +122,9 @@ public class ControlResourceApplier
 
             using (FileStream fs = outFile.Open(fileMode, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
             {
-                using (StreamWriter sr = new StreamWriter(fs, System.Text.Encoding.UTF8))
+                using (StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.UTF8))
                 {
-                    WriteResources(sr);
+                    WriteResources(sw);
                 }
             }
         }
