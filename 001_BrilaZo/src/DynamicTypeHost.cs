@@ -14,7 +14,7 @@ public class DynamicTypeHost
         AssemblyName myAsmName = new AssemblyName(guidAssemb.ToString("N"));
         AssemblyBuilder asmb = System.AppDomain.CurrentDomain.DefineDynamicAssembly(myAsmName, AssemblyBuilderAccess.Run);
         System.Type daAttrType = typeof(System.Diagnostics.DebuggableAttribute);
-        ConstructorInfo daAttrConstructorDA = daAttrType.GetConstructor(new System.Type[1] {typeof(System.Diagnostics.DebuggableAttribute.DebuggingModes)}) as ConstructorInfo;
+        ConstructorInfo daAttrConstructorDA = daAttrType.GetConstructor(new System.Type[1] {typeof(System.Diagnostics.DebuggableAttribute.DebuggingModes)});
         CustomAttributeBuilder daAttrBuilder = new CustomAttributeBuilder(daAttrConstructorDA, 
                                                                           new object[1] {System.Diagnostics.DebuggableAttribute.DebuggingModes.Default | System.Diagnostics.DebuggableAttribute.DebuggingModes.DisableOptimizations});
         asmb.SetCustomAttribute(daAttrBuilder);
@@ -43,7 +43,7 @@ public class DynamicTypeHost
 
     public MethodBuilder DefinePInvokeMethod(string methodName, Type retType, Type[] args)
     {
-        MethodBuilder mb = tb.DefinePInvokeMethod(
+        MethodBuilder methodBuilder = tb.DefinePInvokeMethod(
             methodName, 
             nativeFunctionDLLName, 
             MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static | MethodAttributes.PinvokeImpl, 
@@ -52,8 +52,8 @@ public class DynamicTypeHost
             args, 
             CallingConvention.Winapi, 
             CharSet.Auto);
-        mb.SetImplementationFlags(MethodImplAttributes.PreserveSig | mb.GetMethodImplementationFlags());
-        return mb;
+        methodBuilder.SetImplementationFlags(MethodImplAttributes.PreserveSig | methodBuilder.GetMethodImplementationFlags());
+        return methodBuilder;
     }
 
     private string nativeFunctionDLLName;
