@@ -56,10 +56,4 @@ namespace BrilaZo.Assemblur.VS2005
             return (int) id;
         }
     }
-
-    // ToggleForm.cs sets this field and declares it nowhere.
-    public partial class ToggleForm
-    {
-        EnvDTE80.DTE2 dte;
-    }
 }

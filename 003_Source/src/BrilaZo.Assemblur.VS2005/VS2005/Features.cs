@@ -1,7 +1,7 @@
 namespace BrilaZo.Assemblur.VS2005
 {
     /// <summary>
-    /// A feature that a FeatureForm offers; the window's own code does the work, so a feature holds nothing yet.
+    /// A feature that a FeatureForm offers; the window's own code does the work, so a feature holds nothing.
     /// </summary>
     public interface IFeature
     {

@@ -5,7 +5,7 @@ using System.Resources;
 namespace BrilaZo.Assemblur.VS2005
 {
     /// <summary>
-    /// The add-in's settings: 001's XmlConfiguration over one file, saved on each change so that a setting lasts.
+    /// The add-in's settings: an XmlConfiguration over one file, saved on each change so that a setting lasts.
     /// </summary>
     public class SettingsStore : XmlConfiguration
     {
@@ -22,7 +22,7 @@ namespace BrilaZo.Assemblur.VS2005
     }
 
     /// <summary>
-    /// The add-in's strings: 001's ResourceLocalizer over the resource BrilaZo.Assemblur.Strings.
+    /// The add-in's strings: a ResourceLocalizer over the resource BrilaZo.Assemblur.Strings.
     /// </summary>
     public static class ResourceText
     {

@@ -9,6 +9,8 @@ namespace BrilaZo.Assemblur.VS2005
 {
     public partial class ToggleForm : FeatureForm
     {
+        EnvDTE80.DTE2 dte;
+
         /// <summary>
         /// Releases the unmanaged resources used by the form and optionally releases the managed resources.
         /// </summary>
