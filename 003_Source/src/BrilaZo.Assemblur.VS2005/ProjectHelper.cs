@@ -84,18 +84,18 @@ public sealed class ProjectHelper
 
                                 if(string.Compare(outputGroup.CanonicalName, "LocalizedResourceDlls", true) == 0)
                                 {
-                                    int fi = 0;
+                                    int nameIndex = 0;
 
                                     foreach(string localizedFileName in (Array) outputGroup.FileNames)
                                     {
-                                        if(fi == fileIndex)
+                                        if(nameIndex == fileIndex)
                                         {
                                             item.SetCultureDirectory(Path.GetDirectoryName(localizedFileName));
                                             item.SetLocalizedResource(true);
                                             break;
                                         }
 
-                                        fi ++;
+                                        nameIndex ++;
                                     }
                                 }
 
@@ -229,13 +229,13 @@ public sealed class ProjectHelper
                 item.setPath(path);
             }
 
-            foreach(ProjectNode charlie in item.getReferences())
+            foreach(ProjectNode reference in item.getReferences())
             {
-                string charliePath = hashtable[charlie.getAssemblyName().Name.ToLower()] as string;
+                string referencePath = hashtable[reference.getAssemblyName().Name.ToLower()] as string;
 
-                if(charliePath != null)
+                if(referencePath != null)
                 {
-                    charlie.setPath(charliePath);
+                    reference.setPath(referencePath);
                 }
             }
         }
