@@ -127,7 +127,7 @@ public sealed class ProjectHelper
         {
             Project project = solution.Projects.Item(index);
 
-            if (project.Kind == "{67294A52-A4F0-11D2-AA88-00C04F688DDE}")
+            if (project.Kind == Constants.vsProjectKindUnmodeled)
             {
             }
         }
@@ -260,7 +260,7 @@ public sealed class ProjectHelper
 
     static void CollectProjects(Project project, ArrayList projects)
     {
-        if(project.Kind == "{66A26720-8FB5-11D2-AA7E-00C04F688DDE}")
+        if(project.Kind == ProjectKinds.vsProjectKindSolutionFolder)
         {
             foreach(ProjectItem projectItem in project.ProjectItems)
             {
