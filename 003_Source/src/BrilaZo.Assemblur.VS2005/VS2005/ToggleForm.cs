@@ -43,14 +43,14 @@ namespace BrilaZo.Assemblur.VS2005
         }
         public EnvDTE.Solution Solution()
         {		return dte.Solution;	}
-		
+
         protected	override	void	OnLoad(EventArgs	e)
         {
             base.OnLoad(e);
             if (dte            !=	null	&&	dte.Solution	!=	null	&&
                 dte.Solution.FileName	!=	null)
             {
-                string	configuration	=	
+                string	configuration	=
                    dte.Solution.SolutionBuild															!=	null	&&
                    dte.Solution.SolutionBuild.ActiveConfiguration	!=	null	?
                    dte.Solution.SolutionBuild.ActiveConfiguration.Name	:
@@ -64,24 +64,24 @@ namespace BrilaZo.Assemblur.VS2005
         protected	override	void	CreateFeatures()
         {
             this.features	=	new	IFeature[]	{
-                new	ToggleFeature(this),																					
+                new	ToggleFeature(this),
                 new	GeneralFeature(this),
-                new	PreviewFeature(this),																						
-                new	CacheFeature(this),																						
+                new	PreviewFeature(this),
+                new	CacheFeature(this),
                 new	ReportFeature(this),
                 new	LoggingFeature(this)
             };
         }
-		
+
         bool	IsEnabled()
         {
-            if (packageHost.GetSettings()	==	null)					
+            if (packageHost.GetSettings()	==	null)
                     return	false;
-																												
+
             object	value	=
                 ((SettingsStore)
                     packageHost.GetSettings()).GetValue("/Enabled");
-													
+
             return	value	!=	null	&&	(bool)value;
         }
         void	OnToggleClick(object	sender,	EventArgs	e)
