@@ -84,18 +84,18 @@ public sealed class ProjectHelper
 
                                 if(string.Compare(outputGroup.CanonicalName, "LocalizedResourceDlls", true) == 0)
                                 {
-                                    int fi = 0;
+                                    int nameIndex = 0;
 
                                     foreach(string localizedFileName in (Array) outputGroup.FileNames)
                                     {
-                                        if(fi == fileIndex)
+                                        if(nameIndex == fileIndex)
                                         {
                                             item.SetCultureDirectory(Path.GetDirectoryName(localizedFileName));
                                             item.SetLocalizedResource(true);
                                             break;
                                         }
 
-                                        fi ++;
+                                        nameIndex ++;
                                     }
                                 }
 
@@ -127,7 +127,7 @@ public sealed class ProjectHelper
         {
             Project project = solution.Projects.Item(index);
 
-            if (project.Kind == "{67294A52-A4F0-11D2-AA88-00C04F688DDE}")
+            if (project.Kind == Constants.vsProjectKindUnmodeled)
             {
             }
         }
@@ -229,13 +229,13 @@ public sealed class ProjectHelper
                 item.setPath(path);
             }
 
-            foreach(ProjectNode charlie in item.getReferences())
+            foreach(ProjectNode reference in item.getReferences())
             {
-                string charliePath = hashtable[charlie.getAssemblyName().Name.ToLower()] as string;
+                string referencePath = hashtable[reference.getAssemblyName().Name.ToLower()] as string;
 
-                if(charliePath != null)
+                if(referencePath != null)
                 {
-                    charlie.setPath(charliePath);
+                    reference.setPath(referencePath);
                 }
             }
         }
@@ -260,7 +260,7 @@ public sealed class ProjectHelper
 
     static void CollectProjects(Project project, ArrayList projects)
     {
-        if(project.Kind == "{66A26720-8FB5-11D2-AA7E-00C04F688DDE}")
+        if(project.Kind == ProjectKinds.vsProjectKindSolutionFolder)
         {
             foreach(ProjectItem projectItem in project.ProjectItems)
             {
