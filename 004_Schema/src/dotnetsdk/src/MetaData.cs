@@ -199,7 +199,7 @@ public sealed class TableFactory
             case MetadataConstants.ElementType.MethodImpl: return new MethodImplTable(rows, tables);
             case MetadataConstants.ElementType.SzArray: return new ModuleRefTable(rows, tables);
             case MetadataConstants.ElementType.TypeSpec: return new TypeSpecTable(rows, tables);
-            case MetadataConstants.ElementType.ImplMap: return new ImplMapTable2(rows, tables);
+            case MetadataConstants.ElementType.ImplMap: return new ImplMapTable(rows, tables);
             case MetadataConstants.ElementType.FieldRVA: return new FieldRvaTable(rows, tables);
             case MetadataConstants.ElementType.EncLog: return null;
             case MetadataConstants.ElementType.EncMap: return null;
@@ -210,7 +210,7 @@ public sealed class TableFactory
             case MetadataConstants.ElementType.AssemblyRefProcessor: return null;
             case MetadataConstants.ElementType.Reserved3: return null;
             case MetadataConstants.ElementType.File: return new FileTable(rows, tables);
-            case MetadataConstants.ElementType.ExportedType: return new ImplMapTable(rows, tables);
+            case MetadataConstants.ElementType.ExportedType: return new ExportedTypeTable(rows, tables);
             case MetadataConstants.ElementType.ManifestResource: return new ManifestResourceTable(rows, tables);
             case MetadataConstants.ElementType.Reserved7: return new NestedClassTable(rows, tables);
             case MetadataConstants.ElementType.GenericParam: return new GenericParamTable(rows, tables);
@@ -846,9 +846,9 @@ public class EventTable : MetadataTable
     }
 }
 
-public class ImplMapTable : MetadataTable
+public class ExportedTypeTable : MetadataTable
 {
-    public ImplMapTable(uint rows, MetadataTables sizeOpts) : base(MetadataConstants.ElementType.ExportedType, rows)
+    public ExportedTypeTable(uint rows, MetadataTables sizeOpts) : base(MetadataConstants.ElementType.ExportedType, rows)
     {
         this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.TypeFlags)));
         this.Columns.Add(new DataColumn("TypeDefId", typeof (CodedToken)));

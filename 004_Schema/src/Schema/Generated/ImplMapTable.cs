@@ -5,9 +5,9 @@ using System.IO;
 /// <summary>
 /// Represents the ImplMap table.
 /// </summary>
-public class ImplMapTable2 : MetadataTable
+public class ImplMapTable : MetadataTable
 {
-    public ImplMapTable2(uint rowCount, MetadataTables header)
+    public ImplMapTable(uint rowCount, MetadataTables header)
         : base(MetadataConstants.ElementType.ImplMap, rowCount)
     {
         this.Columns.Add(new DataColumn("MappingFlags", typeof(MetadataConstants.ElementKind)));
