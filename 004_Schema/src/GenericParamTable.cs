@@ -13,17 +13,17 @@ public class GenericParamTable : MetadataTable
     {
         this.Columns.Add(new DataColumn("Number", typeof(ushort)));
         this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.ValueKind)));
-        DataColumn c = new DataColumn("Owner", typeof(ModifierFlags));
+        DataColumn c = new DataColumn("Owner", typeof(TypeOrMethodDefToken));
         this.Columns.Add(c);
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
-        uint tcoSize = header.GetCodedIndexSize(ModifierFlags.GetAllowedFlags());
+        uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
         bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
         this.ColumnWidths = new byte[] { 2, 2, (byte)tcoSize , (byte)(stringSize ? 4 : 2)};
     }
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
-        uint tcoSize = header.GetCodedIndexSize(ModifierFlags.GetAllowedFlags());
+        uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
         bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
@@ -31,7 +31,7 @@ public class GenericParamTable : MetadataTable
             DataRow row = this.NewRow();
             row["Number"] = br.ReadUInt16();
             row["Flags"] = (MetadataConstants.ValueKind)br.ReadUInt16();
-            row["Owner"] = new ModifierFlags(tcoSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
+            row["Owner"] = new TypeOrMethodDefToken(tcoSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
             row["Name"] = stringSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
             this.Rows.Add(row);
         }
@@ -42,7 +42,7 @@ public class GenericParamTable : MetadataTable
     {
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
-        uint tcoSize = header.GetCodedIndexSize(ModifierFlags.GetAllowedFlags());
+        uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
         bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
         for (int i = 0; i < this.Rows.Count; i++)
         {

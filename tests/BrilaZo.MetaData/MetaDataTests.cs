@@ -263,7 +263,7 @@ public class MetaDataTests
             (new MemberRefParentToken(0x1Cu), 0x1C, ET.TypeSpec, 3),
             (new ResolutionScopeToken(0x06u), 0x06, ET.AssemblyRef, 1),
             (new HasSemanticsToken(0x05u), 0x05, ET.Property, 2),
-            (new ModifierFlags(0x03u), 0x03, ET.MethodDef, 1),
+            (new TypeOrMethodDefToken(0x03u), 0x03, ET.MethodDef, 1),
         };
         foreach (var t in tokens)
         {
