@@ -5,9 +5,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-public class SentinelSignature : TypeSig
+public class PinnedSignature : TypeSig
 {
-	public SentinelSignature (BlobEntry context) : base(context, MetadataConstants.ElementCode.Code69)
+	public PinnedSignature (BlobEntry context) : base(context, MetadataConstants.ElementCode.Code69)
 	{}
 
 	[SpecialName]
@@ -21,11 +21,11 @@ public class SentinelSignature : TypeSig
 
 }
 
-public class IndexedSignature : TypeSig
+public class SentinelSignature : TypeSig
 {
 	private readonly int index;
 
-	public IndexedSignature (BlobEntry context, int index) : base(context, MetadataConstants.ElementCode.Code65)
+	public SentinelSignature (BlobEntry context, int index) : base(context, MetadataConstants.ElementCode.Code65)
 	{
 		this.index = index;
 	}
@@ -387,18 +387,18 @@ public class SignatureFormatter : IInstructionVisitor
 		msig.ReturnType.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem03(LocalSignature ms)
+	void IInstructionVisitor.VisitItem03(FieldSignature ms)
 	{
-		WriteCustomMods(ms.LocalTypes);
-		ms.Scope.Accept(this);
+		WriteCustomMods(ms.Modifiers);
+		ms.FieldType.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem04(GenericMethodSignature na)
+	void IInstructionVisitor.VisitItem04(PropertySignature na)
 	{
 		WriteCustomMods(na.Modifiers);
-		for (int i = 0; i < na.Scope.Length; i++)
+		for (int i = 0; i < na.Parameters.Length; i++)
 		{
-			MethodSig arg = na.Scope[i];
+			MethodSig arg = na.Parameters[i];
 			if (i > 0) sb.Append(", ");
 			arg.Accept(this);
 		}
@@ -534,11 +534,11 @@ public class SignatureFormatter : IInstructionVisitor
 		vs.GetReturnType().Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem19(SentinelSignature msig)
+	void IInstructionVisitor.VisitItem19(PinnedSignature msig)
 	{
 	}
 
-	void IInstructionVisitor.VisitItem20(IndexedSignature msig)
+	void IInstructionVisitor.VisitItem20(SentinelSignature msig)
 	{
 	}
 

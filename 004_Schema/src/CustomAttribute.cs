@@ -156,10 +156,10 @@ public class CustomAttribute
 			case MetadataConstants.ElementType.Field:
 				byte[] member = ReadBlob(row["Signature"]);
 				if (member.Length > 0 && member[0] == (byte)MetadataConstants.CallingConventionKind.Unmanaged)
-					return new LocalSignature(this, resolver, member);
+					return new FieldSignature(this, resolver, member);
 				return new MethodSignature(this, resolver, member);
 			case MetadataConstants.ElementType.Property:
-				return new GenericMethodSignature(this, resolver, ReadBlob(row["Type"]));
+				return new PropertySignature(this, resolver, ReadBlob(row["Type"]));
 			case MetadataConstants.ElementType.StandAloneSig:
 				byte[] local = ReadBlob(row["Signature"]);
 				if (local.Length > 0 && local[0] == (byte)MetadataConstants.CallingConventionKind.LocalSig)

@@ -1,8 +1,8 @@
 public interface IInstructionVisitor {
     void VisitItem01(FlaggedBlobEntry entry);
     void VisitItem02(MethodSignature signature);
-    void VisitItem03(LocalSignature signature);
-    void VisitItem04(GenericMethodSignature signature);
+    void VisitItem03(FieldSignature signature);
+    void VisitItem04(PropertySignature signature);
     void VisitItem05(LocalsSignature signature);
     void VisitItem06(TypeSpecSignature signature);
     void VisitItem07(TypeListSignature signature);
@@ -17,8 +17,8 @@ public interface IInstructionVisitor {
     void VisitItem16(SzArraySig sig);
     void VisitItem17(ByRefSig sig);
     void VisitItem18(MethodSig sig);
-    void VisitItem19(SentinelSignature signature);
-    void VisitItem20(IndexedSignature signature);
+    void VisitItem19(PinnedSignature signature);
+    void VisitItem20(SentinelSignature signature);
     void VisitItem21(CustomModifierSig sig);
     void VisitItem22(DeclSecurity security);
     void VisitItem23(CustomAttribute attribute, CodedToken token);

@@ -7,7 +7,7 @@ public class MethodSignature : FlaggedBlobEntry
     private readonly uint genericCount;
     private MethodSig returnType;
     private MethodSig[] parameters;
-    private IndexedSignature sentinel;
+    private SentinelSignature sentinel;
     private uint length;
 
     public MethodSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
@@ -33,9 +33,9 @@ public class MethodSignature : FlaggedBlobEntry
         ArrayList types = new ArrayList();
         for (int i = 0; i < p; ++i)
         {
-            if (Scope && data[offset] == (byte)MetadataConstants.ElementCode.Code65)
+            if (IsVarArg && data[offset] == (byte)MetadataConstants.ElementCode.Code65)
             {
-                sentinel = new IndexedSignature(this, i);
+                sentinel = new SentinelSignature(this, i);
                 offset += sentinel.GetByteLength();
             }
 
@@ -57,7 +57,7 @@ public class MethodSignature : FlaggedBlobEntry
             return (CallingConvention & MetadataConstants.CallingConventionKind.Generic) != 0;
         }
     }
-    public new bool Scope
+    public bool IsVarArg
     {
         get
         {
@@ -85,7 +85,7 @@ public class MethodSignature : FlaggedBlobEntry
             return parameters;
         }
     }
-    public IndexedSignature Sentinel
+    public SentinelSignature Sentinel
     {
         get
         {

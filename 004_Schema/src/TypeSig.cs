@@ -135,10 +135,10 @@ public abstract class TypeSig : SigBase
 			{ 
 				return new CustomModifierSig(reflection, type, code, ref index); 
 			}
-			// sentinel
+			// pinned
 			case MetadataConstants.ElementCode.PINNED: 
 			{
-				return new SentinelSignature(reflection); 
+				return new PinnedSignature(reflection); 
 			}
 			default: 
 			{ 
@@ -163,7 +163,7 @@ public abstract class TypeSig : SigBase
 		if (blob.IsTypeVar())
 		{
 			row = scope.GetOverride(scope.Context()); 
-			if (row == null && (reflection is MethodSignature || reflection is LocalSignature))
+			if (row == null && (reflection is MethodSignature || reflection is FieldSignature))
 			{
 				row = scope.Context(); 
 			} 

@@ -298,7 +298,7 @@ public class MetaDataTests
 
         // a method blob that announces three parameters and holds one byte
         Assert.Throws<ArgumentException>(() => new MethodSignature(null, null, new byte[] { 0x00, 0x03, 0x01 }));
-        Assert.Throws<ArgumentNullException>(() => new LocalSignature(null, null, new byte[0]));
+        Assert.Throws<ArgumentNullException>(() => new FieldSignature(null, null, new byte[0]));
         Assert.Throws<IndexOutOfRangeException>(() => new InstructionDecoder().Decode(new byte[] { 0x20, 1, 0 }));
         Assert.Throws<InvalidOperationException>(() => new InstructionDecoder().Decode(new byte[] { 0xfe, 0xff }));
     }

@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Text;
 
-public class LocalSignature : FlaggedBlobEntry
+public class FieldSignature : FlaggedBlobEntry
 {
-    private CustomModifierSig[] localTypes;
-    private TypeSig returnType;
+    private CustomModifierSig[] modifiers;
+    private TypeSig fieldType;
     private uint length;
 
-    public LocalSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public FieldSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.Unmanaged) == 0)
             throw new ArgumentException();
@@ -22,10 +22,10 @@ public class LocalSignature : FlaggedBlobEntry
                 throw new NullReferenceException();
             cusmods.Add(cmod);
         }
-        localTypes = (CustomModifierSig[])cusmods.ToArray(typeof(CustomModifierSig));
+        modifiers = (CustomModifierSig[])cusmods.ToArray(typeof(CustomModifierSig));
 
-        returnType = TypeSig.ReadSignature(this, bytes, ref pos);
-        if (returnType == null)
+        fieldType = TypeSig.ReadSignature(this, bytes, ref pos);
+        if (fieldType == null)
             throw new NullReferenceException();
 
         length = pos;
@@ -35,13 +35,13 @@ public class LocalSignature : FlaggedBlobEntry
     {
         get { return length; }
     }
-    public CustomModifierSig[] LocalTypes
+    public CustomModifierSig[] Modifiers
     {
-        get { return localTypes; }
+        get { return modifiers; }
     }
-    public new TypeSig Scope
+    public TypeSig FieldType
     {
-        get { return returnType; }
+        get { return fieldType; }
     }
     public override void Accept(IInstructionVisitor visitor)
     {
@@ -51,25 +51,25 @@ public class LocalSignature : FlaggedBlobEntry
     public override string ToString()
     {
         StringBuilder sb = new StringBuilder();
-        foreach (CustomModifierSig comp in localTypes)
+        foreach (CustomModifierSig comp in modifiers)
         {
             sb.AppendFormat(comp.ToString() + " ");
         }
-        sb.Append(returnType.ToString());
+        sb.Append(fieldType.ToString());
         return sb.ToString();
     }
 
     public override bool Equals(object obj)
     {
-        LocalSignature comp = obj as LocalSignature;
+        FieldSignature comp = obj as FieldSignature;
         if (comp == null) return false;
-        CustomModifierSig[] oMods = comp.LocalTypes;
-        if (localTypes.Length != oMods.Length) return false;
-        for (int i = 0; i < localTypes.Length; ++i)
+        CustomModifierSig[] oMods = comp.Modifiers;
+        if (modifiers.Length != oMods.Length) return false;
+        for (int i = 0; i < modifiers.Length; ++i)
         {
-            if (!localTypes[i].Equals(oMods[i])) return false;
+            if (!modifiers[i].Equals(oMods[i])) return false;
         }
-        return returnType.Equals(comp.Scope);
+        return fieldType.Equals(comp.FieldType);
     }
     public override int GetHashCode()
     {

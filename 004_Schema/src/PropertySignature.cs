@@ -2,14 +2,14 @@ using System;
 using System.Collections;
 using System.Text;
 
-public class GenericMethodSignature : FlaggedBlobEntry
+public class PropertySignature : FlaggedBlobEntry
 {
     private CustomModifierSig[] modifiers;
     private TypeSig returnType;
     private MethodSig[] parameters;
     private uint length;
 
-    public GenericMethodSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public PropertySignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.Value8) == 0)
             throw new ArgumentException();
@@ -53,7 +53,7 @@ public class GenericMethodSignature : FlaggedBlobEntry
     {
         get { return modifiers; }
     }
-    public new MethodSig[] Scope
+    public MethodSig[] Parameters
     {
         get { return parameters; }
     }
