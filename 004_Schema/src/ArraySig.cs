@@ -56,11 +56,11 @@ public class ArraySig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem10(this);
+			v.VisitArray(this);
 		}
 	}
 
@@ -182,11 +182,11 @@ public class ArraySig : TypeSig
 		/// <summary>
 		/// Visit me 
 		/// </summary>
-		public void Accept(IInstructionVisitor v) 
+		public void Accept(ISignatureVisitor v) 
 		{
 			if (v != null)
 			{ 
-				v.VisitItem11(this); 
+				v.VisitArrayShape(this); 
 			}
 		}
 

@@ -8,7 +8,7 @@ public abstract class BlobEntry
     protected readonly uint offset;
 
     public abstract uint Length { get; }
-    public abstract void Accept(IInstructionVisitor visitor);
+    public abstract void Accept(ISignatureVisitor visitor);
 
     public BlobEntry(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
     {

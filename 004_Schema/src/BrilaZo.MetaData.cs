@@ -16,7 +16,7 @@ public class PinnedSignature : TypeSig
 		return 1;
 	}
 
-	public override void Accept(IInstructionVisitor visitor)
+	public override void Accept(ISignatureVisitor visitor)
 	{}
 
 }
@@ -43,7 +43,7 @@ public class SentinelSignature : TypeSig
 		return 1;
 	}
 
-	public override void Accept(IInstructionVisitor visitor)
+	public override void Accept(ISignatureVisitor visitor)
 	{}
 
 }
@@ -326,7 +326,7 @@ public class TypeKey
 
 }
 
-public class SignatureFormatter : IInstructionVisitor
+public class SignatureFormatter : ISignatureVisitor
 {
 	private readonly StringBuilder sb;
 
@@ -335,12 +335,12 @@ public class SignatureFormatter : IInstructionVisitor
 		sb = new StringBuilder(2048);
 	}
 
-	void IInstructionVisitor.VisitItem01(FlaggedBlobEntry entry)
+	void ISignatureVisitor.VisitCallingConvention(FlaggedBlobEntry entry)
 	{
 		sb.Append(System.Enum.GetName(typeof(MetadataConstants.CallingConventionKind), entry.CallingConvention));
 	}
 
-	void IInstructionVisitor.VisitItem02(MethodSignature msig)
+	void ISignatureVisitor.VisitMethodSignature(MethodSignature msig)
 	{
 		if (((BlobEntry)msig).Scope() == null ||
 			((BlobEntry)msig).Scope().RootType() == null) 
@@ -387,13 +387,13 @@ public class SignatureFormatter : IInstructionVisitor
 		msig.ReturnType.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem03(FieldSignature ms)
+	void ISignatureVisitor.VisitFieldSignature(FieldSignature ms)
 	{
 		WriteCustomMods(ms.Modifiers);
 		ms.FieldType.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem04(PropertySignature na)
+	void ISignatureVisitor.VisitPropertySignature(PropertySignature na)
 	{
 		WriteCustomMods(na.Modifiers);
 		for (int i = 0; i < na.Parameters.Length; i++)
@@ -406,7 +406,7 @@ public class SignatureFormatter : IInstructionVisitor
 		na.ReturnType.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem05(LocalsSignature ns)
+	void ISignatureVisitor.VisitLocalsSignature(LocalsSignature ns)
 	{
 		foreach (TypeSig[] inf in ns.TypeLists)
 		{
@@ -418,12 +418,12 @@ public class SignatureFormatter : IInstructionVisitor
 		}
 	}
 
-	void IInstructionVisitor.VisitItem06(TypeSpecSignature gsig)
+	void ISignatureVisitor.VisitTypeSpecSignature(TypeSpecSignature gsig)
 	{
 		gsig.TypeSpec.Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem07(TypeListSignature gps)
+	void ISignatureVisitor.VisitTypeListSignature(TypeListSignature gps)
 	{
 		for (int i = 0; i < gps.Types.Length; i++)
 		{
@@ -436,31 +436,31 @@ public class SignatureFormatter : IInstructionVisitor
 		if (gps.Types.Length > 0) sb.Append(">");
 	}
 
-	void IInstructionVisitor.VisitItem08(PrimitiveSig gs)
+	void ISignatureVisitor.VisitPrimitive(PrimitiveSig gs)
 	{
 		sb.Append(TypeSig.GetElementTypeName(gs.GetElementType()));
 	}
 
-	void IInstructionVisitor.VisitItem09(TypeDefOrRefSig ts)
+	void ISignatureVisitor.VisitTypeDefOrRef(TypeDefOrRefSig ts)
 	{
 		if (ts.GetContext() != null && ts.GetContext().Scope() != null)
 		{
 			if (ts.GetContext().Scope().Mode() == MemberResolver.ResolutionMode.Direct)
 			{
-				VisitItem23(ts.GetContext().Context(), ts.GetTypeDefOrRef());
+				VisitTypeName(ts.GetContext().Context(), ts.GetTypeDefOrRef());
 				return;
 			}
 			sb.Append(ts.GetContext().Context().GetQualifiedTypeName(ts.GetTypeDefOrRef()));
 		}
 	}
 
-	void IInstructionVisitor.VisitItem10(ArraySig arr)
+	void ISignatureVisitor.VisitArray(ArraySig arr)
 	{
 		arr.GetElement().Accept(this);
 		arr.GetArrayShape().Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem11(ArraySig.ArrayShape shape)
+	void ISignatureVisitor.VisitArrayShape(ArraySig.ArrayShape shape)
 	{
 		sb.Append("[");
 		for (int i = 1; i < shape.GetRank(); i++)
@@ -470,7 +470,7 @@ public class SignatureFormatter : IInstructionVisitor
 		sb.Append("]");
 	}
 
-	void IInstructionVisitor.VisitItem12(GenericInstSig gis)
+	void ISignatureVisitor.VisitGenericInst(GenericInstSig gis)
 	{
 		gis.GetGenericType().Accept(this);
 		if (gis.GetContext() != null && gis.GetContext().Scope() != null &&
@@ -486,7 +486,7 @@ public class SignatureFormatter : IInstructionVisitor
 		sb.Append(">");
 	}
 
-	void IInstructionVisitor.VisitItem13(GenericVarSig gs)
+	void ISignatureVisitor.VisitGenericVar(GenericVarSig gs)
 	{
 		if (gs.GetResolvedName() != null && gs.GetResolvedName().Length > 0)
 		{
@@ -498,51 +498,51 @@ public class SignatureFormatter : IInstructionVisitor
 		sb.Append(Convert.ToString(gs.GetIndex()));
 	}
 
-	void IInstructionVisitor.VisitItem14(PointerSig ps)
+	void ISignatureVisitor.VisitPointer(PointerSig ps)
 	{
 		ps.GetPointedType().Accept(this);
 		sb.Append("*");
 	}
 
-	void IInstructionVisitor.VisitItem15(FnPtrSig cvads)
+	void ISignatureVisitor.VisitFnPtr(FnPtrSig cvads)
 	{
 		sb.Append(cvads.GetMethodSig().ToString());
 		sb.Append("*");
 	}
 
-	void IInstructionVisitor.VisitItem16(SzArraySig arr)
+	void ISignatureVisitor.VisitSzArray(SzArraySig arr)
 	{
 		WriteCustomMods(arr.GetCustomModifiers());
 		arr.GetElementSig().Accept(this);
 		sb.Append("[]");
 	}
 
-	void IInstructionVisitor.VisitItem17(ByRefSig ps)
+	void ISignatureVisitor.VisitByRef(ByRefSig ps)
 	{
 		ps.GetElementSig().Accept(this);
 		sb.Append("&");
 	}
 
-	void IInstructionVisitor.VisitItem21(CustomModifierSig qns)
+	void ISignatureVisitor.VisitCustomModifier(CustomModifierSig qns)
 	{
-		this.VisitItem23(qns.GetContext().Context(), qns.GetModifierType());
+		this.VisitTypeName(qns.GetContext().Context(), qns.GetModifierType());
 	}
 
-	void IInstructionVisitor.VisitItem18(MethodSig vs)
+	void ISignatureVisitor.VisitMethodSig(MethodSig vs)
 	{
 		WriteCustomMods(vs.GetCustomModifiers());
 		vs.GetReturnType().Accept(this);
 	}
 
-	void IInstructionVisitor.VisitItem19(PinnedSignature msig)
+	void ISignatureVisitor.VisitPinned(PinnedSignature msig)
 	{
 	}
 
-	void IInstructionVisitor.VisitItem20(SentinelSignature msig)
+	void ISignatureVisitor.VisitSentinel(SentinelSignature msig)
 	{
 	}
 
-	void IInstructionVisitor.VisitItem22(DeclSecurity security)
+	void ISignatureVisitor.VisitDeclSecurity(DeclSecurity security)
 	{
 		sb.Append("(");
 		sb.Append(")");
@@ -550,7 +550,7 @@ public class SignatureFormatter : IInstructionVisitor
 
 	/// <param name="resolutionScope">resolution Scope of the type name</param>
 	/// <param name="TypeDef">Type Def of the type name</param>
-	public void VisitItem23(CustomAttribute resolutionScope, CodedToken TypeDef)
+	public void VisitTypeName(CustomAttribute resolutionScope, CodedToken TypeDef)
 	{
 		this.sb.Append(SignatureFormatter.GetBaseTypeName(resolutionScope, TypeDef));
 	}

@@ -48,11 +48,11 @@ public class ByRefSig : TypeSig
 	/// <summary> 
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem17(this);
+			v.VisitByRef(this);
 		}
 	} 
 

@@ -45,11 +45,11 @@ public class CustomModifierSig : TypeSig
 	/// <summary> 
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem21(this);
+			v.VisitCustomModifier(this);
 		}
 	} 
 

@@ -12,9 +12,9 @@ public class DeclSecurity : BlobEntry
         get { return (uint)data.Length; }
     }
 
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem22(this);
+            visitor.VisitDeclSecurity(this);
     }
 }

@@ -43,10 +43,10 @@ public class FieldSignature : FlaggedBlobEntry
     {
         get { return fieldType; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem03(this);
+            visitor.VisitFieldSignature(this);
     }
     public override string ToString()
     {

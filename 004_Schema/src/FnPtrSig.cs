@@ -52,11 +52,11 @@ public class FnPtrSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem15(this);
+			v.VisitFnPtr(this);
 		}
 	} 
 	///<summary>Test equality</summary>

@@ -75,11 +75,11 @@ public class GenericInstSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem12(this);
+			v.VisitGenericInst(this);
 		}
 	}
 

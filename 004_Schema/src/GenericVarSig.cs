@@ -95,11 +95,11 @@ public class GenericVarSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem13(this);
+			v.VisitGenericVar(this);
 		}
 	}
 

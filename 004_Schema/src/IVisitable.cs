@@ -1,3 +1,3 @@
 public interface IVisitable {
-    void Accept(IInstructionVisitor visitor);
+    void Accept(ISignatureVisitor visitor);
 }

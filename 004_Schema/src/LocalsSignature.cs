@@ -47,10 +47,10 @@ public class LocalsSignature : FlaggedBlobEntry
         get { return typeLists; }
     }
 
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem05(this);
+            visitor.VisitLocalsSignature(this);
     }
     public override string ToString()
     {

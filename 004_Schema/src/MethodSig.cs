@@ -79,11 +79,11 @@ public class MethodSig : SigBase
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{ 
-			v.VisitItem18(this);
+			v.VisitMethodSig(this);
 		}
 	}
 

@@ -93,10 +93,10 @@ public class MethodSignature : FlaggedBlobEntry
         }
     }
 
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem02(this);
+            visitor.VisitMethodSignature(this);
     }
 
     public override string ToString()

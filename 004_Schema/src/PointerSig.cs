@@ -67,11 +67,11 @@ public class PointerSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem14(this);
+			v.VisitPointer(this);
 		}
 	}
 	/// <summary>

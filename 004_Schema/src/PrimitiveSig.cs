@@ -28,11 +28,11 @@ public class PrimitiveSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem08(this);
+			v.VisitPrimitive(this);
 		}
 	}
 	/// <summary>

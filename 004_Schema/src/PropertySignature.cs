@@ -61,10 +61,10 @@ public class PropertySignature : FlaggedBlobEntry
     {
         get { return returnType; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem04(this);
+            visitor.VisitPropertySignature(this);
     }
     public override string ToString()
     {

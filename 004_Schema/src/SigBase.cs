@@ -11,7 +11,7 @@ public abstract class SigBase : IVisitable
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public abstract void Accept(IInstructionVisitor v);
+	public abstract void Accept(ISignatureVisitor v);
 
 	/// <summary>SigBase constructor</summary> 
 	public SigBase(BlobEntry reflection)

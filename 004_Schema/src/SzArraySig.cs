@@ -68,11 +68,11 @@ public class SzArraySig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem16(this);
+			v.VisitSzArray(this);
 		}
 	}
 	/// <summary>

@@ -66,11 +66,11 @@ public class TypeDefOrRefSig : TypeSig
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{
-			v.VisitItem09(this);
+			v.VisitTypeDefOrRef(this);
 		}
 	}
 	/// <summary>

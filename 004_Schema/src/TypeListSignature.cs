@@ -32,9 +32,9 @@ public class TypeListSignature : BlobEntry
     {
         get { return length; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem07(this);
+            visitor.VisitTypeListSignature(this);
     }
 }

@@ -20,10 +20,10 @@ public class TypeSpecSignature : BlobEntry
     {
         get { return typeSpec; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem06(this);
+            visitor.VisitTypeSpecSignature(this);
     }
     public override string ToString()
     {

@@ -178,7 +178,7 @@ public class MetaDataTests
         Assert.Equal("Sample.Box<$T>", metadata.GetTypeName(Token(ET.TypeSpec, 1)));
 
         var formatter = new SignatureFormatter();
-        ((IInstructionVisitor)formatter).VisitItem01((FlaggedBlobEntry)metadata.ResolveSignature(Find(metadata, ET.MethodDef, "get_Count"), null));
+        ((ISignatureVisitor)formatter).VisitCallingConvention((FlaggedBlobEntry)metadata.ResolveSignature(Find(metadata, ET.MethodDef, "get_Count"), null));
         Assert.Equal("HasThis", formatter.ToString());
 
         // a vararg call site with its sentinel, and a pinned local
