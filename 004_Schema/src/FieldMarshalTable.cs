@@ -15,14 +15,14 @@ public class FieldMarshalTable : MetadataTable
         this.Columns.Add(new DataColumn("NativeType", typeof(uint)));
         this.PrimaryKey = new DataColumn[] { c };
         uint parentSize = header.GetCodedIndexSize(HasFieldMarshalToken.GetHasFieldMarshalTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.ColumnWidths = new byte[] { (byte)parentSize, (byte)(blobSize ? 4 : 2) };
     }
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
         uint parentSize = header.GetCodedIndexSize(HasFieldMarshalToken.GetHasFieldMarshalTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -39,7 +39,7 @@ public class FieldMarshalTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint parentSize = header.GetCodedIndexSize(HasFieldMarshalToken.GetHasFieldMarshalTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

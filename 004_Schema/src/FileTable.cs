@@ -14,8 +14,8 @@ public class FileTable : MetadataTable
         this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.BoolFlag)));
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
         this.Columns.Add(new DataColumn("HashValue", typeof(uint)));
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.ColumnWidths = new byte[] {
                               4,//Flags
                               (byte)(stringSize ? 4 : 2),//Name
@@ -24,8 +24,8 @@ public class FileTable : MetadataTable
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -42,8 +42,8 @@ public class FileTable : MetadataTable
     {
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

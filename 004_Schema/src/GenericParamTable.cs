@@ -17,14 +17,14 @@ public class GenericParamTable : MetadataTable
         this.Columns.Add(c);
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
         uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.ColumnWidths = new byte[] { 2, 2, (byte)tcoSize , (byte)(stringSize ? 4 : 2)};
     }
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
         uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -43,7 +43,7 @@ public class GenericParamTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint tcoSize = header.GetCodedIndexSize(TypeOrMethodDefToken.GetTypeOrMethodDefTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

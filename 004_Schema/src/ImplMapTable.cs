@@ -18,7 +18,7 @@ public class ImplMapTable : MetadataTable
         this.PrimaryKey = new DataColumn[] { c };
         uint scopeIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.SzArray);
         uint forwardedSize = header.GetCodedIndexSize(MemberForwardedToken.GetMemberForwardedTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.ColumnWidths = new byte[] {
                               2,//MappingFlags
                               (byte)forwardedSize,//MemberForwarded
@@ -30,7 +30,7 @@ public class ImplMapTable : MetadataTable
         base.LoadRows(br, header);
         uint scopeIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.SzArray);
         uint forwardedSize = header.GetCodedIndexSize(MemberForwardedToken.GetMemberForwardedTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -51,7 +51,7 @@ public class ImplMapTable : MetadataTable
         base.SaveRows(bw, header);
         uint scopeIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.SzArray);
         uint forwardedSize = header.GetCodedIndexSize(MemberForwardedToken.GetMemberForwardedTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

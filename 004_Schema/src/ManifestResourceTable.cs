@@ -18,7 +18,7 @@ public class ManifestResourceTable : MetadataTable
         this.Columns.Add(c);
 
         uint impIndexSize = header.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.ColumnWidths = new byte[] {
                               4,//Offset
                               4,//Flags
@@ -29,7 +29,7 @@ public class ManifestResourceTable : MetadataTable
     {
         base.LoadRows(br, header);
         uint impIndexSize = header.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -49,7 +49,7 @@ public class ManifestResourceTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint impIndexSize = header.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

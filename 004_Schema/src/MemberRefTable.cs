@@ -14,16 +14,16 @@ public class MemberRefTable : MetadataTable
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
         this.Columns.Add(new DataColumn("Signature", typeof(uint)));
         uint classSize = header.GetCodedIndexSize(MemberRefParentToken.GetMemberRefParentTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.ColumnWidths = new byte[] { (byte)classSize, (byte)(stringSize ? 4 : 2), (byte)(blobSize ? 4 : 2) };
     }
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
         uint classSize = header.GetCodedIndexSize(MemberRefParentToken.GetMemberRefParentTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -41,8 +41,8 @@ public class MemberRefTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint classSize = header.GetCodedIndexSize(MemberRefParentToken.GetMemberRefParentTables());
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];

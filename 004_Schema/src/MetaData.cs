@@ -333,8 +333,8 @@ public class AssemblyTable : MetadataTable
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
 
-        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         AssemblyTable _access1 = this;
         byte[] _siz= new byte[]
 		{
@@ -356,8 +356,8 @@ public class AssemblyTable : MetadataTable
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
         base.LoadRows(@as, flags);
-        bool @by = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
         for (uint @if = 0U; @if < ExpectedRowCount; @if++)
         {
@@ -381,8 +381,8 @@ public class AssemblyTable : MetadataTable
     {
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
-        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int @if = 0; @if < this.Rows.Count; @if++)
         {
             DataRow dataRow = this.Rows[@if];
@@ -413,8 +413,8 @@ public class AssemblyRefTable : MetadataTable
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
         this.Columns.Add(new DataColumn("HashValue", typeof (UInt32)));
 
-        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         AssemblyRefTable _access1 = this;
         byte[] _siz= new byte[]
 		{
@@ -437,8 +437,8 @@ public class AssemblyRefTable : MetadataTable
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
         base.LoadRows(@as, flags);
-        bool @by = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
         for (uint @if = 0U; @if < ExpectedRowCount; @if++)
         {
@@ -462,8 +462,8 @@ public class AssemblyRefTable : MetadataTable
     {
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
-        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int @if = 0; @if < this.Rows.Count; @if++)
         {
             DataRow dataRow = this.Rows[@if];
@@ -550,7 +550,7 @@ public class ConstantTable : MetadataTable
 		};
         this.PrimaryKey = key;
         uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         ConstantTable _access1 = this;
         byte[] _siz= new byte[]
         {
@@ -564,7 +564,7 @@ public class ConstantTable : MetadataTable
     {
         base.LoadRows(@as, flags);
         uint by = flags.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
         {
@@ -582,7 +582,7 @@ public class ConstantTable : MetadataTable
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
         uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
@@ -638,7 +638,7 @@ public class CustomAttributeTable : MetadataTable
         this.Columns.Add(new DataColumn("Value", typeof (UInt32)));
         uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
         uint @type = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         CustomAttributeTable _access1 = this;
         byte[] _siz= new byte[]
         {
@@ -653,7 +653,7 @@ public class CustomAttributeTable : MetadataTable
         base.LoadRows(@as, flags);
         uint by = flags.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
         uint @do = flags.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @if = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @if = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint @in = 0U; @in < this.ExpectedRowCount; @in++)
         {
@@ -672,7 +672,7 @@ public class CustomAttributeTable : MetadataTable
         base.SaveRows(@as, opts);
         uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
         uint @do = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @if = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @if = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         ArrayList arrayList = new ArrayList(this.Rows.Count);
         arrayList.AddRange(this.Rows.Cast<DataRow>().OrderBy(row => row, Comparer<DataRow>.Create(new CustomAttributeComparer().Compare)).ToArray());
@@ -694,7 +694,7 @@ public class DeclSecurityTable : MetadataTable
         this.Columns.Add(dataColumn);
         this.Columns.Add(new DataColumn("PermissionSet", typeof (UInt32)));
         uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         DeclSecurityTable _access1 = this;
         byte[] _siz= new byte[]
         {
@@ -708,7 +708,7 @@ public class DeclSecurityTable : MetadataTable
     {
         base.LoadRows(@as, flags);
         uint @by = flags.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
         for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
         {
@@ -726,7 +726,7 @@ public class DeclSecurityTable : MetadataTable
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
         uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
@@ -802,7 +802,7 @@ public class EventTable : MetadataTable
         this.Columns.Add(dataColumn);
 
         uint @by = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-        bool strings = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool strings = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         EventTable _access1 = this;
         byte[] _siz= new byte[]
         {
@@ -816,7 +816,7 @@ public class EventTable : MetadataTable
     {
         base.LoadRows(@as, flags);
         uint stridx = flags.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 
         this.BeginLoadData();
         for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
@@ -835,7 +835,7 @@ public class EventTable : MetadataTable
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
         uint referenceIndex = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
@@ -858,7 +858,7 @@ public class ExportedTypeTable : MetadataTable
         this.Columns.Add(dataColumn);
 
         uint @by = sizeOpts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringIndex = sizeOpts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool stringIndex = sizeOpts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         byte[] _metSize= new byte[]
         {
             4,
@@ -873,7 +873,7 @@ public class ExportedTypeTable : MetadataTable
     {
         base.LoadRows(@as, flags);
         uint @by = flags.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringIndex = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 
         this.BeginLoadData();
         for (uint i = 0U; i < this.ExpectedRowCount; i++)
@@ -894,7 +894,7 @@ public class ExportedTypeTable : MetadataTable
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
         uint @by = opts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
-        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
@@ -917,8 +917,8 @@ public class FieldTable : MetadataTable
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Signature", typeof (UInt32)));
         
-        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
-        bool @by = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         FieldTable _access1 = this;
         byte[] _siz = new byte[]
         {
@@ -932,8 +932,8 @@ public class FieldTable : MetadataTable
     {
         base.LoadRows(@as, flags);
 
-        bool stringIndex = flags.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
-        bool extendedReference = flags.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool extendedReference = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         BeginLoadData();
         for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
@@ -951,8 +951,8 @@ public class FieldTable : MetadataTable
     {
         long position = @as.BaseStream.Position;
         base.SaveRows(@as, opts);
-        bool stringIndex = opts.HasHeapFlag(MetadataConstants.ParamKind.StringIndexSize);
-        bool hasExtendedReference = opts.HasHeapFlag(MetadataConstants.ParamKind.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool hasExtendedReference = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];

@@ -232,13 +232,11 @@ public sealed class MetadataConstants
         Value16384 = 0x4000,
     };
 
-    public enum ParamKind : byte
+    public enum HeapSizeFlags : byte
     {
-        Value1 = 0x01,
-        Value2 = 0x02,
-        Value4 = 0x04,
-        StringIndexSize = Value1,
-        BlobIndexSize = Value4
+        StringIndexSize = 0x01,
+        GuidIndexSize = 0x02,
+        BlobIndexSize = 0x04
     }
 
     public enum FieldLayoutFlags

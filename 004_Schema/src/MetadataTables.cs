@@ -173,7 +173,7 @@ public class MetadataTables
 	}
 
 	// check if a determined header flag is present
-	public bool HasHeapFlag(MetadataConstants.ParamKind flag)
+	public bool HasHeapFlag(MetadataConstants.HeapSizeFlags flag)
 	{
 		return (this._HeapOffsetSizes & (Byte)flag) != 0;
 	}

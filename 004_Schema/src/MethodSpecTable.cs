@@ -13,7 +13,7 @@ public class MethodSpecTable : MetadataTable
         this.Columns.Add(new DataColumn("Instantiation", typeof(uint)));
 
         uint methodIndexSize = header.GetCodedIndexSize(MethodDefOrRefToken.GetMethodDefOrRefTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         this.ColumnWidths = new byte[] { (byte)methodIndexSize, (byte)(blobSize ? 4 : 2) };
     }
@@ -22,7 +22,7 @@ public class MethodSpecTable : MetadataTable
     {
         base.LoadRows(br, header);
         uint methodIndexSize = header.GetCodedIndexSize(MethodDefOrRefToken.GetMethodDefOrRefTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
@@ -41,7 +41,7 @@ public class MethodSpecTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint methodIndexSize = header.GetCodedIndexSize(MethodDefOrRefToken.GetMethodDefOrRefTables());
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         for (int i = 0; i < this.Rows.Count; i++)
         {

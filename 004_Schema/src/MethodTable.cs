@@ -19,8 +19,8 @@ public class MethodTable : MetadataTable
         Columns.Add(c);
 
         uint paramIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.U4);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         this.ColumnWidths = new byte[] {
                               4,//RVA
@@ -35,8 +35,8 @@ public class MethodTable : MetadataTable
     {
         base.LoadRows(br, header);
         uint paramIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.U4);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
@@ -59,8 +59,8 @@ public class MethodTable : MetadataTable
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
         uint paramIndexSize = header.GetRowIndexSize(MetadataConstants.ElementType.U4);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool blobSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         for (int i = 0; i < this.Rows.Count; i++)
         {

@@ -10,14 +10,14 @@ public class ModuleRefTable : MetadataTable
         : base(MetadataConstants.ElementType.SzArray, rowCount)
     {
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.ColumnWidths = new byte[] { (byte)(stringSize ? 4 : 2) };
     }
 
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
@@ -34,7 +34,7 @@ public class ModuleRefTable : MetadataTable
     {
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
 

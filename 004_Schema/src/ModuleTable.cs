@@ -15,8 +15,8 @@ public class ModuleTable : MetadataTable
         this.Columns.Add(new DataColumn("Mvid", typeof(uint)));
         this.Columns.Add(new DataColumn("EncId", typeof(uint)));
         this.Columns.Add(new DataColumn("EncBaseId", typeof(uint)));
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool guidSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value2);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool guidSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.GuidIndexSize);
 
         this.ColumnWidths = new byte[] {
               2,      //Generation
@@ -29,8 +29,8 @@ public class ModuleTable : MetadataTable
     public override void LoadRows(BinaryReader br, MetadataTables header)
     {
         base.LoadRows(br, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool guidSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value2);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool guidSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.GuidIndexSize);
         this.BeginLoadData();
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
@@ -50,8 +50,8 @@ public class ModuleTable : MetadataTable
     {
         uint pos = (uint)bw.BaseStream.Position;
         base.SaveRows(bw, header);
-        bool stringSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-        bool guidSize = header.HasHeapFlag(MetadataConstants.ParamKind.Value2);
+        bool stringSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool guidSize = header.HasHeapFlag(MetadataConstants.HeapSizeFlags.GuidIndexSize);
 
         for (int i = 0; i < this.Rows.Count; i++)
         {

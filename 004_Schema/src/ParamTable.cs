@@ -14,7 +14,7 @@ public class ParamTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.ParamFlags)));
 		this.Columns.Add(new System.Data.DataColumn("Sequence", typeof(ushort)));
 		this.Columns.Add(new System.Data.DataColumn("Name", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(2)), ((byte)(((tableHeap1)  ? 4 : 2)))}	;
 	}
 
@@ -26,7 +26,7 @@ public class ParamTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
@@ -48,7 +48,7 @@ public class ParamTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];

@@ -14,8 +14,8 @@ public class PropertyTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.MethodFlags)));
 		this.Columns.Add(new System.Data.DataColumn("Name", typeof(uint)));
 		this.Columns.Add(new System.Data.DataColumn("Type", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap2)  ? 4 : 2)))}	;
 	}
 
@@ -27,8 +27,8 @@ public class PropertyTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
@@ -50,8 +50,8 @@ public class PropertyTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];

@@ -12,7 +12,7 @@ public class StandAloneSigTable : MetadataTable{
 		: base(MetadataConstants.ElementType.StandAloneSig, streamSize)
 	{
 		this.Columns.Add(new System.Data.DataColumn("Signature", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.ColumnWidths = new byte[]{((byte)(((tableHeap1)  ? 4 : 2)))}	;
 	}
 
@@ -24,7 +24,7 @@ public class StandAloneSigTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
@@ -44,7 +44,7 @@ public class StandAloneSigTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value4);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];

@@ -20,7 +20,7 @@ public class TypeDefTable : MetadataTable{
 		uint num4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
 		uint num6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
 		uint num10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.ColumnWidths = new byte[]{((byte)(4)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(num10)), ((byte)(num4)), ((byte)(num6))}	;
 	}
 
@@ -35,7 +35,7 @@ public class TypeDefTable : MetadataTable{
 		uint tableRank4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
 		uint tableRank6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
 		uint tableRank10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
@@ -63,7 +63,7 @@ public class TypeDefTable : MetadataTable{
 		uint tableRank4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
 		uint tableRank6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
 		uint tableRank10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];

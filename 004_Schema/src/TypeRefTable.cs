@@ -15,7 +15,7 @@ public class TypeRefTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("TypeName", typeof(uint)));
 		this.Columns.Add(new System.Data.DataColumn("TypeNamespace", typeof(uint)));
 		uint num1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.ColumnWidths = new byte[]{((byte)(num1)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap1)  ? 4 : 2)))}	;
 	}
 
@@ -28,7 +28,7 @@ public class TypeRefTable : MetadataTable{
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
 		uint tableRank1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
@@ -51,7 +51,7 @@ public class TypeRefTable : MetadataTable{
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
 		uint tableRank1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.ParamKind.Value1);
+		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
