@@ -7,7 +7,7 @@ using System.Text;
 
 public class PinnedSignature : TypeSig
 {
-	public PinnedSignature (BlobEntry context) : base(context, MetadataConstants.ElementCode.Code69)
+	public PinnedSignature (BlobEntry context) : base(context, MetadataConstants.ElementCode.PINNED)
 	{}
 
 	[SpecialName]
@@ -25,7 +25,7 @@ public class SentinelSignature : TypeSig
 {
 	private readonly int index;
 
-	public SentinelSignature (BlobEntry context, int index) : base(context, MetadataConstants.ElementCode.Code65)
+	public SentinelSignature (BlobEntry context, int index) : base(context, MetadataConstants.ElementCode.SENTINEL)
 	{
 		this.index = index;
 	}

@@ -30,7 +30,7 @@ public class LocalsSignature : FlaggedBlobEntry
                 if (temp == null) throw new NullReferenceException();
                 cusmods.Add(temp);
             }
-            while (temp.GetElementType() == MetadataConstants.ElementCode.Code32 || temp.GetElementType() == MetadataConstants.ElementCode.Code31 || temp.GetElementType() == MetadataConstants.ElementCode.Code69);
+            while (temp.GetElementType() == MetadataConstants.ElementCode.CMOD_OPT || temp.GetElementType() == MetadataConstants.ElementCode.CMOD_REQD || temp.GetElementType() == MetadataConstants.ElementCode.PINNED);
 
             TypeSig[] apts = (TypeSig[])cusmods.ToArray(typeof(TypeSig));
             typeLists.Add(apts);

@@ -25,7 +25,7 @@ public class MethodSig : SigBase
 		}
 		uint left = index; 
 		ArrayList options = new ArrayList(); 
-		while (code[index] == 0x20 || code[index] == 0x1f) 
+		while (code[index] == (byte)MetadataConstants.ElementCode.CMOD_OPT || code[index] == (byte)MetadataConstants.ElementCode.CMOD_REQD) 
 		{
 			TypeSig data = TypeSig.ReadSignature(reflection, code, ref index); 
 			if (data == null) 

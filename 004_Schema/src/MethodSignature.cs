@@ -33,7 +33,7 @@ public class MethodSignature : FlaggedBlobEntry
         ArrayList types = new ArrayList();
         for (int i = 0; i < p; ++i)
         {
-            if (IsVarArg && data[offset] == (byte)MetadataConstants.ElementCode.Code65)
+            if (IsVarArg && data[offset] == (byte)MetadataConstants.ElementCode.SENTINEL)
             {
                 sentinel = new SentinelSignature(this, i);
                 offset += sentinel.GetByteLength();

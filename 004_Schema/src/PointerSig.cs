@@ -24,7 +24,7 @@ public class PointerSig : TypeSig
 		}
 		uint left = index; 
 		ArrayList options = new ArrayList(); 
-		while (code[index] == 0x20 || code[index] == 0x1f) 
+		while (code[index] == (byte)MetadataConstants.ElementCode.CMOD_OPT || code[index] == (byte)MetadataConstants.ElementCode.CMOD_REQD) 
 		{
 			TypeSig data = TypeSig.ReadSignature(this.context, code, ref index); 
 			if (data == null) 

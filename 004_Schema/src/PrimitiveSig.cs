@@ -52,7 +52,7 @@ public class PrimitiveSig : TypeSig
 	/// <returns>If this type is a simple type</returns>
 	public static bool IsPrimitive(MetadataConstants.ElementCode type) 
 	{
-		return type == MetadataConstants.ElementCode.Code1 ||
+		return type == MetadataConstants.ElementCode.VOID ||
 			type == MetadataConstants.ElementCode.BOOLEAN ||
 			type == MetadataConstants.ElementCode.CHAR ||
 			type == MetadataConstants.ElementCode.I1 ||
@@ -60,10 +60,10 @@ public class PrimitiveSig : TypeSig
 			type == MetadataConstants.ElementCode.I2 ||
 			type == MetadataConstants.ElementCode.U2 ||
 			type == MetadataConstants.ElementCode.I4 ||
-			type == MetadataConstants.ElementCode.Code9 ||
+			type == MetadataConstants.ElementCode.U4 ||
 			type == MetadataConstants.ElementCode.I8 ||
 			type == MetadataConstants.ElementCode.U8 ||
-			type == MetadataConstants.ElementCode.Code12 ||
+			type == MetadataConstants.ElementCode.R4 ||
 			type == MetadataConstants.ElementCode.R8 ||
 			type == MetadataConstants.ElementCode.I ||
 			type == MetadataConstants.ElementCode.U ||

@@ -21,7 +21,7 @@ public class PropertySignature : FlaggedBlobEntry
             throw new ArgumentException();
 
         ArrayList cusmods = new ArrayList();
-        while (bytes[pos] == (byte)MetadataConstants.ElementCode.Code32 || bytes[pos] == (byte)MetadataConstants.ElementCode.Code31)
+        while (bytes[pos] == (byte)MetadataConstants.ElementCode.CMOD_OPT || bytes[pos] == (byte)MetadataConstants.ElementCode.CMOD_REQD)
         {
             TypeSig cmod = TypeSig.ReadSignature(this, bytes, ref pos);
             if (cmod == null)

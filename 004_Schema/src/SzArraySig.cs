@@ -12,7 +12,7 @@ public class SzArraySig : TypeSig
 	/// <summary>
 	/// Single-dimensional array type constructor
 	/// </summary>
-	public SzArraySig(BlobEntry reflection, byte[] code, ref uint index) : base(reflection, MetadataConstants.ElementCode.Code29)
+	public SzArraySig(BlobEntry reflection, byte[] code, ref uint index) : base(reflection, MetadataConstants.ElementCode.SZARRAY)
 	{
 		if (code == null) 
 		{
@@ -24,7 +24,7 @@ public class SzArraySig : TypeSig
 		}
 		uint left = index; 
 		ArrayList options = new ArrayList(); 
-		while (code[index] == 0x20 || code[index] == 0x1f) 
+		while (code[index] == (byte)MetadataConstants.ElementCode.CMOD_OPT || code[index] == (byte)MetadataConstants.ElementCode.CMOD_REQD) 
 		{
 			TypeSig data = TypeSig.ReadSignature(this.context, code, ref index); 
 			if (data == null) 

@@ -68,7 +68,7 @@ public abstract class TypeSig : SigBase
 		switch(type)
 		{
 			// simple types
-			case MetadataConstants.ElementCode.Code1: 
+			case MetadataConstants.ElementCode.VOID: 
 			case MetadataConstants.ElementCode.BOOLEAN: 
 			case MetadataConstants.ElementCode.CHAR: 
 			case MetadataConstants.ElementCode.I: 
@@ -78,10 +78,10 @@ public abstract class TypeSig : SigBase
 			case MetadataConstants.ElementCode.I2: 
 			case MetadataConstants.ElementCode.U2: 
 			case MetadataConstants.ElementCode.I4: 
-			case MetadataConstants.ElementCode.Code9:
+			case MetadataConstants.ElementCode.U4:
 			case MetadataConstants.ElementCode.I8: 
 			case MetadataConstants.ElementCode.U8: 
-			case MetadataConstants.ElementCode.Code12: 
+			case MetadataConstants.ElementCode.R4: 
 			case MetadataConstants.ElementCode.R8: 
 			case MetadataConstants.ElementCode.STRING:
 			case MetadataConstants.ElementCode.OBJECT: 
@@ -125,7 +125,7 @@ public abstract class TypeSig : SigBase
 				return new FnPtrSig(reflection, code, ref index); 
 			}
 			// single-dimensional array
-			case MetadataConstants.ElementCode.Code29: 
+			case MetadataConstants.ElementCode.SZARRAY: 
 			{ 
 				return new SzArraySig(reflection, code, ref index); 
 			}
@@ -216,7 +216,7 @@ public abstract class TypeSig : SigBase
 				return string.Empty; 
 			}
 			// simple types
-			case MetadataConstants.ElementCode.Code1: 
+			case MetadataConstants.ElementCode.VOID: 
 			{
 				return "Void";
 			}
@@ -248,7 +248,7 @@ public abstract class TypeSig : SigBase
 			{
 				return "Int32";
 			}
-			case MetadataConstants.ElementCode.Code9: 
+			case MetadataConstants.ElementCode.U4: 
 			{
 				return "UInt32";
 			}
@@ -260,7 +260,7 @@ public abstract class TypeSig : SigBase
 			{
 				return "UInt64";
 			}
-			case MetadataConstants.ElementCode.Code12: 
+			case MetadataConstants.ElementCode.R4: 
 			{
 				return "Single";
 			}
@@ -306,7 +306,7 @@ public abstract class TypeSig : SigBase
 			{ 
 				return "Object";
 			}
-			case MetadataConstants.ElementCode.Code29: 
+			case MetadataConstants.ElementCode.SZARRAY: 
 			case MetadataConstants.ElementCode.MVAR: 
 			case MetadataConstants.ElementCode.CMOD_REQD: 
 			case MetadataConstants.ElementCode.CMOD_OPT: 
