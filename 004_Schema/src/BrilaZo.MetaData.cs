@@ -263,7 +263,6 @@ public class TypeNameLexer
 		End,
 		Literal,
 		Star,
-		Asterisk = Star,
 		Ampersand,
 		Plus,
 		OpenBracket,

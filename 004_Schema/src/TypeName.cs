@@ -104,7 +104,7 @@ public class TypeName
 	/// <param name="source">Previous full type name</param>
 	/// <param name="target">Replace type name</param>
 	/// <returns>If there was a replacement</returns>
-	public bool Matches(string source, string target) 
+	public bool Replace(string source, string target) 
 	{
 		bool replaced = false; 
 		if (this.GetFullName() == source) 
@@ -116,7 +116,7 @@ public class TypeName
 		{
 			foreach (TypeName type in this.nestedTypes) 
 			{
-				if (type.Matches(source, target))
+				if (type.Replace(source, target))
 				{
 					replaced = true; 
 				}

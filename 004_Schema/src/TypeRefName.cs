@@ -18,9 +18,9 @@ public class TypeRefName
 	}
 
 	///<summary>Replace nested name</summary> 
-	public bool MatchesName(string source, string target) 
+	public bool ReplaceName(string source, string target) 
 	{
-		return this.typeName.Matches(source, target); 
+		return this.typeName.Replace(source, target); 
 	}
 
 	///<summary>Returns text representation of the full type name</summary>

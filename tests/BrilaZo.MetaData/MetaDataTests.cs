@@ -240,7 +240,7 @@ public class MetaDataTests
     [Fact]
     public void ParsesAndRenamesTypeNames()
     {
-        var parser = new SecurityAttributeParser();
+        var parser = new TypeNameParser();
         Assert.Equal("System.Int32[]", parser.Parse("System.Int32[]").ToString());
         Assert.Equal("System.Int32[,]*&", parser.Parse("System.Int32[,]*&").ToString());
         Assert.NotNull(parser.Parse("System.Int32[*]"));
@@ -248,7 +248,7 @@ public class MetaDataTests
         Assert.Null(parser.Parse("System.Int32[,"));
 
         TypeRefName name = parser.Parse("System.Collections.Generic.List`1[Old.Item], mscorlib");
-        Assert.True(name.MatchesName("Old.Item", "New.Item"));
+        Assert.True(name.ReplaceName("Old.Item", "New.Item"));
         Assert.Equal("System.Collections.Generic.List`1[New.Item], mscorlib", name.ToString());
     }
 

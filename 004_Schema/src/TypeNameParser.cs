@@ -4,7 +4,7 @@ using System.Text;
 /// <summary>
 /// A parser for type names, optionally qualified by an assembly name.
 /// </summary>
-public class SecurityAttributeParser
+public class TypeNameParser
 {
 	// the lexer used by this parser
 	private readonly TypeNameLexer m_lexer;
@@ -12,11 +12,11 @@ public class SecurityAttributeParser
 	// utility string builder for multiple append commands
 	private StringBuilder m_utilBuilder;
 
-	public SecurityAttributeParser() : this(string.Empty)
+	public TypeNameParser() : this(string.Empty)
 	{
 	}
 
-	public SecurityAttributeParser(string input)
+	public TypeNameParser(string input)
 	{
 		this.m_lexer = new TypeNameLexer(input);
 		this.m_utilBuilder = new StringBuilder();
@@ -166,7 +166,7 @@ public class SecurityAttributeParser
 	// pointers, references and arrays
 	private bool ParseModifiers(TypeName ret)
 	{
-		if (m_lexer.CurrentToken == TypeNameLexer.TokenKind.Asterisk)
+		if (m_lexer.CurrentToken == TypeNameLexer.TokenKind.Star)
 		{
 			ret.AddModifier(new PointerModifier());
 			m_lexer.Advance();
