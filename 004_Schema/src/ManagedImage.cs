@@ -59,7 +59,7 @@ public class ManagedImage
                     return;
                 }
 
-                uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange().Start());
+                uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.MetaData().Start());
                 if (metaDataAddress <= 0)
                 {
                     return;
@@ -78,7 +78,7 @@ public class ManagedImage
             return false;
         }
 
-        uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.VersionRange().Start());
+        uint metaDataAddress = this.RvaToFileOffset(this.clrHeader.MetaData().Start());
         if (metaDataAddress == 0)
         {
             return false;

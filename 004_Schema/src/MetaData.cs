@@ -7,80 +7,80 @@ using System.IO;
 
 public class ImageHeader 
 {
-    UInt32 pres;
-    UInt32 sec;
-    UInt32 mod;
-    UInt16 link1;
-    UInt16 link2;
-    UInt16 link3;
-    UInt16 link4;
-    UInt16 link5;
-    UInt16 link6;
-    UInt32 typelimit;
-    UInt32 typeoffset;
-    UInt32 options;
-    UInt32 funclimit;
-    PeConstants.TableKind kind;
+    UInt32 imageBase;
+    UInt32 sectionAlignment;
+    UInt32 fileAlignment;
+    UInt16 majorOperatingSystemVersion;
+    UInt16 minorOperatingSystemVersion;
+    UInt16 majorImageVersion;
+    UInt16 minorImageVersion;
+    UInt16 majorSubsystemVersion;
+    UInt16 minorSubsystemVersion;
+    UInt32 win32VersionValue;
+    UInt32 sizeOfImage;
+    UInt32 sizeOfHeaders;
+    UInt32 checkSum;
+    PeConstants.Subsystem subsystem;
     PeConstants.ImageFlags imageFlags;
-    UInt32 funcoffset;
-    UInt32 interface_library_mi;
-    UInt32 varlimit;
-    UInt32 varoffset;
-    UInt32 minorfile_version;
-    UInt32 removed_local_mi;
+    UInt32 sizeOfStackReserve;
+    UInt32 sizeOfStackCommit;
+    UInt32 sizeOfHeapReserve;
+    UInt32 sizeOfHeapCommit;
+    UInt32 loaderFlags;
+    UInt32 numberOfRvaAndSizes;
 
     public ImageHeader(BinaryReader reader, bool pe32Plus)
     {
-        pres = reader.ReadUInt32();
-        sec = reader.ReadUInt32();
-        mod = reader.ReadUInt32();
-        link1 = reader.ReadUInt16();
-        link2 = reader.ReadUInt16();
-        link3 = reader.ReadUInt16();
-        link4 = reader.ReadUInt16();
-        link5 = reader.ReadUInt16();
-        link6 = reader.ReadUInt16();
-        typelimit = reader.ReadUInt32();
-        typeoffset = reader.ReadUInt32();
-        options = reader.ReadUInt32();
-        funclimit = reader.ReadUInt32();
-        kind = (PeConstants.TableKind)reader.ReadUInt16();
+        imageBase = reader.ReadUInt32();
+        sectionAlignment = reader.ReadUInt32();
+        fileAlignment = reader.ReadUInt32();
+        majorOperatingSystemVersion = reader.ReadUInt16();
+        minorOperatingSystemVersion = reader.ReadUInt16();
+        majorImageVersion = reader.ReadUInt16();
+        minorImageVersion = reader.ReadUInt16();
+        majorSubsystemVersion = reader.ReadUInt16();
+        minorSubsystemVersion = reader.ReadUInt16();
+        win32VersionValue = reader.ReadUInt32();
+        sizeOfImage = reader.ReadUInt32();
+        sizeOfHeaders = reader.ReadUInt32();
+        checkSum = reader.ReadUInt32();
+        subsystem = (PeConstants.Subsystem)reader.ReadUInt16();
         imageFlags = (PeConstants.ImageFlags)reader.ReadUInt16();
-        funcoffset = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
-        interface_library_mi = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
-        varlimit = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
-        varoffset = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
-        minorfile_version = reader.ReadUInt32();
-        removed_local_mi = reader.ReadUInt32();
+        sizeOfStackReserve = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        sizeOfStackCommit = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        sizeOfHeapReserve = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        sizeOfHeapCommit = pe32Plus ? (UInt32)reader.ReadUInt64() : reader.ReadUInt32();
+        loaderFlags = reader.ReadUInt32();
+        numberOfRvaAndSizes = reader.ReadUInt32();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 Checksum()
+    public UInt32 NumberOfRvaAndSizes()
     {
-        return removed_local_mi;
+        return numberOfRvaAndSizes;
     }
 }
 
 
-public class IndexRange 
+public class DataDirectory 
 {
-    UInt32 Size;
-    UInt32 Offs;
+    UInt32 VirtualAddress;
+    UInt32 DirectorySize;
 
     
-    public IndexRange(BinaryReader @as)
+    public DataDirectory(BinaryReader reader)
     {
-        this.Size = (UInt32)@as.ReadUInt32();
-        this.Offs = (UInt32)@as.ReadUInt32();
+        this.VirtualAddress = reader.ReadUInt32();
+        this.DirectorySize = reader.ReadUInt32();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public UInt32 Start()
     {
-        return this.Size;
+        return this.VirtualAddress;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public UInt32 End() 
+    public UInt32 Size() 
     {
-        return this.Offs;
+        return this.DirectorySize;
     }
 }
 
@@ -88,35 +88,35 @@ public class IndexRange
 public class SectionHeader 
 {
     string Name;
-    UInt32 Field_8;
-    UInt32 Field_C;
-    UInt32 Field_10;
-    UInt32 Field_14;
-    UInt32 Field_18;
-    UInt32 Field_1C;
-    UInt16 Field_20;
-    UInt16 MsOffset;
-    PeConstants.MetadataFlags Field_24;
+    UInt32 VirtualSize;
+    UInt32 VirtualAddress;
+    UInt32 SizeOfRawData;
+    UInt32 PointerToRawData;
+    UInt32 PointerToRelocations;
+    UInt32 PointerToLinenumbers;
+    UInt16 NumberOfRelocations;
+    UInt16 NumberOfLinenumbers;
+    PeConstants.MetadataFlags Characteristics;
 
-    public SectionHeader(BinaryReader @as)
+    public SectionHeader(BinaryReader reader)
     {
-        Name = new string(@as.ReadChars(8));
-        Field_8 = @as.ReadUInt32();
-        Field_C = @as.ReadUInt32();
-        Field_10 = @as.ReadUInt32();
-        Field_14 = @as.ReadUInt32();
-        Field_18 = @as.ReadUInt32();
-        Field_1C = @as.ReadUInt32();
-        Field_20 = (UInt16)@as.ReadUInt16();
-        MsOffset = (UInt16)@as.ReadUInt16();
-        Field_24 = (PeConstants.MetadataFlags)@as.ReadUInt32();
+        Name = new string(reader.ReadChars(8));
+        VirtualSize = reader.ReadUInt32();
+        VirtualAddress = reader.ReadUInt32();
+        SizeOfRawData = reader.ReadUInt32();
+        PointerToRawData = reader.ReadUInt32();
+        PointerToRelocations = reader.ReadUInt32();
+        PointerToLinenumbers = reader.ReadUInt32();
+        NumberOfRelocations = reader.ReadUInt16();
+        NumberOfLinenumbers = reader.ReadUInt16();
+        Characteristics = (PeConstants.MetadataFlags)reader.ReadUInt32();
     }
 
-    public UInt32 RvaToFileOffset(UInt32 @as)
+    public UInt32 RvaToFileOffset(UInt32 rva)
     {
-        if (@as >= Field_C && @as < Field_C + Field_10)
+        if (rva >= VirtualAddress && rva < VirtualAddress + SizeOfRawData)
         {
-            return Field_14 + (@as - Field_C);
+            return PointerToRawData + (rva - VirtualAddress);
         }
         return 0U;
     }
@@ -127,39 +127,39 @@ public class SectionHeader
 
 public class ClrHeader
 {
-    UInt32 MetaDataSignature;
-    UInt16 MetaDataMajorVersion;
-    UInt16 MetaDataMinorVersion;
-    IndexRange Zuluload;
-    UInt32 RecordCountAndSomeShit;
-    UInt32 StreamCount;
-    IndexRange MetaDataHeaderThing_2;
-    IndexRange MetaDataHeaderThing_3;
-    IndexRange MetaDataHeaderThing_4;
-    IndexRange MetaDataHeaderThing_5;
-    IndexRange MetaDataHeaderThing_6;
-    IndexRange MetaDataHeaderThing_7;
+    UInt32 HeaderSize;
+    UInt16 MajorRuntimeVersion;
+    UInt16 MinorRuntimeVersion;
+    DataDirectory MetaDataDirectory;
+    UInt32 Flags;
+    UInt32 EntryPointToken;
+    DataDirectory Resources;
+    DataDirectory StrongNameSignature;
+    DataDirectory CodeManagerTable;
+    DataDirectory VTableFixups;
+    DataDirectory ExportAddressTableJumps;
+    DataDirectory ManagedNativeHeader;
 
-    public ClrHeader(BinaryReader @as)
+    public ClrHeader(BinaryReader reader)
     {
-        MetaDataSignature = (UInt32)@as.ReadUInt32();
-        MetaDataMajorVersion = (UInt16)@as.ReadUInt16();
-        MetaDataMinorVersion = (UInt16)@as.ReadUInt16();
-        Zuluload = new IndexRange(@as);
-        RecordCountAndSomeShit = @as.ReadUInt32();
-        StreamCount = @as.ReadUInt32();
-        MetaDataHeaderThing_2 = new IndexRange(@as);
-        MetaDataHeaderThing_3 = new IndexRange(@as);
-        MetaDataHeaderThing_4 = new IndexRange(@as);
-        MetaDataHeaderThing_5 = new IndexRange(@as);
-        MetaDataHeaderThing_6 = new IndexRange(@as);
-        MetaDataHeaderThing_7 = new IndexRange(@as);
+        HeaderSize = reader.ReadUInt32();
+        MajorRuntimeVersion = reader.ReadUInt16();
+        MinorRuntimeVersion = reader.ReadUInt16();
+        MetaDataDirectory = new DataDirectory(reader);
+        Flags = reader.ReadUInt32();
+        EntryPointToken = reader.ReadUInt32();
+        Resources = new DataDirectory(reader);
+        StrongNameSignature = new DataDirectory(reader);
+        CodeManagerTable = new DataDirectory(reader);
+        VTableFixups = new DataDirectory(reader);
+        ExportAddressTableJumps = new DataDirectory(reader);
+        ManagedNativeHeader = new DataDirectory(reader);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public IndexRange VersionRange()
+    public DataDirectory MetaData()
     {
-        return this.Zuluload;
+        return this.MetaDataDirectory;
     }
 }
 

@@ -71,17 +71,17 @@ public sealed class PeConstants
         BytesReversedHi = 0x8000,
     }
 
-    public enum TableKind : ushort
+    public enum Subsystem : ushort
     {
-        Empty = 0,
-        Module = 1,
-        TypeRef = 2,
-        TypeDef = 3,
-        Field = 7,
-        Param = 9,
-        Property = 10,
-        MethodSpec = 11,
-        Assembly = 12,
+        Unknown = 0,
+        Native = 1,
+        WindowsGui = 2,
+        WindowsCui = 3,
+        PosixCui = 7,
+        WindowsCeGui = 9,
+        EfiApplication = 10,
+        EfiBootServiceDriver = 11,
+        EfiRuntimeDriver = 12,
     }
 
     [Flags]

@@ -7,20 +7,20 @@ public class PeOptionalHeader
 {
     private readonly StandardFields standardFields;
     private readonly ImageHeader imageHeader;
-    private readonly IndexRange[] dataDirectories;
+    private readonly DataDirectory[] dataDirectories;
 
     public PeOptionalHeader(BinaryReader binaryReader)
     {
         this.standardFields = new StandardFields(binaryReader);
         this.imageHeader = new ImageHeader(binaryReader, this.standardFields.IsPe32Plus);
-        this.dataDirectories = new IndexRange[this.imageHeader.Checksum()];
+        this.dataDirectories = new DataDirectory[this.imageHeader.NumberOfRvaAndSizes()];
         for (int i = 0; i < this.dataDirectories.Length; i++)
         {
-            this.dataDirectories[i] = new IndexRange(binaryReader);
+            this.dataDirectories[i] = new DataDirectory(binaryReader);
         }
     }
 
-    public IndexRange[] DataDirectories
+    public DataDirectory[] DataDirectories
     {
         get { return this.dataDirectories; }
     }
