@@ -2,7 +2,7 @@ using System;
 
 public abstract class BlobEntry
 {
-    protected readonly CustomAttribute moduleContext;
+    protected readonly MetadataRoot moduleContext;
     protected readonly MemberResolver scopeRef;
     protected readonly byte[] data;
     protected readonly uint offset;
@@ -10,10 +10,10 @@ public abstract class BlobEntry
     public abstract uint Length { get; }
     public abstract void Accept(ISignatureVisitor visitor);
 
-    public BlobEntry(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
+    public BlobEntry(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
     {
     }
-    public BlobEntry(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes, uint offset)
+    public BlobEntry(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes, uint offset)
     {
         moduleContext = tablesHeap;
         scopeRef = parent;
@@ -25,7 +25,7 @@ public abstract class BlobEntry
         this.offset = offset;
     }
 
-    public CustomAttribute Context()
+    public MetadataRoot Context()
     {
         return moduleContext;
     }

@@ -345,7 +345,7 @@ public class SignatureFormatter : ISignatureVisitor
 			((BlobEntry)msig).Scope().RootType() == null) 
 			return;
 
-		CustomAttribute dtable = msig.Context();
+		MetadataRoot dtable = msig.Context();
 		CodedToken root = ((BlobEntry)msig).Scope().RootType();
 
 		if (msig.IsGeneric)
@@ -549,7 +549,7 @@ public class SignatureFormatter : ISignatureVisitor
 
 	/// <param name="resolutionScope">resolution Scope of the type name</param>
 	/// <param name="TypeDef">Type Def of the type name</param>
-	public void VisitTypeName(CustomAttribute resolutionScope, CodedToken TypeDef)
+	public void VisitTypeName(MetadataRoot resolutionScope, CodedToken TypeDef)
 	{
 		this.sb.Append(SignatureFormatter.GetBaseTypeName(resolutionScope, TypeDef));
 	}
@@ -572,7 +572,7 @@ public class SignatureFormatter : ISignatureVisitor
 
 	/// <param name="resolutionScope">resolution Scope of the type name</param>
 	/// <param name="TypeDef">Type Def of the type name</param>
-	public static string GetBaseTypeName(CustomAttribute resolutionScope, CodedToken TypeDef) 
+	public static string GetBaseTypeName(MetadataRoot resolutionScope, CodedToken TypeDef) 
 	{
 		string tableName = resolutionScope.GetTypeName(TypeDef);
 		int indexChar = tableName.IndexOf ("`");
@@ -590,7 +590,7 @@ public class SignatureFormatter : ISignatureVisitor
 	/// <param name="TypeDef">Type Def of the type name</param>
 	/// <returns>Namespace qualified form of type name with the generics formatted as genernal types.</returns>
 
-	public static string GetFullTypeName(CustomAttribute resolutionScope, CodedToken TypeDef)
+	public static string GetFullTypeName(MetadataRoot resolutionScope, CodedToken TypeDef)
 	{
 		string tableName = resolutionScope.GetTypeName (TypeDef);
 
@@ -1126,7 +1126,7 @@ public class FatExceptionClause
 [DefaultMember("Item")]
 public class MemberResolver
 {
-	private readonly CustomAttribute[] scopes;
+	private readonly MetadataRoot[] scopes;
 
 	private readonly Hashtable arguments;
 
@@ -1139,9 +1139,9 @@ public class MemberResolver
 
 	private MemberResolver.ResolutionMode mode;
 
-	public MemberResolver(CustomAttribute scope, CodedToken TypeDef) : this(new CustomAttribute[] { scope }, 0, TypeDef) {}
+	public MemberResolver(MetadataRoot scope, CodedToken TypeDef) : this(new MetadataRoot[] { scope }, 0, TypeDef) {}
 
-	public MemberResolver(CustomAttribute[] aTables, int index, CodedToken BlockCode)
+	public MemberResolver(MetadataRoot[] aTables, int index, CodedToken BlockCode)
 	{
 		mode = MemberResolver.ResolutionMode.Direct;
 		if (aTables == null)
@@ -1254,7 +1254,7 @@ public class MemberResolver
 		this.mode = value;
 	}
 
-	public CustomAttribute GetTypeForContext(IndexedTypeKey tableNames)
+	public MetadataRoot GetTypeForContext(IndexedTypeKey tableNames)
 	{
 		if (tableNames == null || 
 			tableNames.Index() < 0 || tableNames.Index() >= scopes.Length)
@@ -1289,7 +1289,7 @@ public class MemberResolver
 			value.TypeRef().GetTable() != MetadataConstants.ElementType.MethodDef))
 			return false;
 
-		CustomAttribute table = GetTypeForContext(value);
+		MetadataRoot table = GetTypeForContext(value);
 		if (table == null) return false;
 
 		CodedToken[] tableText = table.GetGenericParameters(value.TypeRef());
@@ -1308,7 +1308,7 @@ public class MemberResolver
 		{
 			return false;
 		}
-		CustomAttribute q = GetTypeForContext(value);
+		MetadataRoot q = GetTypeForContext(value);
 		if (q == null)
 			return false;
 

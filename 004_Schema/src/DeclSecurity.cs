@@ -3,7 +3,7 @@
 /// </summary>
 public class DeclSecurity : BlobEntry
 {
-    public DeclSecurity(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public DeclSecurity(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
     }
 

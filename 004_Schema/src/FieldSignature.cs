@@ -8,7 +8,7 @@ public class FieldSignature : FlaggedBlobEntry
     private TypeSig fieldType;
     private uint length;
 
-    public FieldSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public FieldSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.Unmanaged) == 0)
             throw new ArgumentException();

@@ -2,10 +2,10 @@ using System;
 
 public abstract class FlaggedBlobEntry : BlobEntry
 {
-    public FlaggedBlobEntry(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes, 0)
+    public FlaggedBlobEntry(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes, 0)
     {
     }
-    public FlaggedBlobEntry(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes, uint offset) : base(tablesHeap, parent, bytes, offset)
+    public FlaggedBlobEntry(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes, uint offset) : base(tablesHeap, parent, bytes, offset)
     {
     }
 

@@ -21,5 +21,5 @@ public interface ISignatureVisitor {
     void VisitSentinel(SentinelSignature signature);
     void VisitCustomModifier(CustomModifierSig sig);
     void VisitDeclSecurity(DeclSecurity security);
-    void VisitTypeName(CustomAttribute attribute, CodedToken token);
+    void VisitTypeName(MetadataRoot metadata, CodedToken token);
 }

@@ -7,7 +7,7 @@ public class LocalsSignature : FlaggedBlobEntry
     private ArrayList typeLists;
     private uint length;
 
-    public LocalsSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public LocalsSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.LocalSig) == 0)
             throw new ArgumentException();

@@ -9,7 +9,7 @@ public class ManagedImage
     private readonly string path;
     private readonly PeHeaders peHeaders;
     private readonly ClrHeader clrHeader;
-    private CustomAttribute metadata;
+    private MetadataRoot metadata;
 
     public ManagedImage(string path)
         : this(path, true)
@@ -66,7 +66,7 @@ public class ManagedImage
                 }
 
                 binaryReader.BaseStream.Seek(metaDataAddress, SeekOrigin.Begin);
-                this.metadata = new CustomAttribute(this, binaryReader);
+                this.metadata = new MetadataRoot(this, binaryReader);
             }
         }
     }
@@ -89,7 +89,7 @@ public class ManagedImage
             using (BinaryReader binaryReader = new BinaryReader(fileStream))
             {
                 binaryReader.BaseStream.Seek(metaDataAddress, SeekOrigin.Begin);
-                this.metadata = new CustomAttribute(this, binaryReader, unloadSections);
+                this.metadata = new MetadataRoot(this, binaryReader, unloadSections);
                 return true;
             }
         }
@@ -120,7 +120,7 @@ public class ManagedImage
         get { return this.path; }
     }
 
-    public CustomAttribute Metadata
+    public MetadataRoot Metadata
     {
         get { return this.metadata; }
     }

@@ -10,10 +10,10 @@ public class MethodSignature : FlaggedBlobEntry
     private SentinelSignature sentinel;
     private uint length;
 
-    public MethodSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
+    public MethodSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : this(tablesHeap, parent, bytes, 0)
     {
     }
-    public MethodSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes, uint offset) : base(tablesHeap, parent, bytes, offset)
+    public MethodSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes, uint offset) : base(tablesHeap, parent, bytes, offset)
     {
         offset++;
         uint startOffset = offset;

@@ -9,7 +9,7 @@ public class PropertySignature : FlaggedBlobEntry
     private MethodSig[] parameters;
     private uint length;
 
-    public PropertySignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public PropertySignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.Value8) == 0)
             throw new ArgumentException();

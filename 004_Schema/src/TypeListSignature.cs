@@ -5,7 +5,7 @@ public class TypeListSignature : BlobEntry
     private MethodSig[] types;
     private uint length;
 
-    public TypeListSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public TypeListSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         uint start = 0;
         uint pos = start;

@@ -4,7 +4,7 @@ public class TypeSpecSignature : BlobEntry
 {
     private TypeSig typeSpec;
 
-    public TypeSpecSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public TypeSpecSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         uint pos = offset;
         typeSpec = TypeSig.ReadSignature(this, bytes, ref pos);

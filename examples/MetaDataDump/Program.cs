@@ -17,7 +17,7 @@ public static class Program
 		}
 
 		ManagedImage image = new ManagedImage(args[0]);
-		CustomAttribute metadata = image.Metadata;
+		MetadataRoot metadata = image.Metadata;
 		MetadataTables tables = metadata.Tables;
 		// ElementType names the table ids with element type names too, so the labels are written here
 		foreach (var (name, id) in new[] { ("TypeDef", ET.TypeDef), ("TypeRef", ET.TypeRef), ("Field", ET.Field), ("MethodDef", ET.MethodDef),
@@ -46,7 +46,7 @@ public static class Program
 
 	private static void DumpMethod(ManagedImage image, BinaryReader reader, MemberResolver resolver, CodedToken method)
 	{
-		CustomAttribute metadata = image.Metadata;
+		MetadataRoot metadata = image.Metadata;
 		resolver.SetRootType(method);
 		SignatureFormatter formatter = new SignatureFormatter();
 		metadata.ResolveSignature(method, resolver).Accept(formatter);
@@ -65,7 +65,7 @@ public static class Program
 	}
 
 	// the member or string an instruction refers to
-	private static string Describe(CustomAttribute metadata, OpCodeInstruction instruction)
+	private static string Describe(MetadataRoot metadata, OpCodeInstruction instruction)
 	{
 		CodedToken token = instruction is InlineMethodInstruction ? ((InlineMethodInstruction)instruction).GetToken()
 			: instruction is FieldInstruction ? ((FieldInstruction)instruction).GetToken()

@@ -14,7 +14,7 @@ public class MetaDataTests
     }
 
     // the row of a table with the given name
-    private static CodedToken Find(CustomAttribute metadata, ET table, string name)
+    private static CodedToken Find(MetadataRoot metadata, ET table, string name)
     {
         for (uint rid = 1; rid <= metadata.Tables.GetRowCount(table); rid++)
             if (metadata.GetTypeName(Token(table, rid)) == name)
@@ -22,7 +22,7 @@ public class MetaDataTests
         throw new ArgumentException(name);
     }
 
-    private static string Format(CustomAttribute metadata, CodedToken token)
+    private static string Format(MetadataRoot metadata, CodedToken token)
     {
         var resolver = new MemberResolver(metadata, Token(ET.TypeDef, 2));
         if (token.GetTable() == ET.MethodDef)
@@ -74,7 +74,7 @@ public class MetaDataTests
     [Fact]
     public void ReadsTablesAndHeaps()
     {
-        CustomAttribute metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
         MetadataTables tables = metadata.Tables;
         CodedToken add = Find(metadata, ET.MethodDef, "Add");
         Assert.Same(tables.GetRow(ET.MethodDef, add.GetRid()), tables.FindRow(add));
@@ -133,7 +133,7 @@ public class MetaDataTests
             Assert.True(image.Metadata.Blobs.WriteTo(writer));
         }
 
-        CustomAttribute reloaded = new ManagedImage(copy).Metadata;
+        MetadataRoot reloaded = new ManagedImage(copy).Metadata;
         Assert.Equal(tables.GetRowCount(ET.CustomAttribute), reloaded.Tables.GetRowCount(ET.CustomAttribute));
         Assert.Equal(8u, reloaded.Tables.GetRowCount(ET.CustomAttribute));
         Assert.False(reloaded.Tables.HasTable(ET.Event));
@@ -156,7 +156,7 @@ public class MetaDataTests
         using (var writer = new BinaryWriter(File.Open(path, FileMode.Open, FileAccess.ReadWrite)))
             Assert.True(tables.Save(writer));
 
-        CustomAttribute reloaded = new ManagedImage(path).Metadata;
+        MetadataRoot reloaded = new ManagedImage(path).Metadata;
         Assert.Equal(2047u, reloaded.Tables.GetRowCount(ET.Field));
         CodedToken many = Find(reloaded, ET.TypeDef, "Many");
         Assert.Contains(many, reloaded.Tables.GetTable(ET.CustomAttribute).Rows.Cast<DataRow>().Select(row => (CodedToken)row["Parent"]));
@@ -168,7 +168,7 @@ public class MetaDataTests
     [Fact]
     public void FormatsSignatures()
     {
-        CustomAttribute metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
         Assert.Equal("(Int32, Int32) : Int32", Format(metadata, Find(metadata, ET.MethodDef, "Add")));
         Assert.Equal("(SByte) : SByte", Format(metadata, Find(metadata, ET.MethodDef, "Negate")));
         Assert.Equal("<U>(U) : U", Format(metadata, Find(metadata, ET.MethodDef, "Id")));
@@ -194,8 +194,8 @@ public class MetaDataTests
     [Fact]
     public void TypesNamedThroughOtherTokensOfAnotherModuleAreEqual()
     {
-        CustomAttribute sample = new ManagedImage(SampleAssembly.Pe32).Metadata;
-        CustomAttribute other = new ManagedImage(SampleAssembly.Compile("other.dll", "",
+        MetadataRoot sample = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot other = new ManagedImage(SampleAssembly.Compile("other.dll", "",
             "public class C { public System.Action A; public System.IDisposable D; public System.EventHandler E; }")).Metadata;
         uint left = Find(sample, ET.TypeRef, "System.EventHandler").GetRid(), right = Find(other, ET.TypeRef, "System.EventHandler").GetRid();
         Assert.NotEqual(left, right);

@@ -32,7 +32,7 @@ public class AnalysisContext
 		return fileName;
 	}
 
-	private CustomAttribute Metadata
+	private MetadataRoot Metadata
 	{
 		get { return image.Metadata; }
 	}

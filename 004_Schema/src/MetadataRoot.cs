@@ -7,7 +7,7 @@ using System.IO;
 /// The metadata root of a managed image: the header, the stream headers, the four heaps and the tables,
 /// all read when it is built, from a reader placed at the "BSJB" signature.
 /// </summary>
-public class CustomAttribute
+public class MetadataRoot
 {
 	private readonly ManagedImage image;
 	private readonly MetadataHeader header;
@@ -19,10 +19,10 @@ public class CustomAttribute
 	private readonly UserStringHeap userStrings;
 	private MemberResolver defaultScope;
 
-	public CustomAttribute(ManagedImage image, BinaryReader reader) : this(image, reader, null)
+	public MetadataRoot(ManagedImage image, BinaryReader reader) : this(image, reader, null)
 	{}
 
-	public CustomAttribute(ManagedImage image, BinaryReader reader, MetadataConstants.ElementType[] keepTables)
+	public MetadataRoot(ManagedImage image, BinaryReader reader, MetadataConstants.ElementType[] keepTables)
 	{
 		this.image = image;
 		long root = reader.BaseStream.Position;
