@@ -755,7 +755,7 @@ public class StreamHeader
 public abstract class MethodBody
 {
 	[SpecialName]
-	public abstract MetadataConstants.ExtraFlagsA Kind();
+	public abstract MetadataConstants.MethodHeaderFlags Kind();
 
 	[SpecialName]
 	public abstract CodedToken Signature();
@@ -786,9 +786,9 @@ public class TinyMethodBody : MethodBody
 	}
 
 	[SpecialName]
-	public override MetadataConstants.ExtraFlagsA Kind()
+	public override MetadataConstants.MethodHeaderFlags Kind()
 	{
-		return MetadataConstants.ExtraFlagsA.Value2;
+		return MetadataConstants.MethodHeaderFlags.TinyFormat;
 	}
 
 	[SpecialName]
@@ -822,9 +822,9 @@ public class NullMethodBody : MethodBody
 	public NullMethodBody() { }
 
 	[SpecialName]
-	public override MetadataConstants.ExtraFlagsA Kind()
+	public override MetadataConstants.MethodHeaderFlags Kind()
 	{
-		return MetadataConstants.ExtraFlagsA.Value2;
+		return MetadataConstants.MethodHeaderFlags.TinyFormat;
 	}
 
 	[SpecialName]
@@ -855,7 +855,7 @@ public class NullMethodBody : MethodBody
 
 public class FatMethodBody : MethodBody
 {
-	private readonly MetadataConstants.ExtraFlagsA flags;
+	private readonly MetadataConstants.MethodHeaderFlags flags;
 	private readonly byte headerSize;
 	private readonly ushort maxStack;
 	private readonly uint codeSize;
@@ -866,13 +866,13 @@ public class FatMethodBody : MethodBody
 	public FatMethodBody(BinaryReader val)
 	{
 		ushort cb = val.ReadUInt16();
-		this.flags = (MetadataConstants.ExtraFlagsA)(cb & 0xFFF);
+		this.flags = (MetadataConstants.MethodHeaderFlags)(cb & 0xFFF);
 		this.headerSize = (byte)(cb >> 12);
 		this.maxStack = val.ReadUInt16();
 		this.codeSize = val.ReadUInt32();
 		this.localSignature = new CodedToken(MetadataConstants.ElementType.StandAloneSig, val.ReadUInt32() & 0xFFFFFF);
 		this.position = val.BaseStream.Position;
-		if ((this.flags & MetadataConstants.ExtraFlagsA.Value8) == MetadataConstants.ExtraFlagsA.Value8)
+		if ((this.flags & MetadataConstants.MethodHeaderFlags.MoreSects) == MetadataConstants.MethodHeaderFlags.MoreSects)
 		{
 			ArrayList arr = new ArrayList();
 			val.BaseStream.Seek(this.codeSize, SeekOrigin.Current);
@@ -897,7 +897,7 @@ public class FatMethodBody : MethodBody
 	}
 
 	[SpecialName]
-	public override MetadataConstants.ExtraFlagsA Kind()
+	public override MetadataConstants.MethodHeaderFlags Kind()
 	{
 		return this.flags;
 	}
@@ -936,15 +936,15 @@ public class FatMethodBody : MethodBody
 
 public abstract class ExtraSection
 {
-	private readonly MetadataConstants.ExtraFlagsB kind;
+	private readonly MetadataConstants.ExtraSectionFlags kind;
 
 	protected ExtraSection(BinaryReader val)
 	{
-		this.kind = (MetadataConstants.ExtraFlagsB)val.ReadByte();
+		this.kind = (MetadataConstants.ExtraSectionFlags)val.ReadByte();
 	}
 
 	[SpecialName]
-	public MetadataConstants.ExtraFlagsB Kind()
+	public MetadataConstants.ExtraSectionFlags Kind()
 	{
 		return this.kind;
 	}
@@ -978,7 +978,7 @@ public class SmallExtraSection : ExtraSection
 
 public class SmallExceptionClause
 {
-	private readonly MetadataConstants.ExtraFlagsC flags;
+	private readonly MetadataConstants.ExceptionClauseFlags flags;
 	private readonly ushort tryOffset;
 	private readonly byte tryLength;
 	private readonly ushort handlerOffset;
@@ -988,7 +988,7 @@ public class SmallExceptionClause
 
 	public SmallExceptionClause(BinaryReader val)
 	{
-		this.flags = (MetadataConstants.ExtraFlagsC)val.ReadUInt16();
+		this.flags = (MetadataConstants.ExceptionClauseFlags)val.ReadUInt16();
 		this.tryOffset = val.ReadUInt16();
 		this.tryLength = val.ReadByte();
 		this.handlerOffset = val.ReadUInt16();
@@ -1000,14 +1000,14 @@ public class SmallExceptionClause
 			uint rid = index & 0xFFFFFF;
 			this.classToken = new CodedToken(t, rid);
 		}
-		else if (this.flags == MetadataConstants.ExtraFlagsC.Value1)
+		else if (this.flags == MetadataConstants.ExceptionClauseFlags.Filter)
 		{
 			this.filterOffset = index;
 		}
 	}
 
 	[SpecialName]
-	public MetadataConstants.ExtraFlagsC Flags()
+	public MetadataConstants.ExceptionClauseFlags Flags()
 	{
 		return this.flags;
 	}
@@ -1063,7 +1063,7 @@ public class FatExtraSection : ExtraSection
 
 public class FatExceptionClause
 {
-	private readonly MetadataConstants.ExtraFlagsC flags;
+	private readonly MetadataConstants.ExceptionClauseFlags flags;
 	private readonly uint tryOffset;
 	private readonly uint tryLength;
 	private readonly uint handlerOffset;
@@ -1073,7 +1073,7 @@ public class FatExceptionClause
 
 	public FatExceptionClause(BinaryReader val)
 	{
-		this.flags = (MetadataConstants.ExtraFlagsC)val.ReadUInt32();
+		this.flags = (MetadataConstants.ExceptionClauseFlags)val.ReadUInt32();
 		this.tryOffset = val.ReadUInt32();
 		this.tryLength = val.ReadUInt32();
 		this.handlerOffset = val.ReadUInt32();
@@ -1086,14 +1086,14 @@ public class FatExceptionClause
 			uint rid = index & 0xFFFFFF;
 			this.classToken = new CodedToken(t, rid);
 		}
-		else if (this.flags == MetadataConstants.ExtraFlagsC.Value1)
+		else if (this.flags == MetadataConstants.ExceptionClauseFlags.Filter)
 		{
 			this.filterOffset = index;
 		}
 	}
 
 	[SpecialName]
-	public MetadataConstants.ExtraFlagsC Flags()
+	public MetadataConstants.ExceptionClauseFlags Flags()
 	{
 		return this.flags;
 	}

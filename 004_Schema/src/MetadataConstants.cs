@@ -68,26 +68,26 @@ public sealed class MetadataConstants
         HasSecurity = 0x4000,
         RequireSecObject = 0x8000
     };
-    public enum ExtraFlagsA
+    public enum MethodHeaderFlags
     {
-        Value2 = 2,
-        Value3 = 3,
-        Value8 = 8,
-        Value16 = 0x10
+        TinyFormat = 2,
+        FatFormat = 3,
+        MoreSects = 8,
+        InitLocals = 0x10
     };
-    public enum ExtraFlagsB
+    public enum ExtraSectionFlags
     {
-        Value1 = 0x0001,
-        Value2 = 0x0002,
-        Value64 = 0x0040,
-        Value128 = 0x0080,
+        EHTable = 0x0001,
+        OptILTable = 0x0002,
+        FatFormat = 0x0040,
+        MoreSects = 0x0080,
     };
-    public enum ExtraFlagsC
+    public enum ExceptionClauseFlags
     {
-        Value0 = 0,
-        Value1 = 1,
-        Value2 = 2,
-        Value4 = 4
+        Exception = 0,
+        Filter = 1,
+        Finally = 2,
+        Fault = 4
     };
     public enum TypeFlags
     {
