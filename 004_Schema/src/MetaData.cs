@@ -168,8 +168,7 @@ public sealed class TableFactory
 {
     public static MetadataTable CreateTable(MetadataConstants.ElementType tab, UInt32 rows, MetadataTables tables)
     {
-        MetadataConstants.ElementType num = tab;
-        switch (num)
+        switch (tab)
         {
             case MetadataConstants.ElementType.Void: return new ModuleTable(rows, tables);
             case MetadataConstants.ElementType.TypeRef: return new TypeRefTable(rows, tables);
@@ -335,7 +334,6 @@ public class AssemblyTable : MetadataTable
 
         bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        AssemblyTable _access1 = this;
         byte[] _siz= new byte[]
 		{
             4,
@@ -351,7 +349,7 @@ public class AssemblyTable : MetadataTable
         _siz[6] = (@by ? (byte)4 : (byte)2);
         _siz[7] = (@do ? (byte)4 : (byte)2);
         _siz[8] = (@do ? (byte)4 : (byte)2);
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -415,7 +413,6 @@ public class AssemblyRefTable : MetadataTable
 
         bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        AssemblyRefTable _access1 = this;
         byte[] _siz= new byte[]
 		{
             2,
@@ -432,7 +429,7 @@ public class AssemblyRefTable : MetadataTable
         _siz[6] = (@do ? (byte)4 : (byte)2);
         _siz[7] = (@do ? (byte)4 : (byte)2);
         _siz[8] = (@by ? (byte)4 : (byte)2);
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -494,14 +491,13 @@ public class ClassLayoutTable : MetadataTable
 		};
         this.PrimaryKey = key;
         UInt32 num = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-        ClassLayoutTable @for = this;
         byte[] siz = new byte[]
         {
             2,
             4,
             (byte) num
         };
-        @for.ColumnWidths = siz;
+        this.ColumnWidths = siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -551,14 +547,13 @@ public class ConstantTable : MetadataTable
         this.PrimaryKey = key;
         uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
         bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        ConstantTable _access1 = this;
         byte[] _siz= new byte[]
         {
             2,
             (byte) @by,
             (@do ? (byte)4 : (byte)2)
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -639,14 +634,13 @@ public class CustomAttributeTable : MetadataTable
         uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
         uint @type = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
         bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        CustomAttributeTable _access1 = this;
         byte[] _siz= new byte[]
         {
             (byte) @by,
             (byte) @type,
             (@do ? (byte)4 : (byte)2)
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -695,14 +689,13 @@ public class DeclSecurityTable : MetadataTable
         this.Columns.Add(new DataColumn("PermissionSet", typeof (UInt32)));
         uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
         bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        DeclSecurityTable _access1 = this;
         byte[] _siz= new byte[]
         {
             2,
             (byte) @by,
             (@do ? (byte)4 : (byte)2)
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -751,13 +744,12 @@ public class EventMapTable : MetadataTable
         this.PrimaryKey = key;
         uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
         uint @do = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
-        EventMapTable _access1 = this;
         byte[] _siz= new byte[]
         {
             (byte) @by,
             (byte) @do
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -803,14 +795,13 @@ public class EventTable : MetadataTable
 
         uint @by = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
         bool strings = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        EventTable _access1 = this;
         byte[] _siz= new byte[]
         {
             2,
             (strings ? (byte)4 : (byte)2),
             (byte) @by
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
@@ -919,14 +910,13 @@ public class FieldTable : MetadataTable
         
         bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        FieldTable _access1 = this;
         byte[] _siz = new byte[]
         {
             2,
             (byte) (stringIndex ? (byte)4 : (byte)2),
             (byte) (@by ? (byte)4 : (byte)2)
         };
-        _access1.ColumnWidths = _siz;
+        this.ColumnWidths = _siz;
     }
     public override void LoadRows(BinaryReader @as, MetadataTables flags)
     {
