@@ -13,11 +13,11 @@ public sealed class MetadataConstants
     public const string BlobStreamName = "#Blob";
 
     // Signature format constants
-    public const byte OneByteFlag = 0x80;
+    public const byte OneByteMask = 0x80;
     public const byte OneByteValue = 0x00;
-    public const byte TwoByteFlag = 0xC0;
-    public const byte TwoByteMaskBit = 0x80;
-    public const byte FourByteFlag = 0xE0;
+    public const byte FourByteFlag = 0xC0;
+    public const byte TwoByteFlag = 0x80;
+    public const byte FourByteMask = 0xE0;
     public const byte TwoByteMask = 0xC0;
 
     [Flags]

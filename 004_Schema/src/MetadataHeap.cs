@@ -62,11 +62,11 @@ public abstract class MetadataHeap
 	public static UInt32 ReadCompressedUInt(Byte[] data, UInt32 offset)
 	{
 		UInt32 pos = offset;
-		if ((data[pos] & 0x80) == 0)
+		if ((data[pos] & MetadataConstants.OneByteMask) == MetadataConstants.OneByteValue)
 			return (UInt32)data[pos];
 		if ((Int64)pos >= data.Length - 1)
 			return 0;
-		if ((data[pos] & 0xC0) == 0x80)
+		if ((data[pos] & MetadataConstants.TwoByteMask) == MetadataConstants.TwoByteFlag)
 		{
 			Byte rem = (Byte)(data[pos] & 0x3F);
 			Byte New = data[pos+1];
@@ -75,7 +75,7 @@ public abstract class MetadataHeap
 		// room for 3 bytes more?
 		if ((Int64)pos >= data.Length - 3)
 			return 0;
-		if ((data[pos] & 0xE0) == 0xC0)
+		if ((data[pos] & MetadataConstants.FourByteMask) == MetadataConstants.FourByteFlag)
 		{
 			Byte rem = (Byte)(data[pos] & 0x1F);
 
@@ -117,7 +117,7 @@ public abstract class MetadataHeap
 				return -1;
 
 			data[offset] = (Byte)(num >> 8);
-			data[offset] |= 0x80;	// 10xx xxxx
+			data[offset] |= MetadataConstants.TwoByteFlag;	// 10xx xxxx
 			data[offset + 1] = (Byte)(num & 0xFF);
 			return 2;
 		}
@@ -129,7 +129,7 @@ public abstract class MetadataHeap
 			return -1;
 
 		data[offset] = (Byte)(num >> 24);
-		data[offset] |= 0xC0;	// 110x xxxx
+		data[offset] |= MetadataConstants.FourByteFlag;	// 110x xxxx
 		data[offset + 1] = (Byte)((num & 0x00FF0000) >> 16);
 		data[offset + 2] = (Byte)((num & 0x0000FF00) >> 8);
 		data[offset + 3] = (Byte)(num &     0x000000FF);
