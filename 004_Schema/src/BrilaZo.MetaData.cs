@@ -272,55 +272,55 @@ public class TypeNameLexer
 	}
 }
 
-public class TypeKey
+public class MethodOverride
 {
-	private readonly CodedToken first;
-	private readonly CodedToken second;
-	private readonly CodedToken third;
+	private readonly CodedToken type;
+	private readonly CodedToken body;
+	private readonly CodedToken declaration;
 
-	public TypeKey(CodedToken ResolutionScope, CodedToken TypeRef, CodedToken TypeDef)
+	public MethodOverride(CodedToken type, CodedToken body, CodedToken declaration)
 	{
-		first = ResolutionScope;
-		second = TypeRef;
-		third = TypeDef;
+		this.type = type;
+		this.body = body;
+		this.declaration = declaration;
 	}
 
 	[SpecialName]
-	public CodedToken First()
+	public CodedToken Class()
 	{
-		return first;
+		return type;
 	}
 
 	[SpecialName]
-	public CodedToken Second()
+	public CodedToken MethodBody()
 	{
-		return second;
+		return body;
 	}
 
 	[SpecialName]
-	public CodedToken Third()
+	public CodedToken MethodDeclaration()
 	{
-		return third;
+		return declaration;
 	}
 
 	public override bool Equals(object obj)
 	{
-		TypeKey p = obj as TypeKey;
+		MethodOverride p = obj as MethodOverride;
 		return this.IsEqualTo(p);
 	}
 
-	public bool IsEqualTo(TypeKey tip)
+	public bool IsEqualTo(MethodOverride tip)
 	{
 		if (tip == null) return false;
 		if (object.ReferenceEquals(this, tip)) return true;
 
-		return object.Equals(second, tip.second) && object.Equals(third, tip.third);
+		return object.Equals(body, tip.body) && object.Equals(declaration, tip.declaration);
 	}
 
 	public override int GetHashCode()
 	{
-		if (second == null) return base.GetHashCode();
-		return second.GetHashCode();
+		if (body == null) return base.GetHashCode();
+		return body.GetHashCode();
 	}
 
 }

@@ -627,9 +627,9 @@ public class MetadataTables
 
 	// add new method overrides
 
-	public bool AddMethodOverrides(TypeKey[] newConstructors, uint tableSpaceThreshold)
+	public bool AddMethodOverrides(MethodOverride[] overrides, uint tableSpaceThreshold)
 	{
-		if (newConstructors == null || newConstructors.Length == 0)
+		if (overrides == null || overrides.Length == 0)
 			return true;
 
 		// open or create MethodImpl table
@@ -637,7 +637,7 @@ public class MetadataTables
 		bool writeBack = !HasTable(MetadataConstants.ElementType.MethodImpl);
 		UInt32 oldTableSize = 0;
 		if (writeBack)
-			methodDef = TableFactory.CreateTable(MetadataConstants.ElementType.MethodImpl, (UInt32)newConstructors.Length, this);
+			methodDef = TableFactory.CreateTable(MetadataConstants.ElementType.MethodImpl, (UInt32)overrides.Length, this);
 		else
 		{
 			methodDef = this._MetaDataTables.Tables[MetadataConstants.ElementType.MethodImpl.ToString()] as MetadataTable;
@@ -650,12 +650,12 @@ public class MetadataTables
 		// add
 		DataRow row;
 		Int32 curIndex;
-		foreach (TypeKey info in newConstructors)
+		foreach (MethodOverride info in overrides)
 		{
 			row = methodDef.NewRow();
-			row["Class"] = info.First();
-			row["MethodBody"] = new MethodDefOrRefToken(info.Second().GetTable(), info.Second().GetRid());
-			row["MethodDeclaration"] = new MethodDefOrRefToken(info.Third().GetTable(), info.Third().GetRid());
+			row["Class"] = info.Class();
+			row["MethodBody"] = new MethodDefOrRefToken(info.MethodBody().GetTable(), info.MethodBody().GetRid());
+			row["MethodDeclaration"] = new MethodDefOrRefToken(info.MethodDeclaration().GetTable(), info.MethodDeclaration().GetRid());
 
 			// keep sorted
 			curIndex = 0;
@@ -663,7 +663,7 @@ public class MetadataTables
 			{
 				CodedToken first = curRow["Class"] as CodedToken;
 				MethodDefOrRefToken second = curRow["MethodBody"] as MethodDefOrRefToken;
-				if ( first.CompareTo(info.First()) > 0 && second.CompareTo(info.Second()) > 0 )
+				if ( first.CompareTo(info.Class()) > 0 && second.CompareTo(info.MethodBody()) > 0 )
 					break;
 				curIndex++;
 			}

@@ -124,7 +124,7 @@ public class MetaDataTests
         Assert.Single(tables.BuildPropertyAndEventMaps(map).Keys);
         Assert.True(tables.DeleteRows(ET.CustomAttribute, new[] { 0 }));
         tables.RemoveOrphanParents();
-        Assert.True(tables.AddMethodOverrides(new[] { new TypeKey(Token(ET.TypeDef, 2), Find(image.Metadata, ET.MethodDef, "Add"), Token(ET.MemberRef, 1)) }, 100));
+        Assert.True(tables.AddMethodOverrides(new[] { new MethodOverride(Token(ET.TypeDef, 2), Find(image.Metadata, ET.MethodDef, "Add"), Token(ET.MemberRef, 1)) }, 100));
         CodedToken big = Find(image.Metadata, ET.MethodDef, "Big");
         Assert.True(image.Metadata.Blobs.WriteBlob((uint)tables.FindRow(big)["Signature"], new byte[] { 0x00, 0x00, 0x08 }));
         using (var writer = new BinaryWriter(File.Open(copy, FileMode.Open, FileAccess.ReadWrite)))
