@@ -341,24 +341,24 @@ public class SignatureFormatter : ISignatureVisitor
 
 	void ISignatureVisitor.VisitMethodSignature(MethodSignature msig)
 	{
-		if (((BlobEntry)msig).Scope() == null ||
-			((BlobEntry)msig).Scope().RootType() == null) 
+		if (msig.Scope() == null ||
+			msig.Scope().RootType() == null) 
 			return;
 
-		MetadataRoot dtable = msig.Context();
-		CodedToken root = ((BlobEntry)msig).Scope().RootType();
+		MetadataRoot metadata = msig.Context();
+		CodedToken root = msig.Scope().RootType();
 
 		if (msig.IsGeneric)
 		{
 			if (root.GetTable() == MetadataConstants.ElementType.MethodDef)
 			{
-				CodedToken[] args = dtable.GetGenericParameters(root);
+				CodedToken[] args = metadata.GetGenericParameters(root);
 				for (int i = 0; i < args.Length; i++)
 				{
 					CodedToken s = args[i];
 					if (i == 0) sb.Append("<");
 					if (i > 0) sb.Append(", ");
-					sb.Append(dtable.GetTypeName(s));
+					sb.Append(metadata.GetTypeName(s));
 				}
 				if (args.Length > 0) sb.Append(">");
 			}
@@ -386,58 +386,58 @@ public class SignatureFormatter : ISignatureVisitor
 		msig.ReturnType.Accept(this);
 	}
 
-	void ISignatureVisitor.VisitFieldSignature(FieldSignature ms)
+	void ISignatureVisitor.VisitFieldSignature(FieldSignature signature)
 	{
-		WriteCustomMods(ms.Modifiers);
-		ms.FieldType.Accept(this);
+		WriteCustomMods(signature.Modifiers);
+		signature.FieldType.Accept(this);
 	}
 
-	void ISignatureVisitor.VisitPropertySignature(PropertySignature na)
+	void ISignatureVisitor.VisitPropertySignature(PropertySignature signature)
 	{
-		WriteCustomMods(na.Modifiers);
-		for (int i = 0; i < na.Parameters.Length; i++)
+		WriteCustomMods(signature.Modifiers);
+		for (int i = 0; i < signature.Parameters.Length; i++)
 		{
-			MethodSig arg = na.Parameters[i];
+			MethodSig arg = signature.Parameters[i];
 			if (i > 0) sb.Append(", ");
 			arg.Accept(this);
 		}
 		sb.Append(": ");
-		na.ReturnType.Accept(this);
+		signature.ReturnType.Accept(this);
 	}
 
-	void ISignatureVisitor.VisitLocalsSignature(LocalsSignature ns)
+	void ISignatureVisitor.VisitLocalsSignature(LocalsSignature signature)
 	{
-		foreach (TypeSig[] inf in ns.TypeLists)
+		foreach (TypeSig[] types in signature.TypeLists)
 		{
-			foreach (TypeSig asb in inf)
+			foreach (TypeSig type in types)
 			{
 				sb.Append(" ");
-				asb.Accept(this);
+				type.Accept(this);
 			}
 		}
 	}
 
-	void ISignatureVisitor.VisitTypeSpecSignature(TypeSpecSignature gsig)
+	void ISignatureVisitor.VisitTypeSpecSignature(TypeSpecSignature signature)
 	{
-		gsig.TypeSpec.Accept(this);
+		signature.TypeSpec.Accept(this);
 	}
 
-	void ISignatureVisitor.VisitTypeListSignature(TypeListSignature gps)
+	void ISignatureVisitor.VisitTypeListSignature(TypeListSignature signature)
 	{
-		for (int i = 0; i < gps.Types.Length; i++)
+		for (int i = 0; i < signature.Types.Length; i++)
 		{
 			if (i == 0) sb.Append("<");
 			if (i > 0) sb.Append(", ");
 
-			MethodSig ngPair = gps.Types[i];
-			ngPair.Accept(this);
+			MethodSig type = signature.Types[i];
+			type.Accept(this);
 		}
-		if (gps.Types.Length > 0) sb.Append(">");
+		if (signature.Types.Length > 0) sb.Append(">");
 	}
 
-	void ISignatureVisitor.VisitPrimitive(PrimitiveSig gs)
+	void ISignatureVisitor.VisitPrimitive(PrimitiveSig sig)
 	{
-		sb.Append(TypeSig.GetElementTypeName(gs.GetElementType()));
+		sb.Append(TypeSig.GetElementTypeName(sig.GetElementType()));
 	}
 
 	void ISignatureVisitor.VisitTypeDefOrRef(TypeDefOrRefSig ts)
@@ -503,9 +503,9 @@ public class SignatureFormatter : ISignatureVisitor
 		sb.Append("*");
 	}
 
-	void ISignatureVisitor.VisitFnPtr(FnPtrSig cvads)
+	void ISignatureVisitor.VisitFnPtr(FnPtrSig sig)
 	{
-		sb.Append(cvads.GetMethodSig().ToString());
+		sb.Append(sig.GetMethodSig().ToString());
 		sb.Append("*");
 	}
 
@@ -522,22 +522,22 @@ public class SignatureFormatter : ISignatureVisitor
 		sb.Append("&");
 	}
 
-	void ISignatureVisitor.VisitCustomModifier(CustomModifierSig qns)
+	void ISignatureVisitor.VisitCustomModifier(CustomModifierSig modifier)
 	{
-		this.VisitTypeName(qns.GetContext().Context(), qns.GetModifierType());
+		this.VisitTypeName(modifier.GetContext().Context(), modifier.GetModifierType());
 	}
 
-	void ISignatureVisitor.VisitMethodSig(MethodSig vs)
+	void ISignatureVisitor.VisitMethodSig(MethodSig sig)
 	{
-		WriteCustomMods(vs.GetCustomModifiers());
-		vs.GetReturnType().Accept(this);
+		WriteCustomMods(sig.GetCustomModifiers());
+		sig.GetReturnType().Accept(this);
 	}
 
-	void ISignatureVisitor.VisitPinned(PinnedSignature msig)
+	void ISignatureVisitor.VisitPinned(PinnedSignature signature)
 	{
 	}
 
-	void ISignatureVisitor.VisitSentinel(SentinelSignature msig)
+	void ISignatureVisitor.VisitSentinel(SentinelSignature signature)
 	{
 	}
 
