@@ -12,7 +12,7 @@ public class GenericParamTable : MetadataTable
         : base(MetadataConstants.ElementType.GenericParam, rowCount)
     {
         this.Columns.Add(new DataColumn("Number", typeof(ushort)));
-        this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.ValueKind)));
+        this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.GenericParamAttributes)));
         DataColumn c = new DataColumn("Owner", typeof(TypeOrMethodDefToken));
         this.Columns.Add(c);
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
@@ -30,7 +30,7 @@ public class GenericParamTable : MetadataTable
         {
             DataRow row = this.NewRow();
             row["Number"] = br.ReadUInt16();
-            row["Flags"] = (MetadataConstants.ValueKind)br.ReadUInt16();
+            row["Flags"] = (MetadataConstants.GenericParamAttributes)br.ReadUInt16();
             row["Owner"] = new TypeOrMethodDefToken(tcoSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
             row["Name"] = stringSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
             this.Rows.Add(row);
@@ -48,7 +48,7 @@ public class GenericParamTable : MetadataTable
         {
             DataRow row = this.Rows[i];
             bw.Write((ushort)row["Number"]);
-            bw.Write((ushort)(MetadataConstants.ValueKind)row["Flags"]);
+            bw.Write((ushort)(MetadataConstants.GenericParamAttributes)row["Flags"]);
             WriteCodedIndex(bw, row["Owner"], tcoSize);
             WriteIndex(bw, row["Name"], stringSize);
         }

@@ -10,7 +10,7 @@ public class ImplMapTable : MetadataTable
     public ImplMapTable(uint rowCount, MetadataTables header)
         : base(MetadataConstants.ElementType.ImplMap, rowCount)
     {
-        this.Columns.Add(new DataColumn("MappingFlags", typeof(MetadataConstants.ElementKind)));
+        this.Columns.Add(new DataColumn("MappingFlags", typeof(MetadataConstants.PInvokeAttributes)));
         DataColumn c = new DataColumn("MemberForwarded", typeof(MemberForwardedToken));
         this.Columns.Add(c);
         this.Columns.Add(new DataColumn("ImportName", typeof(uint)));
@@ -35,7 +35,7 @@ public class ImplMapTable : MetadataTable
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
             DataRow row = this.NewRow();
-            row["MappingFlags"] = (MetadataConstants.ElementKind)br.ReadUInt16();
+            row["MappingFlags"] = (MetadataConstants.PInvokeAttributes)br.ReadUInt16();
             row["MemberForwarded"] = new MemberForwardedToken(forwardedSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
             row["ImportName"] = stringSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
             row["ImportScope"] = new CodedToken(MetadataConstants.ElementType.SzArray,
@@ -55,7 +55,7 @@ public class ImplMapTable : MetadataTable
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];
-            bw.Write((ushort)(MetadataConstants.ElementKind)row["MappingFlags"]);
+            bw.Write((ushort)(MetadataConstants.PInvokeAttributes)row["MappingFlags"]);
             WriteCodedIndex(bw, row["MemberForwarded"], forwardedSize);
             WriteIndex(bw, row["ImportName"], stringSize);
             WriteCodedIndex(bw, row["ImportScope"], scopeIndexSize);

@@ -12,7 +12,7 @@ public class ManifestResourceTable : MetadataTable
         : base(MetadataConstants.ElementType.ManifestResource, rowCount)
     {
         this.Columns.Add(new DataColumn("Offset", typeof(uint)));
-        this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.SizeKind)));
+        this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.ManifestResourceAttributes)));
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
         DataColumn c = new DataColumn("Implementation", typeof(ImplementationToken));
         this.Columns.Add(c);
@@ -35,7 +35,7 @@ public class ManifestResourceTable : MetadataTable
         {
             DataRow row = this.NewRow();
             row["Offset"] = br.ReadUInt32();
-            row["Flags"] = (MetadataConstants.SizeKind)br.ReadUInt32();
+            row["Flags"] = (MetadataConstants.ManifestResourceAttributes)br.ReadUInt32();
             row["Name"] = stringSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
             row["Implementation"] = new ImplementationToken(impIndexSize == 2
                         ? br.ReadUInt16() : br.ReadUInt32());
@@ -54,7 +54,7 @@ public class ManifestResourceTable : MetadataTable
         {
             DataRow row = this.Rows[i];
             bw.Write((uint)row["Offset"]);
-            bw.Write((uint)(MetadataConstants.SizeKind)row["Flags"]);
+            bw.Write((uint)(MetadataConstants.ManifestResourceAttributes)row["Flags"]);
             WriteIndex(bw, row["Name"], stringSize);
             WriteCodedIndex(bw, row["Implementation"], impIndexSize);
         }

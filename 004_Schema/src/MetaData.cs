@@ -322,12 +322,12 @@ public class AssemblyTable : MetadataTable
 {
     public AssemblyTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.Assembly, rows)
     {
-        this.Columns.Add(new DataColumn("HashAlgId", typeof(MetadataConstants.ResultKind)));
+        this.Columns.Add(new DataColumn("HashAlgId", typeof(MetadataConstants.AssemblyHashAlgorithm)));
         this.Columns.Add(new DataColumn("MajorVersion", typeof (UInt16)));
         this.Columns.Add(new DataColumn("MinorVersion", typeof (UInt16)));
         this.Columns.Add(new DataColumn("BuildNumber", typeof (UInt16)));
         this.Columns.Add(new DataColumn("Revision", typeof (UInt16)));
-        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.MethodImplFlags)));
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.AssemblyFlags)));
         this.Columns.Add(new DataColumn("PublicKey", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
@@ -360,12 +360,12 @@ public class AssemblyTable : MetadataTable
         for (uint @if = 0U; @if < ExpectedRowCount; @if++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["HashAlgId"] = (MetadataConstants.ResultKind)@as.ReadInt32();
+            dataRow["HashAlgId"] = (MetadataConstants.AssemblyHashAlgorithm)@as.ReadInt32();
             dataRow["MajorVersion"] = @as.ReadUInt16();
             dataRow["MinorVersion"] = @as.ReadUInt16();
             dataRow["BuildNumber"] = @as.ReadUInt16();
             dataRow["Revision"] = @as.ReadUInt16();
-            dataRow["Flags"] = (MetadataConstants.MethodImplFlags)@as.ReadInt32();
+            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)@as.ReadInt32();
             dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
             dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
             dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
@@ -384,12 +384,12 @@ public class AssemblyTable : MetadataTable
         for (int @if = 0; @if < this.Rows.Count; @if++)
         {
             DataRow dataRow = this.Rows[@if];
-            @as.Write((uint)((int)((MetadataConstants.ResultKind)dataRow["HashAlgId"])));
+            @as.Write((uint)((int)((MetadataConstants.AssemblyHashAlgorithm)dataRow["HashAlgId"])));
             @as.Write((ushort)dataRow["MajorVersion"]);
             @as.Write((ushort)dataRow["MinorVersion"]);
             @as.Write((ushort)dataRow["BuildNumber"]);
             @as.Write((ushort)dataRow["Revision"]);
-            @as.Write((uint)((int)((MetadataConstants.MethodImplFlags)dataRow["Flags"])));
+            @as.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
             this.WriteIndex(@as, dataRow["PublicKey"], @by);
             this.WriteIndex(@as, dataRow["Name"], @do);
             this.WriteIndex(@as, dataRow["Culture"], @do);
@@ -405,7 +405,7 @@ public class AssemblyRefTable : MetadataTable
         this.Columns.Add(new DataColumn("MinorVersion", typeof (UInt16)));
         this.Columns.Add(new DataColumn("BuildNumber", typeof (UInt16)));
         this.Columns.Add(new DataColumn("Revision", typeof (UInt16)));
-        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.MethodImplFlags)));
+        this.Columns.Add(new DataColumn("Flags", typeof (MetadataConstants.AssemblyFlags)));
         this.Columns.Add(new DataColumn("PublicKey", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
@@ -444,7 +444,7 @@ public class AssemblyRefTable : MetadataTable
             dataRow["MinorVersion"] = @as.ReadUInt16();
             dataRow["BuildNumber"] = @as.ReadUInt16();
             dataRow["Revision"] = @as.ReadUInt16();
-            dataRow["Flags"] = (MetadataConstants.MethodImplFlags)@as.ReadInt32();
+            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)@as.ReadInt32();
             dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
             dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
             dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
@@ -468,7 +468,7 @@ public class AssemblyRefTable : MetadataTable
             @as.Write((ushort)dataRow["MinorVersion"]);
             @as.Write((ushort)dataRow["BuildNumber"]);
             @as.Write((ushort)dataRow["Revision"]);
-            @as.Write((uint)((int)((MetadataConstants.MethodImplFlags)dataRow["Flags"])));
+            @as.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
             this.WriteIndex(@as, dataRow["PublicKey"], @by);
             this.WriteIndex(@as, dataRow["Name"], @do);
             this.WriteIndex(@as, dataRow["Culture"], @do);
@@ -788,7 +788,7 @@ public class EventTable : MetadataTable
 {
     public EventTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.Event, rows)
     {
-        this.Columns.Add(new DataColumn("EventFlags", typeof (MetadataConstants.FieldLayoutFlags)));
+        this.Columns.Add(new DataColumn("EventFlags", typeof (MetadataConstants.EventAttributes)));
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         DataColumn dataColumn = new DataColumn("EventType", typeof (TypeDefOrRefToken));
         this.Columns.Add(dataColumn);
@@ -813,7 +813,7 @@ public class EventTable : MetadataTable
         for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["EventFlags"] = (MetadataConstants.FieldLayoutFlags)@as.ReadUInt16();
+            dataRow["EventFlags"] = (MetadataConstants.EventAttributes)@as.ReadUInt16();
             dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
             dataRow["EventType"] = new TypeDefOrRefToken((stridx == 2U) ? @as.ReadUInt16() : @as.ReadUInt32());
             this.Rows.Add(dataRow);
@@ -830,7 +830,7 @@ public class EventTable : MetadataTable
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)((int)((MetadataConstants.FieldLayoutFlags)dataRow["EventFlags"])));
+            @as.Write((ushort)((int)((MetadataConstants.EventAttributes)dataRow["EventFlags"])));
             this.WriteIndex(@as, dataRow["Name"], stringIndex);
             this.WriteCodedIndex(@as, dataRow["EventType"], referenceIndex);
         }

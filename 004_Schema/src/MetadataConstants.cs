@@ -131,7 +131,7 @@ public sealed class MetadataConstants
         Value8192 = 0x2000,
         Value53216 = 0xCFE0
     };
-    public enum MethodFlags
+    public enum PropertyAttributes
     {
         Value512 = 0x0200,
         Value1024 = 0x0400,
@@ -139,7 +139,7 @@ public sealed class MetadataConstants
         Value59903 = 0xe9ff,
     };
     [Flags]
-    public enum ElementFlags
+    public enum MethodSemanticsAttributes
     {
         Value1 = 0x1,
         Value2 = 0x2,
@@ -165,7 +165,7 @@ public sealed class MetadataConstants
         ExplicitThis = 0x40,
         FieldSignature = 0x41,
     };
-    public enum ModuleFlags
+    public enum MethodImplAttributes
     {
         Value0 = 0x00000000,
         Value1 = 0x00000001,
@@ -187,7 +187,7 @@ public sealed class MetadataConstants
         False = 0x0,
         True = 0x1,
     };
-    public enum ValueKind
+    public enum GenericParamAttributes
     {
         Value0 = 0x00,
         Value1 = 0x01,
@@ -199,7 +199,7 @@ public sealed class MetadataConstants
         Value28 = 0x1c,
     };
 
-    public enum ElementKind
+    public enum PInvokeAttributes
     {
         Value1 = 0x0001,
         Value0 = 0x0000,
@@ -216,13 +216,13 @@ public sealed class MetadataConstants
         Value1792 = 0x0700,
     };
 
-    public enum SizeKind
+    public enum ManifestResourceAttributes
     {
         Value1 = 0x1,
         Value2 = 0x0002,
         Value7 = 0x0007,
     };
-    public enum MethodImplFlags
+    public enum AssemblyFlags
     {
         Value1 = 0x0001,
         Value0 = 0x0000,
@@ -239,12 +239,12 @@ public sealed class MetadataConstants
         BlobIndexSize = 0x04
     }
 
-    public enum FieldLayoutFlags
+    public enum EventAttributes
     {
         Value512 = 0x00000200,
         Value1024 = 0x00000400,
     };
-    public enum ResultKind
+    public enum AssemblyHashAlgorithm
     {
         Value0 = 0x0000,
         Value32771 = 0x8003,

@@ -9,7 +9,7 @@ public class MethodSemanticsTable : MetadataTable
     public MethodSemanticsTable(uint rowCount, MetadataTables header)
         : base(MetadataConstants.ElementType.MethodSemantics, rowCount)
     {
-        this.Columns.Add(new DataColumn("Semantics", typeof(MetadataConstants.ElementFlags)));
+        this.Columns.Add(new DataColumn("Semantics", typeof(MetadataConstants.MethodSemanticsAttributes)));
         DataColumn c = new DataColumn("Method", typeof(CodedToken));
         this.Columns.Add(c);
         this.Columns.Add(new DataColumn("Association", typeof(HasSemanticsToken)));
@@ -31,7 +31,7 @@ public class MethodSemanticsTable : MetadataTable
         for (uint rId = 0; rId < this.ExpectedRowCount; rId++)
         {
             DataRow row = this.NewRow();
-            row["Semantics"] = (MetadataConstants.ElementFlags)br.ReadUInt16();
+            row["Semantics"] = (MetadataConstants.MethodSemanticsAttributes)br.ReadUInt16();
             row["Method"] = new CodedToken(MetadataConstants.ElementType.Method, methodIndexSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
             row["Association"] = new HasSemanticsToken(hasSemanticsSize == 2 ? br.ReadUInt16() : br.ReadUInt32());
             this.Rows.Add(row);
@@ -51,7 +51,7 @@ public class MethodSemanticsTable : MetadataTable
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow row = this.Rows[i];
-            bw.Write((ushort)(MetadataConstants.ElementFlags)row["Semantics"]);
+            bw.Write((ushort)(MetadataConstants.MethodSemanticsAttributes)row["Semantics"]);
             WriteCodedIndex(bw, row["Method"], methodIndexSize);
             WriteCodedIndex(bw, row["Association"], hasSemanticsSize);
         }

@@ -11,7 +11,7 @@ public class MethodTable : MetadataTable
         : base(MetadataConstants.ElementType.Method, rowCount)
     {
         this.Columns.Add(new DataColumn("RVA", typeof(uint)));
-        this.Columns.Add(new DataColumn("ImplFlags", typeof(MetadataConstants.ModuleFlags)));
+        this.Columns.Add(new DataColumn("ImplFlags", typeof(MetadataConstants.MethodImplAttributes)));
         this.Columns.Add(new DataColumn("Flags", typeof(MetadataConstants.MethodAttributes)));
         this.Columns.Add(new DataColumn("Name", typeof(uint)));
         this.Columns.Add(new DataColumn("Signature", typeof(uint)));
@@ -43,7 +43,7 @@ public class MethodTable : MetadataTable
         {
             DataRow row = this.NewRow();
             row["RVA"] = br.ReadUInt32();
-            row["ImplFlags"] = (MetadataConstants.ModuleFlags)br.ReadUInt16();
+            row["ImplFlags"] = (MetadataConstants.MethodImplAttributes)br.ReadUInt16();
             row["Flags"] = (MetadataConstants.MethodAttributes)br.ReadUInt16();
             row["Name"] = stringSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
             row["Signature"] = blobSize ? br.ReadUInt32() : (uint)br.ReadUInt16();
@@ -66,7 +66,7 @@ public class MethodTable : MetadataTable
         {
             DataRow row = this.Rows[i];
             bw.Write((uint)row["RVA"]);
-            bw.Write((ushort)(MetadataConstants.ModuleFlags)row["ImplFlags"]);
+            bw.Write((ushort)(MetadataConstants.MethodImplAttributes)row["ImplFlags"]);
             bw.Write((ushort)(MetadataConstants.MethodAttributes)row["Flags"]);
             WriteIndex(bw, row["Name"], stringSize);
             WriteIndex(bw, row["Signature"], blobSize);

@@ -11,7 +11,7 @@ public class PropertyTable : MetadataTable{
 	public PropertyTable(uint streamSize, MetadataTables config)
 		: base(MetadataConstants.ElementType.Property, streamSize)
 	{
-		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.MethodFlags)));
+		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.PropertyAttributes)));
 		this.Columns.Add(new System.Data.DataColumn("Name", typeof(uint)));
 		this.Columns.Add(new System.Data.DataColumn("Type", typeof(uint)));
 		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
@@ -33,7 +33,7 @@ public class PropertyTable : MetadataTable{
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
-			row["Flags"] = ((MetadataConstants.MethodFlags)_in.ReadUInt16());
+			row["Flags"] = ((MetadataConstants.PropertyAttributes)_in.ReadUInt16());
 			row["Name"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			row["Type"] = (((tableHeap2)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			this.Rows.Add(row);
@@ -55,7 +55,7 @@ public class PropertyTable : MetadataTable{
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
-			output.Write(((ushort)((MetadataConstants.MethodFlags)row["Flags"])));
+			output.Write(((ushort)((MetadataConstants.PropertyAttributes)row["Flags"])));
 			this.WriteIndex(output, row["Name"], tableHeap1);
 			this.WriteIndex(output, row["Type"], tableHeap2);
 		}
