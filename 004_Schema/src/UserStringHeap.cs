@@ -33,11 +33,11 @@ public class UserStringHeap : MetadataHeap
 		this._Offsets = (uint[])res.ToArray(typeof(UInt32));
 	}
 
-	public string GetUserString(UInt32 offset)
+	public string GetUserString(UInt32 index)
 	{
-		if ((UInt64)offset >= (UInt64)this._Offsets.Length)
+		if ((UInt64)index >= (UInt64)this._Offsets.Length)
 			return string.Empty;
-		UInt32 tmp = _Offsets[offset];
+		UInt32 tmp = _Offsets[index];
 		if (data == null || (UInt64)tmp >= (UInt64)data.Length)
 			return string.Empty;
 		UInt32 size = ReadCompressedUInt(data, tmp);
