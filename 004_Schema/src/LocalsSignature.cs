@@ -7,7 +7,7 @@ public class LocalsSignature : FlaggedBlobEntry
     private ArrayList typeLists;
     private uint length;
 
-    public LocalsSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public LocalsSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         if ((CallingConvention & MetadataConstants.CallingConventionKind.LocalSig) == 0)
             throw new ArgumentException();
@@ -30,7 +30,7 @@ public class LocalsSignature : FlaggedBlobEntry
                 if (temp == null) throw new NullReferenceException();
                 cusmods.Add(temp);
             }
-            while (temp.GetElementType() == MetadataConstants.ElementCode.Code32 || temp.GetElementType() == MetadataConstants.ElementCode.Code31 || temp.GetElementType() == MetadataConstants.ElementCode.Code69);
+            while (temp.GetElementType() == MetadataConstants.ElementCode.CMOD_OPT || temp.GetElementType() == MetadataConstants.ElementCode.CMOD_REQD || temp.GetElementType() == MetadataConstants.ElementCode.PINNED);
 
             TypeSig[] apts = (TypeSig[])cusmods.ToArray(typeof(TypeSig));
             typeLists.Add(apts);
@@ -47,10 +47,10 @@ public class LocalsSignature : FlaggedBlobEntry
         get { return typeLists; }
     }
 
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem05(this);
+            visitor.VisitLocalsSignature(this);
     }
     public override string ToString()
     {

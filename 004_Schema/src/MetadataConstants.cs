@@ -13,11 +13,11 @@ public sealed class MetadataConstants
     public const string BlobStreamName = "#Blob";
 
     // Signature format constants
-    public const byte OneByteFlag = 0x80;
+    public const byte OneByteMask = 0x80;
     public const byte OneByteValue = 0x00;
-    public const byte TwoByteFlag = 0xC0;
-    public const byte TwoByteMaskBit = 0x80;
-    public const byte FourByteFlag = 0xE0;
+    public const byte FourByteFlag = 0xC0;
+    public const byte TwoByteFlag = 0x80;
+    public const byte FourByteMask = 0xE0;
     public const byte TwoByteMask = 0xC0;
 
     [Flags]
@@ -68,26 +68,26 @@ public sealed class MetadataConstants
         HasSecurity = 0x4000,
         RequireSecObject = 0x8000
     };
-    public enum ExtraFlagsA
+    public enum MethodHeaderFlags
     {
-        Value2 = 2,
-        Value3 = 3,
-        Value8 = 8,
-        Value16 = 0x10
+        TinyFormat = 2,
+        FatFormat = 3,
+        MoreSects = 8,
+        InitLocals = 0x10
     };
-    public enum ExtraFlagsB
+    public enum ExtraSectionFlags
     {
-        Value1 = 0x0001,
-        Value2 = 0x0002,
-        Value64 = 0x0040,
-        Value128 = 0x0080,
+        EHTable = 0x0001,
+        OptILTable = 0x0002,
+        FatFormat = 0x0040,
+        MoreSects = 0x0080,
     };
-    public enum ExtraFlagsC
+    public enum ExceptionClauseFlags
     {
-        Value0 = 0,
-        Value1 = 1,
-        Value2 = 2,
-        Value4 = 4
+        Exception = 0,
+        Filter = 1,
+        Finally = 2,
+        Fault = 4
     };
     public enum TypeFlags
     {
@@ -131,7 +131,7 @@ public sealed class MetadataConstants
         Value8192 = 0x2000,
         Value53216 = 0xCFE0
     };
-    public enum MethodFlags
+    public enum PropertyAttributes
     {
         Value512 = 0x0200,
         Value1024 = 0x0400,
@@ -139,7 +139,7 @@ public sealed class MetadataConstants
         Value59903 = 0xe9ff,
     };
     [Flags]
-    public enum ElementFlags
+    public enum MethodSemanticsAttributes
     {
         Value1 = 0x1,
         Value2 = 0x2,
@@ -165,7 +165,7 @@ public sealed class MetadataConstants
         ExplicitThis = 0x40,
         FieldSignature = 0x41,
     };
-    public enum ModuleFlags
+    public enum MethodImplAttributes
     {
         Value0 = 0x00000000,
         Value1 = 0x00000001,
@@ -187,7 +187,7 @@ public sealed class MetadataConstants
         False = 0x0,
         True = 0x1,
     };
-    public enum ValueKind
+    public enum GenericParamAttributes
     {
         Value0 = 0x00,
         Value1 = 0x01,
@@ -199,7 +199,7 @@ public sealed class MetadataConstants
         Value28 = 0x1c,
     };
 
-    public enum ElementKind
+    public enum PInvokeAttributes
     {
         Value1 = 0x0001,
         Value0 = 0x0000,
@@ -216,13 +216,13 @@ public sealed class MetadataConstants
         Value1792 = 0x0700,
     };
 
-    public enum SizeKind
+    public enum ManifestResourceAttributes
     {
         Value1 = 0x1,
         Value2 = 0x0002,
         Value7 = 0x0007,
     };
-    public enum MethodImplFlags
+    public enum AssemblyFlags
     {
         Value1 = 0x0001,
         Value0 = 0x0000,
@@ -232,21 +232,19 @@ public sealed class MetadataConstants
         Value16384 = 0x4000,
     };
 
-    public enum ParamKind : byte
+    public enum HeapSizeFlags : byte
     {
-        Value1 = 0x01,
-        Value2 = 0x02,
-        Value4 = 0x04,
-        StringIndexSize = Value1,
-        BlobIndexSize = Value4
+        StringIndexSize = 0x01,
+        GuidIndexSize = 0x02,
+        BlobIndexSize = 0x04
     }
 
-    public enum FieldLayoutFlags
+    public enum EventAttributes
     {
         Value512 = 0x00000200,
         Value1024 = 0x00000400,
     };
-    public enum ResultKind
+    public enum AssemblyHashAlgorithm
     {
         Value0 = 0x0000,
         Value32771 = 0x8003,

@@ -25,7 +25,7 @@ public class MethodSig : SigBase
 		}
 		uint left = index; 
 		ArrayList options = new ArrayList(); 
-		while (code[index] == 0x20 || code[index] == 0x1f) 
+		while (code[index] == (byte)MetadataConstants.ElementCode.CMOD_OPT || code[index] == (byte)MetadataConstants.ElementCode.CMOD_REQD) 
 		{
 			TypeSig data = TypeSig.ReadSignature(reflection, code, ref index); 
 			if (data == null) 
@@ -79,11 +79,11 @@ public class MethodSig : SigBase
 	/// <summary>
 	/// Visit me
 	/// </summary>
-	public override void Accept(IInstructionVisitor v) 
+	public override void Accept(ISignatureVisitor v) 
 	{
 		if (v != null)
 		{ 
-			v.VisitItem18(this);
+			v.VisitMethodSig(this);
 		}
 	}
 

@@ -5,7 +5,7 @@ public class TypeListSignature : BlobEntry
     private MethodSig[] types;
     private uint length;
 
-    public TypeListSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public TypeListSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         uint start = 0;
         uint pos = start;
@@ -32,9 +32,9 @@ public class TypeListSignature : BlobEntry
     {
         get { return length; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem07(this);
+            visitor.VisitTypeListSignature(this);
     }
 }

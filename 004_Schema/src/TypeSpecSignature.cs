@@ -4,7 +4,7 @@ public class TypeSpecSignature : BlobEntry
 {
     private TypeSig typeSpec;
 
-    public TypeSpecSignature(CustomAttribute tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
+    public TypeSpecSignature(MetadataRoot tablesHeap, MemberResolver parent, byte[] bytes) : base(tablesHeap, parent, bytes)
     {
         uint pos = offset;
         typeSpec = TypeSig.ReadSignature(this, bytes, ref pos);
@@ -20,10 +20,10 @@ public class TypeSpecSignature : BlobEntry
     {
         get { return typeSpec; }
     }
-    public override void Accept(IInstructionVisitor visitor)
+    public override void Accept(ISignatureVisitor visitor)
     {
         if (visitor != null)
-            visitor.VisitItem06(this);
+            visitor.VisitTypeSpecSignature(this);
     }
     public override string ToString()
     {

@@ -14,7 +14,7 @@ public class MetaDataTests
     }
 
     // the row of a table with the given name
-    private static CodedToken Find(CustomAttribute metadata, ET table, string name)
+    private static CodedToken Find(MetadataRoot metadata, ET table, string name)
     {
         for (uint rid = 1; rid <= metadata.Tables.GetRowCount(table); rid++)
             if (metadata.GetTypeName(Token(table, rid)) == name)
@@ -22,7 +22,7 @@ public class MetaDataTests
         throw new ArgumentException(name);
     }
 
-    private static string Format(CustomAttribute metadata, CodedToken token)
+    private static string Format(MetadataRoot metadata, CodedToken token)
     {
         var resolver = new MemberResolver(metadata, Token(ET.TypeDef, 2));
         if (token.GetTable() == ET.MethodDef)
@@ -74,7 +74,7 @@ public class MetaDataTests
     [Fact]
     public void ReadsTablesAndHeaps()
     {
-        CustomAttribute metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
         MetadataTables tables = metadata.Tables;
         CodedToken add = Find(metadata, ET.MethodDef, "Add");
         Assert.Same(tables.GetRow(ET.MethodDef, add.GetRid()), tables.FindRow(add));
@@ -124,7 +124,7 @@ public class MetaDataTests
         Assert.Single(tables.BuildPropertyAndEventMaps(map).Keys);
         Assert.True(tables.DeleteRows(ET.CustomAttribute, new[] { 0 }));
         tables.RemoveOrphanParents();
-        Assert.True(tables.AddMethodOverrides(new[] { new TypeKey(Token(ET.TypeDef, 2), Find(image.Metadata, ET.MethodDef, "Add"), Token(ET.MemberRef, 1)) }, 100));
+        Assert.True(tables.AddMethodOverrides(new[] { new MethodOverride(Token(ET.TypeDef, 2), Find(image.Metadata, ET.MethodDef, "Add"), Token(ET.MemberRef, 1)) }, 100));
         CodedToken big = Find(image.Metadata, ET.MethodDef, "Big");
         Assert.True(image.Metadata.Blobs.WriteBlob((uint)tables.FindRow(big)["Signature"], new byte[] { 0x00, 0x00, 0x08 }));
         using (var writer = new BinaryWriter(File.Open(copy, FileMode.Open, FileAccess.ReadWrite)))
@@ -133,7 +133,7 @@ public class MetaDataTests
             Assert.True(image.Metadata.Blobs.WriteTo(writer));
         }
 
-        CustomAttribute reloaded = new ManagedImage(copy).Metadata;
+        MetadataRoot reloaded = new ManagedImage(copy).Metadata;
         Assert.Equal(tables.GetRowCount(ET.CustomAttribute), reloaded.Tables.GetRowCount(ET.CustomAttribute));
         Assert.Equal(8u, reloaded.Tables.GetRowCount(ET.CustomAttribute));
         Assert.False(reloaded.Tables.HasTable(ET.Event));
@@ -156,7 +156,7 @@ public class MetaDataTests
         using (var writer = new BinaryWriter(File.Open(path, FileMode.Open, FileAccess.ReadWrite)))
             Assert.True(tables.Save(writer));
 
-        CustomAttribute reloaded = new ManagedImage(path).Metadata;
+        MetadataRoot reloaded = new ManagedImage(path).Metadata;
         Assert.Equal(2047u, reloaded.Tables.GetRowCount(ET.Field));
         CodedToken many = Find(reloaded, ET.TypeDef, "Many");
         Assert.Contains(many, reloaded.Tables.GetTable(ET.CustomAttribute).Rows.Cast<DataRow>().Select(row => (CodedToken)row["Parent"]));
@@ -168,7 +168,7 @@ public class MetaDataTests
     [Fact]
     public void FormatsSignatures()
     {
-        CustomAttribute metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot metadata = new ManagedImage(SampleAssembly.Pe32).Metadata;
         Assert.Equal("(Int32, Int32) : Int32", Format(metadata, Find(metadata, ET.MethodDef, "Add")));
         Assert.Equal("(SByte) : SByte", Format(metadata, Find(metadata, ET.MethodDef, "Negate")));
         Assert.Equal("<U>(U) : U", Format(metadata, Find(metadata, ET.MethodDef, "Id")));
@@ -178,7 +178,7 @@ public class MetaDataTests
         Assert.Equal("Sample.Box<$T>", metadata.GetTypeName(Token(ET.TypeSpec, 1)));
 
         var formatter = new SignatureFormatter();
-        ((IInstructionVisitor)formatter).VisitItem01((FlaggedBlobEntry)metadata.ResolveSignature(Find(metadata, ET.MethodDef, "get_Count"), null));
+        ((ISignatureVisitor)formatter).VisitCallingConvention((FlaggedBlobEntry)metadata.ResolveSignature(Find(metadata, ET.MethodDef, "get_Count"), null));
         Assert.Equal("HasThis", formatter.ToString());
 
         // a vararg call site with its sentinel, and a pinned local
@@ -194,8 +194,8 @@ public class MetaDataTests
     [Fact]
     public void TypesNamedThroughOtherTokensOfAnotherModuleAreEqual()
     {
-        CustomAttribute sample = new ManagedImage(SampleAssembly.Pe32).Metadata;
-        CustomAttribute other = new ManagedImage(SampleAssembly.Compile("other.dll", "",
+        MetadataRoot sample = new ManagedImage(SampleAssembly.Pe32).Metadata;
+        MetadataRoot other = new ManagedImage(SampleAssembly.Compile("other.dll", "",
             "public class C { public System.Action A; public System.IDisposable D; public System.EventHandler E; }")).Metadata;
         uint left = Find(sample, ET.TypeRef, "System.EventHandler").GetRid(), right = Find(other, ET.TypeRef, "System.EventHandler").GetRid();
         Assert.NotEqual(left, right);
@@ -240,7 +240,7 @@ public class MetaDataTests
     [Fact]
     public void ParsesAndRenamesTypeNames()
     {
-        var parser = new SecurityAttributeParser();
+        var parser = new TypeNameParser();
         Assert.Equal("System.Int32[]", parser.Parse("System.Int32[]").ToString());
         Assert.Equal("System.Int32[,]*&", parser.Parse("System.Int32[,]*&").ToString());
         Assert.NotNull(parser.Parse("System.Int32[*]"));
@@ -248,7 +248,7 @@ public class MetaDataTests
         Assert.Null(parser.Parse("System.Int32[,"));
 
         TypeRefName name = parser.Parse("System.Collections.Generic.List`1[Old.Item], mscorlib");
-        Assert.True(name.MatchesName("Old.Item", "New.Item"));
+        Assert.True(name.ReplaceName("Old.Item", "New.Item"));
         Assert.Equal("System.Collections.Generic.List`1[New.Item], mscorlib", name.ToString());
     }
 
@@ -263,7 +263,7 @@ public class MetaDataTests
             (new MemberRefParentToken(0x1Cu), 0x1C, ET.TypeSpec, 3),
             (new ResolutionScopeToken(0x06u), 0x06, ET.AssemblyRef, 1),
             (new HasSemanticsToken(0x05u), 0x05, ET.Property, 2),
-            (new ModifierFlags(0x03u), 0x03, ET.MethodDef, 1),
+            (new TypeOrMethodDefToken(0x03u), 0x03, ET.MethodDef, 1),
         };
         foreach (var t in tokens)
         {
@@ -298,7 +298,7 @@ public class MetaDataTests
 
         // a method blob that announces three parameters and holds one byte
         Assert.Throws<ArgumentException>(() => new MethodSignature(null, null, new byte[] { 0x00, 0x03, 0x01 }));
-        Assert.Throws<ArgumentNullException>(() => new LocalSignature(null, null, new byte[0]));
+        Assert.Throws<ArgumentNullException>(() => new FieldSignature(null, null, new byte[0]));
         Assert.Throws<IndexOutOfRangeException>(() => new InstructionDecoder().Decode(new byte[] { 0x20, 1, 0 }));
         Assert.Throws<InvalidOperationException>(() => new InstructionDecoder().Decode(new byte[] { 0xfe, 0xff }));
     }

@@ -1,3 +1,0 @@
-public interface IVisitable {
-    void Accept(IInstructionVisitor visitor);
-}
