@@ -263,12 +263,12 @@ public abstract class MetadataTable : DataTable
         get { return (UInt32)this.Rows.Count * this.Size(); }
     }
 
-	public virtual void LoadRows(BinaryReader @as, MetadataTables flags)
+	public virtual void LoadRows(BinaryReader br, MetadataTables flags)
 	{
         this.MinimumCapacity = (Int32)this.ExpectedRowCount;
 	}
 
-    public virtual void SaveRows(BinaryWriter @as, MetadataTables flags)
+    public virtual void SaveRows(BinaryWriter bw, MetadataTables flags)
     {
     }
     
@@ -278,41 +278,41 @@ public abstract class MetadataTable : DataTable
         {
             return 0U;
         }
-        uint @as = 0U;
+        uint size = 0U;
         byte[] array = this.ColumnWidths;
         for (Int32 i = 0; i < array.Length; i++)
         {
             byte by = array[i];
-            @as += (UInt32)by;
+            size += (UInt32)by;
         }
-        return @as;
+        return size;
     }
 
-    protected void WriteIndex(BinaryWriter @as, object colValue, bool is4byteIndex) 
+    protected void WriteIndex(BinaryWriter bw, object colValue, bool is4byteIndex) 
     {
         colValue.GetType();
 
         if (is4byteIndex)
         {
-            @as.Write((uint)colValue);
+            bw.Write((uint)colValue);
         }
         else 
         {
-            @as.Write(Convert.ToUInt16(colValue));
+            bw.Write(Convert.ToUInt16(colValue));
         }
     }
     
-    protected void WriteCodedIndex(BinaryWriter @as, object value, UInt32 by)
+    protected void WriteCodedIndex(BinaryWriter bw, object value, UInt32 by)
     {
-        CodedToken @do = value as CodedToken;
+        CodedToken token = value as CodedToken;
         if (by == 4U)
         {
-            @as.Write(@do.Encode());
+            bw.Write(token.Encode());
             return;
         }
         if (by == 2U)  
         {
-            @as.Write(System.Convert.ToUInt16(@do.Encode()));
+            bw.Write(System.Convert.ToUInt16(token.Encode()));
         }
     }
 }
@@ -332,8 +332,8 @@ public class AssemblyTable : MetadataTable
         this.Columns.Add(new DataColumn("Name", typeof (UInt32)));
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
 
-        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         byte[] _siz= new byte[]
 		{
             4,
@@ -346,53 +346,53 @@ public class AssemblyTable : MetadataTable
             0,
             0
 		};
-        _siz[6] = (@by ? (byte)4 : (byte)2);
-        _siz[7] = (@do ? (byte)4 : (byte)2);
-        _siz[8] = (@do ? (byte)4 : (byte)2);
+        _siz[6] = (blobIndex ? (byte)4 : (byte)2);
+        _siz[7] = (stringIndex ? (byte)4 : (byte)2);
+        _siz[8] = (stringIndex ? (byte)4 : (byte)2);
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        bool @by = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        base.LoadRows(br, flags);
+        bool blobIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
-        for (uint @if = 0U; @if < ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["HashAlgId"] = (MetadataConstants.AssemblyHashAlgorithm)@as.ReadInt32();
-            dataRow["MajorVersion"] = @as.ReadUInt16();
-            dataRow["MinorVersion"] = @as.ReadUInt16();
-            dataRow["BuildNumber"] = @as.ReadUInt16();
-            dataRow["Revision"] = @as.ReadUInt16();
-            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)@as.ReadInt32();
-            dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["HashAlgId"] = (MetadataConstants.AssemblyHashAlgorithm)br.ReadInt32();
+            dataRow["MajorVersion"] = br.ReadUInt16();
+            dataRow["MinorVersion"] = br.ReadUInt16();
+            dataRow["BuildNumber"] = br.ReadUInt16();
+            dataRow["Revision"] = br.ReadUInt16();
+            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)br.ReadInt32();
+            dataRow["PublicKey"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Name"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Culture"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
     
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        for (int @if = 0; @if < this.Rows.Count; @if++)
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
         {
-            DataRow dataRow = this.Rows[@if];
-            @as.Write((uint)((int)((MetadataConstants.AssemblyHashAlgorithm)dataRow["HashAlgId"])));
-            @as.Write((ushort)dataRow["MajorVersion"]);
-            @as.Write((ushort)dataRow["MinorVersion"]);
-            @as.Write((ushort)dataRow["BuildNumber"]);
-            @as.Write((ushort)dataRow["Revision"]);
-            @as.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
-            this.WriteIndex(@as, dataRow["PublicKey"], @by);
-            this.WriteIndex(@as, dataRow["Name"], @do);
-            this.WriteIndex(@as, dataRow["Culture"], @do);
+            DataRow dataRow = this.Rows[i];
+            bw.Write((uint)((int)((MetadataConstants.AssemblyHashAlgorithm)dataRow["HashAlgId"])));
+            bw.Write((ushort)dataRow["MajorVersion"]);
+            bw.Write((ushort)dataRow["MinorVersion"]);
+            bw.Write((ushort)dataRow["BuildNumber"]);
+            bw.Write((ushort)dataRow["Revision"]);
+            bw.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
+            this.WriteIndex(bw, dataRow["PublicKey"], blobIndex);
+            this.WriteIndex(bw, dataRow["Name"], stringIndex);
+            this.WriteIndex(bw, dataRow["Culture"], stringIndex);
         }
     }
 }
@@ -411,8 +411,8 @@ public class AssemblyRefTable : MetadataTable
         this.Columns.Add(new DataColumn("Culture", typeof (UInt32)));
         this.Columns.Add(new DataColumn("HashValue", typeof (UInt32)));
 
-        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         byte[] _siz= new byte[]
 		{
             2,
@@ -425,61 +425,61 @@ public class AssemblyRefTable : MetadataTable
             0,
             0
 		};
-        _siz[5] = (@by ? (byte)4 : (byte)2);
-        _siz[6] = (@do ? (byte)4 : (byte)2);
-        _siz[7] = (@do ? (byte)4 : (byte)2);
-        _siz[8] = (@by ? (byte)4 : (byte)2);
+        _siz[5] = (blobIndex ? (byte)4 : (byte)2);
+        _siz[6] = (stringIndex ? (byte)4 : (byte)2);
+        _siz[7] = (stringIndex ? (byte)4 : (byte)2);
+        _siz[8] = (blobIndex ? (byte)4 : (byte)2);
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        bool @by = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        base.LoadRows(br, flags);
+        bool blobIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         this.BeginLoadData();
-        for (uint @if = 0U; @if < ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["MajorVersion"] = @as.ReadUInt16();
-            dataRow["MinorVersion"] = @as.ReadUInt16();
-            dataRow["BuildNumber"] = @as.ReadUInt16();
-            dataRow["Revision"] = @as.ReadUInt16();
-            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)@as.ReadInt32();
-            dataRow["PublicKey"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Culture"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["HashValue"] = (@by ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["MajorVersion"] = br.ReadUInt16();
+            dataRow["MinorVersion"] = br.ReadUInt16();
+            dataRow["BuildNumber"] = br.ReadUInt16();
+            dataRow["Revision"] = br.ReadUInt16();
+            dataRow["Flags"] = (MetadataConstants.AssemblyFlags)br.ReadInt32();
+            dataRow["PublicKey"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Name"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Culture"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["HashValue"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
     
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        for (int @if = 0; @if < this.Rows.Count; @if++)
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        for (int i = 0; i < this.Rows.Count; i++)
         {
-            DataRow dataRow = this.Rows[@if];
-            @as.Write((ushort)dataRow["MajorVersion"]);
-            @as.Write((ushort)dataRow["MinorVersion"]);
-            @as.Write((ushort)dataRow["BuildNumber"]);
-            @as.Write((ushort)dataRow["Revision"]);
-            @as.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
-            this.WriteIndex(@as, dataRow["PublicKey"], @by);
-            this.WriteIndex(@as, dataRow["Name"], @do);
-            this.WriteIndex(@as, dataRow["Culture"], @do);
-            this.WriteIndex(@as, dataRow["HashValue"], @by);
+            DataRow dataRow = this.Rows[i];
+            bw.Write((ushort)dataRow["MajorVersion"]);
+            bw.Write((ushort)dataRow["MinorVersion"]);
+            bw.Write((ushort)dataRow["BuildNumber"]);
+            bw.Write((ushort)dataRow["Revision"]);
+            bw.Write((uint)((int)((MetadataConstants.AssemblyFlags)dataRow["Flags"])));
+            this.WriteIndex(bw, dataRow["PublicKey"], blobIndex);
+            this.WriteIndex(bw, dataRow["Name"], stringIndex);
+            this.WriteIndex(bw, dataRow["Culture"], stringIndex);
+            this.WriteIndex(bw, dataRow["HashValue"], blobIndex);
         }
     }
 }
 
 public class ClassLayoutTable : MetadataTable
 {
-    public ClassLayoutTable(uint @as, MetadataTables opts) : base(MetadataConstants.ElementType.ClassLayout, @as)
+    public ClassLayoutTable(uint rows, MetadataTables opts) : base(MetadataConstants.ElementType.ClassLayout, rows)
     {
         this.Columns.Add(new DataColumn("PackingSize", typeof (UInt16)));
         this.Columns.Add(new DataColumn("ClassSize", typeof (uint)));
@@ -499,33 +499,33 @@ public class ClassLayoutTable : MetadataTable
         };
         this.ColumnWidths = siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        uint @by = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        base.LoadRows(br, flags);
+        uint typeDefIndexSize = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
         this.BeginLoadData();
-        for (uint @do = 0U; @do < this.ExpectedRowCount; @do++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["PackingSize"] = @as.ReadUInt16();
-            dataRow["ClassSize"] = @as.ReadUInt32();
-            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((@by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["PackingSize"] = br.ReadUInt16();
+            dataRow["ClassSize"] = br.ReadUInt32();
+            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((typeDefIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint typeDefIndexSize = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)dataRow["PackingSize"]);
-            @as.Write((uint)dataRow["ClassSize"]);
-            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
+            bw.Write((ushort)dataRow["PackingSize"]);
+            bw.Write((uint)dataRow["ClassSize"]);
+            this.WriteCodedIndex(bw, dataRow["Parent"], typeDefIndexSize);
         }
     }
 }
@@ -545,45 +545,45 @@ public class ConstantTable : MetadataTable
 			dataColumn
 		};
         this.PrimaryKey = key;
-        uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        uint hasConstantIndexSize = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         byte[] _siz= new byte[]
         {
             2,
-            (byte) @by,
-            (@do ? (byte)4 : (byte)2)
+            (byte) hasConstantIndexSize,
+            (blobIndex ? (byte)4 : (byte)2)
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
+        base.LoadRows(br, flags);
         uint by = flags.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool blobIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
-        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["ElementType"] = (MetadataConstants.ElementCode)@as.ReadUInt16();
-            dataRow["Parent"] = new HasConstantToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
-            dataRow["Value"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["ElementType"] = (MetadataConstants.ElementCode)br.ReadUInt16();
+            dataRow["Parent"] = new HasConstantToken(((by == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
+            dataRow["Value"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint hasConstantIndexSize = opts.GetCodedIndexSize(HasConstantToken.GetHasConstantTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)((int)((MetadataConstants.ElementCode)dataRow["ElementType"])));
-            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
-            this.WriteIndex(@as, dataRow["Value"], @do);
+            bw.Write((ushort)((int)((MetadataConstants.ElementCode)dataRow["ElementType"])));
+            this.WriteCodedIndex(bw, dataRow["Parent"], hasConstantIndexSize);
+            this.WriteIndex(bw, dataRow["Value"], blobIndex);
         }
     }
 }
@@ -631,50 +631,50 @@ public class CustomAttributeTable : MetadataTable
         this.Columns.Add(dataColumn);
         this.Columns.Add(new DataColumn("Type", typeof (CustomAttributeTypeToken)));
         this.Columns.Add(new DataColumn("Value", typeof (UInt32)));
-        uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
-        uint @type = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        uint hasCustomAttributeIndexSize = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
+        uint customAttributeTypeIndexSize = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         byte[] _siz= new byte[]
         {
-            (byte) @by,
-            (byte) @type,
-            (@do ? (byte)4 : (byte)2)
+            (byte) hasCustomAttributeIndexSize,
+            (byte) customAttributeTypeIndexSize,
+            (blobIndex ? (byte)4 : (byte)2)
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
+        base.LoadRows(br, flags);
         uint by = flags.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
-        uint @do = flags.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @if = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        uint customAttributeTypeIndexSize = flags.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool blobIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
-        for (uint @in = 0U; @in < this.ExpectedRowCount; @in++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["Parent"] = new HasCustomAttributeToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
-            dataRow["Type"] = new CustomAttributeTypeToken(((@do == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
-            dataRow["Value"] = (@if ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Parent"] = new HasCustomAttributeToken(((by == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
+            dataRow["Type"] = new CustomAttributeTypeToken(((customAttributeTypeIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
+            dataRow["Value"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
-        uint @do = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
-        bool @if = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint hasCustomAttributeIndexSize = opts.GetCodedIndexSize(HasCustomAttributeToken.GetHasCustomAttributeTables());
+        uint customAttributeTypeIndexSize = opts.GetCodedIndexSize(CustomAttributeTypeToken.GetCustomAttributeTypeTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         ArrayList arrayList = new ArrayList(this.Rows.Count);
         arrayList.AddRange(this.Rows.Cast<DataRow>().OrderBy(row => row, Comparer<DataRow>.Create(new CustomAttributeComparer().Compare)).ToArray());
         foreach (DataRow dataRow in arrayList)
         {
-            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
-            this.WriteCodedIndex(@as, dataRow["Type"], @do);
-            this.WriteIndex(@as, dataRow["Value"], @if);
+            this.WriteCodedIndex(bw, dataRow["Parent"], hasCustomAttributeIndexSize);
+            this.WriteCodedIndex(bw, dataRow["Type"], customAttributeTypeIndexSize);
+            this.WriteIndex(bw, dataRow["Value"], blobIndex);
         }
     }
 }
@@ -687,45 +687,45 @@ public class DeclSecurityTable : MetadataTable
         DataColumn dataColumn = new DataColumn("Parent", typeof (HasDeclSecurityToken));
         this.Columns.Add(dataColumn);
         this.Columns.Add(new DataColumn("PermissionSet", typeof (UInt32)));
-        uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        uint hasDeclSecurityIndexSize = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         byte[] _siz= new byte[]
         {
             2,
-            (byte) @by,
-            (@do ? (byte)4 : (byte)2)
+            (byte) hasDeclSecurityIndexSize,
+            (blobIndex ? (byte)4 : (byte)2)
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        uint @by = flags.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        base.LoadRows(br, flags);
+        uint hasDeclSecurityIndexSize = flags.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool blobIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         this.BeginLoadData();
-        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["Action"] = @as.ReadUInt16();
-            dataRow["Parent"] = new HasDeclSecurityToken(((@by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
-            dataRow["PermissionSet"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Action"] = br.ReadUInt16();
+            dataRow["Parent"] = new HasDeclSecurityToken(((hasDeclSecurityIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
+            dataRow["PermissionSet"] = (blobIndex ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
-        bool @do = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint hasDeclSecurityIndexSize = opts.GetCodedIndexSize(HasDeclSecurityToken.GetHasDeclSecurityTables());
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)dataRow["Action"]);
-            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
-            this.WriteIndex(@as, dataRow["PermissionSet"], @do);
+            bw.Write((ushort)dataRow["Action"]);
+            this.WriteCodedIndex(bw, dataRow["Parent"], hasDeclSecurityIndexSize);
+            this.WriteIndex(bw, dataRow["PermissionSet"], blobIndex);
         }
     }
 }
@@ -742,42 +742,42 @@ public class EventMapTable : MetadataTable
 			dataColumn
 		};
         this.PrimaryKey = key;
-        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-        uint @do = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        uint typeDefIndexSize = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint eventIndexSize = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
         byte[] _siz= new byte[]
         {
-            (byte) @by,
-            (byte) @do
+            (byte) typeDefIndexSize,
+            (byte) eventIndexSize
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        uint @by = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-        uint @do = flags.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        base.LoadRows(br, flags);
+        uint typeDefIndexSize = flags.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint eventIndexSize = flags.GetRowIndexSize(MetadataConstants.ElementType.Event);
         this.BeginLoadData();
-        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
-            dataRow["EventList"] = new CodedToken(MetadataConstants.ElementType.Event, ((@do == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((typeDefIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
+            dataRow["EventList"] = new CodedToken(MetadataConstants.ElementType.Event, ((eventIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-        uint @do = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint typeDefIndexSize = opts.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+        uint eventIndexSize = opts.GetRowIndexSize(MetadataConstants.ElementType.Event);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            this.WriteCodedIndex(@as, dataRow["Parent"], @by);
-            this.WriteCodedIndex(@as, dataRow["EventList"], @do);
+            this.WriteCodedIndex(bw, dataRow["Parent"], typeDefIndexSize);
+            this.WriteCodedIndex(bw, dataRow["EventList"], eventIndexSize);
         }
     }
 }
@@ -793,46 +793,46 @@ public class EventTable : MetadataTable
         DataColumn dataColumn = new DataColumn("EventType", typeof (TypeDefOrRefToken));
         this.Columns.Add(dataColumn);
 
-        uint @by = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+        uint typeDefOrRefIndexSize = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
         bool strings = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         byte[] _siz= new byte[]
         {
             2,
             (strings ? (byte)4 : (byte)2),
-            (byte) @by
+            (byte) typeDefOrRefIndexSize
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
+        base.LoadRows(br, flags);
         uint stridx = flags.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-        bool @do = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+        bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 
         this.BeginLoadData();
-        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["EventFlags"] = (MetadataConstants.EventAttributes)@as.ReadUInt16();
-            dataRow["Name"] = (@do ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["EventType"] = new TypeDefOrRefToken((stridx == 2U) ? @as.ReadUInt16() : @as.ReadUInt32());
+            dataRow["EventFlags"] = (MetadataConstants.EventAttributes)br.ReadUInt16();
+            dataRow["Name"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["EventType"] = new TypeDefOrRefToken((stridx == 2U) ? br.ReadUInt16() : br.ReadUInt32());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
         uint referenceIndex = opts.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
         bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)((int)((MetadataConstants.EventAttributes)dataRow["EventFlags"])));
-            this.WriteIndex(@as, dataRow["Name"], stringIndex);
-            this.WriteCodedIndex(@as, dataRow["EventType"], referenceIndex);
+            bw.Write((ushort)((int)((MetadataConstants.EventAttributes)dataRow["EventFlags"])));
+            this.WriteIndex(bw, dataRow["Name"], stringIndex);
+            this.WriteCodedIndex(bw, dataRow["EventType"], referenceIndex);
         }
     }
 }
@@ -848,7 +848,7 @@ public class ExportedTypeTable : MetadataTable
         DataColumn dataColumn = new DataColumn("Implementation", typeof (ImplementationToken));
         this.Columns.Add(dataColumn);
 
-        uint @by = sizeOpts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        uint implementationIndexSize = sizeOpts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
         bool stringIndex = sizeOpts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         byte[] _metSize= new byte[]
         {
@@ -856,44 +856,44 @@ public class ExportedTypeTable : MetadataTable
             4,
             (byte) (stringIndex ? (byte)4 : (byte)2),
             (byte) (stringIndex ? (byte)4 : (byte)2),
-            (byte) @by
+            (byte) implementationIndexSize
         };
         this.ColumnWidths = _metSize;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
-        uint @by = flags.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        base.LoadRows(br, flags);
+        uint implementationIndexSize = flags.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
         bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 
         this.BeginLoadData();
         for (uint i = 0U; i < this.ExpectedRowCount; i++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["Flags"] = (MetadataConstants.TypeFlags)(Int32)@as.ReadUInt32();
-            dataRow["TypeDefId"] = new CodedToken(MetadataConstants.ElementType.TypeDef, (UInt32)@as.ReadUInt32());
-            dataRow["TypeName"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["TypeNamespace"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Implementation"] = new ImplementationToken(((by == 2U) ? @as.ReadUInt16() : @as.ReadUInt32()));
+            dataRow["Flags"] = (MetadataConstants.TypeFlags)(Int32)br.ReadUInt32();
+            dataRow["TypeDefId"] = new CodedToken(MetadataConstants.ElementType.TypeDef, (UInt32)br.ReadUInt32());
+            dataRow["TypeName"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["TypeNamespace"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Implementation"] = new ImplementationToken(((implementationIndexSize == 2U) ? br.ReadUInt16() : br.ReadUInt32()));
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
-        uint @by = opts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
+        uint implementationIndexSize = opts.GetCodedIndexSize(ImplementationToken.GetImplementationTables());
         bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((uint)((int)((MetadataConstants.TypeFlags)dataRow["Flags"])));
-            this.WriteCodedIndex(@as, dataRow["TypeDefId"], 4U);
-            this.WriteIndex(@as, dataRow["TypeName"], stringIndex);
-            this.WriteIndex(@as, dataRow["TypeNamespace"], stringIndex);
-            this.WriteCodedIndex(@as, dataRow["Implementation"], @by);
+            bw.Write((uint)((int)((MetadataConstants.TypeFlags)dataRow["Flags"])));
+            this.WriteCodedIndex(bw, dataRow["TypeDefId"], 4U);
+            this.WriteIndex(bw, dataRow["TypeName"], stringIndex);
+            this.WriteIndex(bw, dataRow["TypeNamespace"], stringIndex);
+            this.WriteCodedIndex(bw, dataRow["Implementation"], implementationIndexSize);
         }
     }
 }
@@ -909,46 +909,46 @@ public class FieldTable : MetadataTable
         this.Columns.Add(new DataColumn("Signature", typeof (UInt32)));
         
         bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-        bool @by = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+        bool blobIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         byte[] _siz = new byte[]
         {
             2,
             (byte) (stringIndex ? (byte)4 : (byte)2),
-            (byte) (@by ? (byte)4 : (byte)2)
+            (byte) (blobIndex ? (byte)4 : (byte)2)
         };
         this.ColumnWidths = _siz;
     }
-    public override void LoadRows(BinaryReader @as, MetadataTables flags)
+    public override void LoadRows(BinaryReader br, MetadataTables flags)
     {
-        base.LoadRows(@as, flags);
+        base.LoadRows(br, flags);
 
         bool stringIndex = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         bool extendedReference = flags.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 
         BeginLoadData();
-        for (uint @if = 0U; @if < this.ExpectedRowCount; @if++)
+        for (uint rId = 0U; rId < this.ExpectedRowCount; rId++)
         {
             DataRow dataRow = this.NewRow();
-            dataRow["Flags"] = (MetadataConstants.FieldAttributes)@as.ReadUInt16();
-            dataRow["Name"] = (stringIndex ? @as.ReadUInt32() : @as.ReadUInt16());
-            dataRow["Signature"] = (extendedReference ? @as.ReadUInt32() : @as.ReadUInt16());
+            dataRow["Flags"] = (MetadataConstants.FieldAttributes)br.ReadUInt16();
+            dataRow["Name"] = (stringIndex ? br.ReadUInt32() : br.ReadUInt16());
+            dataRow["Signature"] = (extendedReference ? br.ReadUInt32() : br.ReadUInt16());
             this.Rows.Add(dataRow);
         }
         this.EndLoadData();
         this.AcceptChanges();
     }
-    public override void SaveRows(BinaryWriter @as, MetadataTables opts)
+    public override void SaveRows(BinaryWriter bw, MetadataTables opts)
     {
-        long position = @as.BaseStream.Position;
-        base.SaveRows(@as, opts);
+        long position = bw.BaseStream.Position;
+        base.SaveRows(bw, opts);
         bool stringIndex = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
         bool hasExtendedReference = opts.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
         for (int i = 0; i < this.Rows.Count; i++)
         {
             DataRow dataRow = this.Rows[i];
-            @as.Write((ushort)((int)((MetadataConstants.FieldAttributes)dataRow["Flags"])));
-            this.WriteIndex(@as, dataRow["Name"], stringIndex);
-            this.WriteIndex(@as, dataRow["Signature"], hasExtendedReference);
+            bw.Write((ushort)((int)((MetadataConstants.FieldAttributes)dataRow["Flags"])));
+            this.WriteIndex(bw, dataRow["Name"], stringIndex);
+            this.WriteIndex(bw, dataRow["Signature"], hasExtendedReference);
         }
     }
 }
