@@ -14,9 +14,9 @@ public class NestedClassTable : MetadataTable{
 		System.Data.DataColumn dataColumn0 = new System.Data.DataColumn("NestedClass", typeof(CodedToken));
 		this.Columns.Add(dataColumn0);
 		this.Columns.Add(new System.Data.DataColumn("EnclosingClass", typeof(CodedToken)));
-		uint num2 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
 		this.PrimaryKey = new System.Data.DataColumn[]{dataColumn0};
-		this.ColumnWidths = new byte[]{((byte)(num2)), ((byte)(num2))}	;
+		this.ColumnWidths = new byte[]{((byte)(typeDefIndexSize)), ((byte)(typeDefIndexSize))}	;
 	}
 
 	/// <summary>
@@ -27,13 +27,13 @@ public class NestedClassTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		uint tableRank2 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
-			row["NestedClass"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((tableRank2 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
-			row["EnclosingClass"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((tableRank2 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["NestedClass"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((typeDefIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["EnclosingClass"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((typeDefIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -48,12 +48,12 @@ public class NestedClassTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		uint tableRank2 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
-			this.WriteCodedIndex(output, row["NestedClass"], tableRank2);
-			this.WriteCodedIndex(output, row["EnclosingClass"], tableRank2);
+			this.WriteCodedIndex(output, row["NestedClass"], typeDefIndexSize);
+			this.WriteCodedIndex(output, row["EnclosingClass"], typeDefIndexSize);
 		}
 	}
 }

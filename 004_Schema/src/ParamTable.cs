@@ -14,8 +14,8 @@ public class ParamTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.ParamFlags)));
 		this.Columns.Add(new System.Data.DataColumn("Sequence", typeof(ushort)));
 		this.Columns.Add(new System.Data.DataColumn("Name", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(2)), ((byte)(((tableHeap1)  ? 4 : 2)))}	;
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(2)), ((byte)(((stringIndex)  ? 4 : 2)))}	;
 	}
 
 	/// <summary>
@@ -26,14 +26,14 @@ public class ParamTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
 			row["Flags"] = ((MetadataConstants.ParamFlags)_in.ReadUInt16());
 			row["Sequence"] = _in.ReadUInt16();
-			row["Name"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["Name"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -48,13 +48,13 @@ public class ParamTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
 			output.Write(((ushort)((MetadataConstants.ParamFlags)row["Flags"])));
 			output.Write(((ushort)(row["Sequence"])));
-			this.WriteIndex(output, row["Name"], tableHeap1);
+			this.WriteIndex(output, row["Name"], stringIndex);
 		}
 	}
 }

@@ -14,10 +14,10 @@ public class PropertyMapTable : MetadataTable{
 		System.Data.DataColumn dataColumn0 = new System.Data.DataColumn("Parent", typeof(CodedToken));
 		this.Columns.Add(dataColumn0);
 		this.Columns.Add(new System.Data.DataColumn("PropertyList", typeof(CodedToken)));
-		uint num3 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-		uint num8 = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint propertyIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
 		this.PrimaryKey = new System.Data.DataColumn[]{dataColumn0};
-		this.ColumnWidths = new byte[]{((byte)(num3)), ((byte)(num8))}	;
+		this.ColumnWidths = new byte[]{((byte)(typeDefIndexSize)), ((byte)(propertyIndexSize))}	;
 	}
 
 	/// <summary>
@@ -28,14 +28,14 @@ public class PropertyMapTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		uint tableRank3 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-		uint tableRank8 = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint propertyIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
-			row["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((tableRank3 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
-			row["PropertyList"] = new CodedToken(MetadataConstants.ElementType.Property, ((tableRank8 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["Parent"] = new CodedToken(MetadataConstants.ElementType.TypeDef, ((typeDefIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["PropertyList"] = new CodedToken(MetadataConstants.ElementType.Property, ((propertyIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -50,13 +50,13 @@ public class PropertyMapTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		uint tableRank3 = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
-		uint tableRank8 = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
+		uint typeDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.TypeDef);
+		uint propertyIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Property);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
-			this.WriteCodedIndex(output, row["Parent"], tableRank3);
-			this.WriteCodedIndex(output, row["PropertyList"], tableRank8);
+			this.WriteCodedIndex(output, row["Parent"], typeDefIndexSize);
+			this.WriteCodedIndex(output, row["PropertyList"], propertyIndexSize);
 		}
 	}
 }

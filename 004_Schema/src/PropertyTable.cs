@@ -14,9 +14,9 @@ public class PropertyTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("Flags", typeof(MetadataConstants.PropertyAttributes)));
 		this.Columns.Add(new System.Data.DataColumn("Name", typeof(uint)));
 		this.Columns.Add(new System.Data.DataColumn("Type", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap2)  ? 4 : 2)))}	;
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		this.ColumnWidths = new byte[]{((byte)(2)), ((byte)(((stringIndex)  ? 4 : 2))), ((byte)(((blobIndex)  ? 4 : 2)))}	;
 	}
 
 	/// <summary>
@@ -27,15 +27,15 @@ public class PropertyTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
 			row["Flags"] = ((MetadataConstants.PropertyAttributes)_in.ReadUInt16());
-			row["Name"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
-			row["Type"] = (((tableHeap2)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["Name"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["Type"] = (((blobIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -50,14 +50,14 @@ public class PropertyTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		bool tableHeap2 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
 			output.Write(((ushort)((MetadataConstants.PropertyAttributes)row["Flags"])));
-			this.WriteIndex(output, row["Name"], tableHeap1);
-			this.WriteIndex(output, row["Type"], tableHeap2);
+			this.WriteIndex(output, row["Name"], stringIndex);
+			this.WriteIndex(output, row["Type"], blobIndex);
 		}
 	}
 }

@@ -12,8 +12,8 @@ public class StandAloneSigTable : MetadataTable{
 		: base(MetadataConstants.ElementType.StandAloneSig, streamSize)
 	{
 		this.Columns.Add(new System.Data.DataColumn("Signature", typeof(uint)));
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
-		this.ColumnWidths = new byte[]{((byte)(((tableHeap1)  ? 4 : 2)))}	;
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		this.ColumnWidths = new byte[]{((byte)(((blobIndex)  ? 4 : 2)))}	;
 	}
 
 	/// <summary>
@@ -24,12 +24,12 @@ public class StandAloneSigTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
-			row["Signature"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["Signature"] = (((blobIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -44,11 +44,11 @@ public class StandAloneSigTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
+		bool blobIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.BlobIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
-			this.WriteIndex(output, row["Signature"], tableHeap1);
+			this.WriteIndex(output, row["Signature"], blobIndex);
 		}
 	}
 }

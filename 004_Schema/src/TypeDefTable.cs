@@ -17,11 +17,11 @@ public class TypeDefTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("Extends", typeof(TypeDefOrRefToken)));
 		this.Columns.Add(new System.Data.DataColumn("FieldList", typeof(CodedToken)));
 		this.Columns.Add(new System.Data.DataColumn("MethodList", typeof(CodedToken)));
-		uint num4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
-		uint num6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
-		uint num10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		this.ColumnWidths = new byte[]{((byte)(4)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(num10)), ((byte)(num4)), ((byte)(num6))}	;
+		uint fieldIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
+		uint methodDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
+		uint typeDefOrRefIndexSize = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		this.ColumnWidths = new byte[]{((byte)(4)), ((byte)(((stringIndex)  ? 4 : 2))), ((byte)(((stringIndex)  ? 4 : 2))), ((byte)(typeDefOrRefIndexSize)), ((byte)(fieldIndexSize)), ((byte)(methodDefIndexSize))}	;
 	}
 
 	/// <summary>
@@ -32,20 +32,20 @@ public class TypeDefTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		uint tableRank4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
-		uint tableRank6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
-		uint tableRank10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		uint fieldIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
+		uint methodDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
+		uint typeDefOrRefIndexSize = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
 			row["Flags"] = ((MetadataConstants.TypeFlags)_in.ReadUInt32());
-			row["TypeName"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
-			row["TypeNamespace"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
-			row["Extends"] = new TypeDefOrRefToken(((tableRank10 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
-			row["FieldList"] = new CodedToken(MetadataConstants.ElementType.Field, ((tableRank4 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
-			row["MethodList"] = new CodedToken(MetadataConstants.ElementType.MethodDef, ((tableRank6 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["TypeName"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["TypeNamespace"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["Extends"] = new TypeDefOrRefToken(((typeDefOrRefIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["FieldList"] = new CodedToken(MetadataConstants.ElementType.Field, ((fieldIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["MethodList"] = new CodedToken(MetadataConstants.ElementType.MethodDef, ((methodDefIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -60,19 +60,19 @@ public class TypeDefTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		uint tableRank4 = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
-		uint tableRank6 = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
-		uint tableRank10 = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		uint fieldIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.Field);
+		uint methodDefIndexSize = config.GetRowIndexSize(MetadataConstants.ElementType.MethodDef);
+		uint typeDefOrRefIndexSize = config.GetCodedIndexSize(TypeDefOrRefToken.GetTypeDefOrRefTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
 			output.Write(((uint)((MetadataConstants.TypeFlags)row["Flags"])));
-			this.WriteIndex(output, row["TypeName"], tableHeap1);
-			this.WriteIndex(output, row["TypeNamespace"], tableHeap1);
-			this.WriteCodedIndex(output, row["Extends"], tableRank10);
-			this.WriteCodedIndex(output, row["FieldList"], tableRank4);
-			this.WriteCodedIndex(output, row["MethodList"], tableRank6);
+			this.WriteIndex(output, row["TypeName"], stringIndex);
+			this.WriteIndex(output, row["TypeNamespace"], stringIndex);
+			this.WriteCodedIndex(output, row["Extends"], typeDefOrRefIndexSize);
+			this.WriteCodedIndex(output, row["FieldList"], fieldIndexSize);
+			this.WriteCodedIndex(output, row["MethodList"], methodDefIndexSize);
 		}
 	}
 }

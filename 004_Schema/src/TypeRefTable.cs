@@ -14,9 +14,9 @@ public class TypeRefTable : MetadataTable{
 		this.Columns.Add(new System.Data.DataColumn("ResolutionScope", typeof(ResolutionScopeToken)));
 		this.Columns.Add(new System.Data.DataColumn("TypeName", typeof(uint)));
 		this.Columns.Add(new System.Data.DataColumn("TypeNamespace", typeof(uint)));
-		uint num1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
-		this.ColumnWidths = new byte[]{((byte)(num1)), ((byte)(((tableHeap1)  ? 4 : 2))), ((byte)(((tableHeap1)  ? 4 : 2)))}	;
+		uint resolutionScopeIndexSize = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		this.ColumnWidths = new byte[]{((byte)(resolutionScopeIndexSize)), ((byte)(((stringIndex)  ? 4 : 2))), ((byte)(((stringIndex)  ? 4 : 2)))}	;
 	}
 
 	/// <summary>
@@ -27,15 +27,15 @@ public class TypeRefTable : MetadataTable{
 	/// <param name="config">The configuration to determine stream sizes.</param>
 	public override void LoadRows(System.IO.BinaryReader _in, MetadataTables config) {
 		base.LoadRows(_in, config);
-		uint tableRank1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		uint resolutionScopeIndexSize = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		this.BeginLoadData();
 		for (uint rowCounter = 0; rowCounter < this.ExpectedRowCount; rowCounter++)
 		{
 			System.Data.DataRow row = this.NewRow();
-			row["ResolutionScope"] = new ResolutionScopeToken(((tableRank1 == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
-			row["TypeName"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
-			row["TypeNamespace"] = (((tableHeap1)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["ResolutionScope"] = new ResolutionScopeToken(((resolutionScopeIndexSize == 2)  ? _in.ReadUInt16() : _in.ReadUInt32()));
+			row["TypeName"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
+			row["TypeNamespace"] = (((stringIndex)  ? _in.ReadUInt32() : _in.ReadUInt16()));
 			this.Rows.Add(row);
 		}
 		this.EndLoadData();
@@ -50,14 +50,14 @@ public class TypeRefTable : MetadataTable{
 	public override void SaveRows(System.IO.BinaryWriter output, MetadataTables config) {
 		long startStreamPos = output.BaseStream.Position;
 		base.SaveRows(output, config);
-		uint tableRank1 = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
-		bool tableHeap1 = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
+		uint resolutionScopeIndexSize = config.GetCodedIndexSize(ResolutionScopeToken.GetResolutionScopeTables());
+		bool stringIndex = config.HasHeapFlag(MetadataConstants.HeapSizeFlags.StringIndexSize);
 		for (int index = 0; index < this.Rows.Count; index++)
 		{
 			System.Data.DataRow row = this.Rows[index];
-			this.WriteCodedIndex(output, row["ResolutionScope"], tableRank1);
-			this.WriteIndex(output, row["TypeName"], tableHeap1);
-			this.WriteIndex(output, row["TypeNamespace"], tableHeap1);
+			this.WriteCodedIndex(output, row["ResolutionScope"], resolutionScopeIndexSize);
+			this.WriteIndex(output, row["TypeName"], stringIndex);
+			this.WriteIndex(output, row["TypeNamespace"], stringIndex);
 		}
 	}
 }
