@@ -245,7 +245,7 @@ public partial class AnalysisEngine
 
 			foreach (Analyzer analyzer in this.analyzers)
 			{
-				analyzer.ResolveBindingSetters(context);
+				analyzer.Initialize(context);
 				AnalysisResult[] moduleFindings = analyzer.GetModuleFindings(context);
 				if (moduleFindings != null && moduleFindings.Length > 0)
 				{

@@ -103,20 +103,4 @@ public partial class ResourceAnalyzer
 	private MemberRef[] m_MethodResMgrGetObject;
 	private MemberRef[] m_MethodResMgrGetStream;
 	private MemberRef[] m_MethodResMgrGetString;
-
-	// the engine's names for Initialize, CollectResourceFiles and GetAnalyzerName
-	public void ResolveBindingSetters(AnalysisContext context)
-	{
-		Initialize(context);
-	}
-
-	public AnalysisResult[] GetModuleFindings(AnalysisContext context)
-	{
-		return CollectResourceFiles(context);
-	}
-
-	public string Description()
-	{
-		return GetAnalyzerName();
-	}
 }

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 public interface Analyzer
 {
-	void ResolveBindingSetters(AnalysisContext context);
+	void Initialize(AnalysisContext context);
 	AnalysisResult[] GetModuleFindings(AnalysisContext context);
 	AnalysisResult[] AnalyzeMethodBody(AnalysisTarget target);
 	string Description();

@@ -15,7 +15,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
 	
 	#region Analyzer Members
 
-	public virtual void ResolveBindingSetters(AnalysisContext context)
+	public virtual void Initialize(AnalysisContext context)
 	{
 		analyzer_ValueMember = null;
 		MemberRef[] array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_ValueMember");

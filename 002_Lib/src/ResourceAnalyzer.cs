@@ -268,7 +268,7 @@ public partial class ResourceAnalyzer : Analyzer
 	/// <summary>
 	/// Trouve les fichiers de ressources référencés par le module.
 	/// </summary>
-	public virtual AnalysisResult[] CollectResourceFiles(AnalysisContext reader)
+	public virtual AnalysisResult[] GetModuleFindings(AnalysisContext reader)
 	{
 		MemberRef[] methodBases = reader.GetModuleRefMethods();
 		ArrayList tokenList = new ArrayList(methodBases.Length);
@@ -371,7 +371,7 @@ public partial class ResourceAnalyzer : Analyzer
 			return AnalysisResult.EmptyArray;
 	}
 
-	public string GetAnalyzerName()
+	public string Description()
 	{
 		return "ResourceAnalyzer.Info";
 	}
