@@ -5,9 +5,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
-public partial class AnalysisEngine
+public class AnalysisEngine
 {
     private AssemblyCatalog catalog;
+    private AnalysisSource source;
     private ArrayList modules;
     private ArrayList analyzers;
     private Hashtable reports;
@@ -352,8 +353,11 @@ public class StageEventArgs : EventArgs
     }
 }
 
-public partial class MemberPair : IComparable
+public class MemberPair : IComparable
 {
+    private readonly MemberRef source;
+    private readonly MemberRef target;
+
     public MemberPair(MemberRef source, MemberRef target)
     {
         if (source == null || target == null)
@@ -401,4 +405,14 @@ public partial class MemberPair : IComparable
     }
 
     #endregion
+
+    public override bool Equals(object obj)
+    {
+        return obj is MemberPair && CompareTo(obj) == 0;
+    }
+
+    public override int GetHashCode()
+    {
+        return source.GetHashCode() ^ target.GetHashCode();
+    }
 }

@@ -4,9 +4,13 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [Guid("B5A41C6E-23B8-43D5-ABC4-F31E42B9309D")]
-public partial class ListControlBindingAnalyzer : Analyzer
+public class ListControlBindingAnalyzer : Analyzer
 {
 	readonly AnalysisEngine engine;
+	private MemberRef analyzer_ValueMember;
+	private MemberRef analyzer_DisplayMember;
+	private MemberRef analyzer_DataSource;
+	private MemberRef analyzer_ComboBoxDataSource;
 
 	public ListControlBindingAnalyzer(AnalysisEngine engine)
 	{

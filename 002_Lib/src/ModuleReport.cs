@@ -1,8 +1,9 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 
-public partial class ModuleReport
+public class ModuleReport
 {
+    private readonly AnalysisContext context;
     private readonly ArrayList findings;
     private readonly Hashtable findingsByReference;
 

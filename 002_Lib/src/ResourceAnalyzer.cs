@@ -5,10 +5,22 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 [Guid("D543743C-D539-4622-A79E-115F0DE476AA")]
-public partial class ResourceAnalyzer : Analyzer
+public class ResourceAnalyzer : Analyzer
 {
 	private readonly AnalysisEngine m_Engine;
 	private static string[] s_ResourceExtensions;
+	private MemberRef m_MethodBitmap;
+	private MemberRef m_MethodIcon;
+	private MemberRef m_MethodResourceFileName;
+	private MemberRef m_MethodResourceTypeName;
+	private MemberRef m_MethodResourceInfo;
+	private MemberRef[] m_MethodResourceNames;
+	private MemberRef m_MethodResMgrType;
+	private MemberRef m_MethodResMgrTypeAssembly;
+	private MemberRef m_MethodResMgrNameAssemblyLocation;
+	private MemberRef[] m_MethodResMgrGetObject;
+	private MemberRef[] m_MethodResMgrGetStream;
+	private MemberRef[] m_MethodResMgrGetString;
 
 	public ResourceAnalyzer(AnalysisEngine engine)
 	{
