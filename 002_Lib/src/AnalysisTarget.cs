@@ -20,11 +20,6 @@ public class AnalysisTarget
 		None,
 	}
 
-	public enum StateKind
-	{
-		None,
-	}
-
 	public AnalysisTarget(AnalysisContext context, MemberRef type, MemberRef member, Instruction[] instructions)
 	{
 		this.context = context;
@@ -44,11 +39,6 @@ public class AnalysisTarget
 		return instructions.Length;
 	}
 
-	public StackDepths StackMap
-	{
-		get { return stack; }
-	}
-
 	public StackDepths Stack
 	{
 		get { return stack; }
@@ -59,19 +49,9 @@ public class AnalysisTarget
 		return position >= 0 && position < instructions.Length ? instructions[position] : null;
 	}
 
-	public Instruction GetCurrentInstruction()
-	{
-		return GetCurrent();
-	}
-
 	public int GetPosition()
 	{
 		return position;
-	}
-
-	public int GetCurrentOffset()
-	{
-		return GetPosition();
 	}
 
 	public void SeekToStart()
@@ -79,39 +59,19 @@ public class AnalysisTarget
 		position = 0;
 	}
 
-	public void Reset()
-	{
-		SeekToStart();
-	}
-
 	public void SeekInstruction(int index)
 	{
 		position = index;
 	}
 
-	public void MoveTo(int index)
-	{
-		SeekInstruction(index);
-	}
-
-	public void StepOver()
-	{
-		position++;
-	}
-
 	public void MoveNext()
 	{
-		StepOver();
+		position++;
 	}
 
 	public void SetStepMode(StepMode mode)
 	{
 		stepMode = mode;
-	}
-
-	public void ResetState(StateKind state)
-	{
-		SetStepMode(StepMode.None);
 	}
 
 	/// <summary>
@@ -132,14 +92,9 @@ public class AnalysisTarget
 	/// <summary>
 	/// The text of the current instruction's operand: a string, or the name of the type, field or method's type it names.
 	/// </summary>
-	public string GetOperandString()
-	{
-		return GetCurrent() == null ? null : context.GetOperandText(GetCurrent());
-	}
-
 	public string GetCurrentOperandText()
 	{
-		return GetOperandString();
+		return GetCurrent() == null ? null : context.GetOperandText(GetCurrent());
 	}
 
 	/// <summary>
@@ -219,11 +174,6 @@ public class AnalysisTarget
 		public int GetPoppedDepth(int index)
 		{
 			return poppedDepths[index];
-		}
-
-		public int GetStackCount(int index)
-		{
-			return GetDepth(index);
 		}
 	}
 }

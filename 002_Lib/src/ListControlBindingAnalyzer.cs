@@ -91,7 +91,7 @@ public class ListControlBindingAnalyzer : Analyzer
                 }
             }
 
-            target.StepOver();
+            target.MoveNext();
         }
 
         if (list != null)
@@ -115,7 +115,7 @@ public class ListControlBindingAnalyzer : Analyzer
 		CallSite callSite = target.GetContext().ResolveCallSite(member) as CallSite;
 		int numberOfParameters = callSite.GetParameters().Length;
 
-		int stackDepth = target.StackMap.GetDepth(target.GetPosition() - 1);
+		int stackDepth = target.Stack.GetDepth(target.GetPosition() - 1);
 		int loadIndex = target.FindReadStackForLoad(target.GetPosition() - 1, stackDepth - (numberOfParameters - 1));
 		if (loadIndex == -1)
 		{
@@ -124,7 +124,7 @@ public class ListControlBindingAnalyzer : Analyzer
 
 		target.SeekInstruction(loadIndex);
 
-		string memberName = target.GetOperandString();
+		string memberName = target.GetCurrentOperandText();
 		if (memberName == null)
 		{
 			return GetDefaultFinding(owner, member);
@@ -237,7 +237,7 @@ public class ListControlBindingAnalyzer : Analyzer
                 {
                     int currentOffset = target.GetPosition();
 
-                    int stackEnd = target.StackMap.GetDepth(target.GetPosition() - 1);
+                    int stackEnd = target.Stack.GetDepth(target.GetPosition() - 1);
                     int newLoadIndex = target.FindReadStackForLoad(target.GetPosition() - 1, stackEnd);
                     if (newLoadIndex != -1)
                     {
@@ -250,7 +250,7 @@ public class ListControlBindingAnalyzer : Analyzer
                         if (instruction.Equals(current))
                         {
                             target.SeekInstruction(newLoadIndex);
-                            return target.GetOperandString();
+                            return target.GetCurrentOperandText();
                         }
                     }
 

@@ -312,17 +312,17 @@ public class ResourceAnalyzer : Analyzer
 	public virtual AnalysisResult[] AnalyzeMethodBody(AnalysisTarget method)
 	{
 		ArrayList list = null;
-		method.Reset();
-		while (method.GetCurrentInstruction() != null)
+		method.SeekToStart();
+		while (method.GetCurrent() != null)
 		{
-			OpCode opCode = method.GetCurrentInstruction().GetOpCode();
+			OpCode opCode = method.GetCurrent().GetOpCode();
 			if (opCode.OperandType == OperandType.InlineMethod &&
 				(opCode.Value == OpCodes.Callvirt.Value ||
 				opCode.Value == OpCodes.Call.Value ||
 				opCode.Value == OpCodes.Newobj.Value))
 			{
-				CallInstruction beforeCurr = method.GetCurrentInstruction() as CallInstruction;
-				int beforeOffset = method.GetCurrentOffset();
+				CallInstruction beforeCurr = method.GetCurrent() as CallInstruction;
+				int beforeOffset = method.GetPosition();
 				AnalysisResult[] beforeTokenList = null;
 				if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodBitmap) ||
 					beforeCurr.GetMethodCodeInfo().Equals(m_MethodIcon) ||
@@ -367,8 +367,8 @@ public class ResourceAnalyzer : Analyzer
 						list = new ArrayList();
 					}
 					list.AddRange(beforeTokenList);
-					method.MoveTo(beforeOffset);
-					method.ResetState(AnalysisTarget.StateKind.None);
+					method.SeekInstruction(beforeOffset);
+					method.SetStepMode(AnalysisTarget.StepMode.None);
 				}
 			}
 
@@ -405,11 +405,11 @@ public class ResourceAnalyzer : Analyzer
 	{
 		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
-		int ldstrPos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 2));
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
+		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 2));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resName = method.GetCurrentOperandText();
 		if (resName == null || string.Compare(resName, "string", true) == 0 ||
 			string.Compare(resName, "System.String", true) == 0)
@@ -417,12 +417,12 @@ public class ResourceAnalyzer : Analyzer
 			return OutputInlineResource(caller, targetMethod);
 		}
 
-		int ldFileOrTypePos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+		int ldFileOrTypePos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldFileOrTypePos == -1)
 		{
 			return OutputInlineResource(caller, targetMethod);
 		}
-		method.MoveTo(ldFileOrTypePos);
+		method.SeekInstruction(ldFileOrTypePos);
 		string resFileOrClass = method.GetCurrentOperandText();
 		if (resFileOrClass == null)
 		{
@@ -449,11 +449,11 @@ public class ResourceAnalyzer : Analyzer
 	{
 		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
-		int ldstrPos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
+		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resName = method.GetCurrentOperandText();
 		if (resName == null || string.Compare(resName, "string", true) == 0 ||
 			string.Compare(resName, "System.String", true) == 0)
@@ -474,12 +474,12 @@ public class ResourceAnalyzer : Analyzer
 	{
 		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
 		int ldstrPos = method.FindForwardOpCode(
-			method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+			method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resType = method.GetCurrentOperandText();
 		if (resType == null)
 			return OutputInlineResource(caller, targetMethod);
