@@ -111,15 +111,10 @@ public class AnalysisContext
 		return null;
 	}
 
-	public MemberRef ResolveMember(MemberRef member)
-	{
-		return GetDeclaringType(member);
-	}
-
 	/// <summary>
 	/// The member references to a method of a type in a referenced assembly.
 	/// </summary>
-	public MemberRef[] FindMethodUsage(string assemblyName, string typeName, string methodName)
+	public MemberRef[] GetReferencedMethods(string assemblyName, string typeName, string methodName)
 	{
 		ArrayList list = new ArrayList();
 		uint count = Metadata.Tables.GetRowCount(Table.MemberRef);
@@ -140,25 +135,15 @@ public class AnalysisContext
 		return (MemberRef[])list.ToArray(typeof(MemberRef));
 	}
 
-	public MemberRef[] GetReferencedMethods(string assemblyName, string typeName, string methodName)
-	{
-		return FindMethodUsage(assemblyName, typeName, methodName);
-	}
-
 	/// <summary>
 	/// The modules and files that the module references.
 	/// </summary>
-	public MemberRef[] GetModuleRefMethods()
+	public MemberRef[] GetReferencedFiles()
 	{
 		// SzArray is the ModuleRef table's id (0x1A) in MetadataConstants.ElementType
 		ArrayList list = new ArrayList(GetRows(Table.SzArray, 1, Metadata.Tables.GetRowCount(Table.SzArray) + 1));
 		list.AddRange(GetRows(Table.File, 1, Metadata.Tables.GetRowCount(Table.File) + 1));
 		return (MemberRef[])list.ToArray(typeof(MemberRef));
-	}
-
-	public string GetMethodRefName(MemberRef member)
-	{
-		return GetMemberName(member);
 	}
 
 	public CallSite ReadMethodInfo(MemberRef method)
@@ -205,11 +190,6 @@ public class AnalysisContext
 		if (dot < 0 || (token.GetTable() != Table.TypeDef && token.GetTable() != Table.TypeRef))
 			return name;
 		return name.Substring(0, dot) + "," + name.Substring(dot + 1);
-	}
-
-	public CallSite ResolveCallSite(MemberRef method)
-	{
-		return ReadMethodInfo(method);
 	}
 
 	/// <summary>

@@ -22,28 +22,28 @@ public class ListControlBindingAnalyzer : Analyzer
 	public virtual void Initialize(AnalysisContext context)
 	{
 		analyzer_ValueMember = null;
-		MemberRef[] array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_ValueMember");
+		MemberRef[] array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_ValueMember");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_ValueMember = array[0];
 		}
 
 		analyzer_DisplayMember = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DisplayMember");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DisplayMember");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_DisplayMember = array[0];
 		}
 
 		analyzer_DataSource = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DataSource");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DataSource");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_DataSource = array[0];
 		}
 
 		analyzer_ComboBoxDataSource = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ComboBox", "set_DataSource");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ComboBox", "set_DataSource");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_ComboBoxDataSource = array[0];
@@ -112,7 +112,7 @@ public class ListControlBindingAnalyzer : Analyzer
 
 	protected AnalysisResult[] CreateBindingFinding(AnalysisTarget target, MemberRef owner, MemberRef member)
 	{
-		CallSite callSite = target.GetContext().ResolveCallSite(member) as CallSite;
+		CallSite callSite = target.GetContext().ReadMethodInfo(member);
 		int numberOfParameters = callSite.GetParameters().Length;
 
 		int stackDepth = target.Stack.GetDepth(target.GetPosition() - 1);

@@ -282,11 +282,11 @@ public class ResourceAnalyzer : Analyzer
 	/// </summary>
 	public virtual AnalysisResult[] GetModuleFindings(AnalysisContext reader)
 	{
-		MemberRef[] methodBases = reader.GetModuleRefMethods();
+		MemberRef[] methodBases = reader.GetReferencedFiles();
 		ArrayList tokenList = new ArrayList(methodBases.Length);
 		foreach (MemberRef methodBase in methodBases)
 		{
-			string name = reader.GetMethodRefName(methodBase);
+			string name = reader.GetMemberName(methodBase);
 			if (name != null && name.Length != 0)
 			{
 				foreach (string extension in s_ResourceExtensions)
@@ -329,7 +329,7 @@ public class ResourceAnalyzer : Analyzer
 					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceTypeName))
 				{
 					beforeTokenList = CreateNamedResourceBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
 						beforeCurr.GetMethodCodeInfo());
 				}
 				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceFileName) ||
@@ -342,7 +342,7 @@ public class ResourceAnalyzer : Analyzer
 					beforeCurr.GetMethodCodeInfo()) != -1))
 				{
 					beforeTokenList = CreateStringResourceBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
 						beforeCurr.GetMethodCodeInfo());
 				}
 				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrType) ||
@@ -350,14 +350,14 @@ public class ResourceAnalyzer : Analyzer
 					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrNameAssemblyLocation))
 				{
 					beforeTokenList = CreateResourceSetBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
 						beforeCurr.GetMethodCodeInfo());
 				}
 				else if (m_MethodResourceNames != null &&
 					Array.IndexOf(m_MethodResourceNames, beforeCurr.GetMethodCodeInfo()) != -1)
 				{
 					beforeTokenList = OutputInlineResource(
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
 						beforeCurr.GetMethodCodeInfo());
 				}
 				if (beforeTokenList != null)
