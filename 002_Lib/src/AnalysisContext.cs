@@ -164,7 +164,7 @@ public class AnalysisContext
 	/// <summary>
 	/// The text of an instruction's operand: a string, a type's name, a field's name, or the type of a called method.
 	/// </summary>
-	public string GetOperandText(Instruction instruction)
+	public string GetOperandText(OpCodeInstruction instruction)
 	{
 		InlineStringInstruction text = instruction as InlineStringInstruction;
 		if (text != null)

@@ -227,7 +227,7 @@ public class AnalysisEngine
 			return;
 		}
 
-		ILDecoder decoder = new ILDecoder();
+		InstructionDecoder decoder = new InstructionDecoder();
 
 		foreach (AnalysisContext context in this.modules)
 		{
@@ -273,7 +273,7 @@ public class AnalysisEngine
 								continue;
 							}
 
-							Instruction[] instructions = decoder.Decode(body);
+							OpCodeInstruction[] instructions = decoder.Decode(body);
 							AnalysisTarget target = new AnalysisTarget(context, type, member, instructions);
 							foreach (Analyzer analyzer in this.analyzers)
 							{

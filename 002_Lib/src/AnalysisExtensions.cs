@@ -1,8 +1,5 @@
 // The analysis reads modules and IL through BrilaZo.MetaData, and calls native methods through
 // BrilaZo.Library's DynamicTypeHost: the names and call forms the analysis uses for them.
-global using ILDecoder = InstructionDecoder;
-global using Instruction = OpCodeInstruction;
-global using CallInstruction = InlineMethodInstruction;
 global using ComMethodInvoker = DynamicTypeHost;
 using System;
 using System.Reflection.Emit;

@@ -10,7 +10,7 @@ public class AnalysisTarget
 	private readonly AnalysisContext context;
 	private readonly MemberRef type;
 	private readonly MemberRef member;
-	private readonly Instruction[] instructions;
+	private readonly OpCodeInstruction[] instructions;
 	private readonly StackDepths stack;
 	private int position;
 	private StepMode stepMode;
@@ -20,7 +20,7 @@ public class AnalysisTarget
 		None,
 	}
 
-	public AnalysisTarget(AnalysisContext context, MemberRef type, MemberRef member, Instruction[] instructions)
+	public AnalysisTarget(AnalysisContext context, MemberRef type, MemberRef member, OpCodeInstruction[] instructions)
 	{
 		this.context = context;
 		this.type = type;
@@ -44,7 +44,7 @@ public class AnalysisTarget
 		get { return stack; }
 	}
 
-	public Instruction GetCurrent()
+	public OpCodeInstruction GetCurrent()
 	{
 		return position >= 0 && position < instructions.Length ? instructions[position] : null;
 	}
@@ -78,7 +78,7 @@ public class AnalysisTarget
 	/// Steps back to the instruction that pushed the stack slot beneath the current instruction's value
 	/// and returns it; null when there is none.
 	/// </summary>
-	public Instruction PeekInstruction()
+	public OpCodeInstruction PeekInstruction()
 	{
 		int index = FindReadStackForLoad(position - 1, stack.GetDepth(position) - 1);
 		if (index == -1)
@@ -132,7 +132,7 @@ public class AnalysisTarget
 		private readonly int[] depths;
 		private readonly int[] poppedDepths;
 
-		public StackDepths(AnalysisContext context, Instruction[] instructions)
+		public StackDepths(AnalysisContext context, OpCodeInstruction[] instructions)
 		{
 			depths = new int[instructions.Length];
 			poppedDepths = new int[instructions.Length];

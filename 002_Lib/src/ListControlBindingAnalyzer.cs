@@ -71,7 +71,7 @@ public class ListControlBindingAnalyzer : Analyzer
             if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
             {
                 // Call
-                CallInstruction currentCallInstruction = target.GetCurrent() as CallInstruction;
+                InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
                 if (currentCallInstruction.GetMethod().Equals(analyzer_ValueMember) || currentCallInstruction.GetMethod().Equals(analyzer_DisplayMember))
                 {
                     int currentOffset = target.GetPosition();
@@ -135,7 +135,7 @@ public class ListControlBindingAnalyzer : Analyzer
 			return GetDefaultFinding(owner, member);
 		}
 
-		Instruction instruction = target.GetCurrent();
+		OpCodeInstruction instruction = target.GetCurrent();
 		if (!IsConstantLoad(instruction))
 		{
 			return GetDefaultFinding(owner, member);
@@ -167,7 +167,7 @@ public class ListControlBindingAnalyzer : Analyzer
 		return resultArray;
 	}
 
-	private bool IsConstantLoad(Instruction instruction)
+	private bool IsConstantLoad(OpCodeInstruction instruction)
 	{
 		OpCode code = instruction.GetOpCode();
 		switch ((ushort)code.Value)
@@ -197,7 +197,7 @@ public class ListControlBindingAnalyzer : Analyzer
 		}
 	}
 
-	private string FindDataSource(AnalysisTarget target, Instruction instruction)
+	private string FindDataSource(AnalysisTarget target, OpCodeInstruction instruction)
 	{
         int index = target.GetPosition();
         string returnValue = ScanForDataSource(target, instruction, 1);
@@ -209,7 +209,7 @@ public class ListControlBindingAnalyzer : Analyzer
         return ScanForDataSource(target, instruction, -1);
 	}
 
-	private string ScanForDataSource(AnalysisTarget target, Instruction instruction, int direction)
+	private string ScanForDataSource(AnalysisTarget target, OpCodeInstruction instruction, int direction)
 	{
         if (direction != -1 && direction != 1)
         {
@@ -231,7 +231,7 @@ public class ListControlBindingAnalyzer : Analyzer
             if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
             {
                 // Call
-                CallInstruction currentCallInstruction = target.GetCurrent() as CallInstruction;
+                InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
                 if (currentCallInstruction.GetMethod().Equals(analyzer_DataSource)
                     || currentCallInstruction.GetMethod().Equals(analyzer_ComboBoxDataSource))
                 {
@@ -246,7 +246,7 @@ public class ListControlBindingAnalyzer : Analyzer
                         {
                             return null;
                         }
-                        Instruction current = target.GetCurrent();
+                        OpCodeInstruction current = target.GetCurrent();
                         if (instruction.Equals(current))
                         {
                             target.SeekInstruction(newLoadIndex);

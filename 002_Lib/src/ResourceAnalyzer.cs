@@ -321,7 +321,7 @@ public class ResourceAnalyzer : Analyzer
 				opCode.Value == OpCodes.Call.Value ||
 				opCode.Value == OpCodes.Newobj.Value))
 			{
-				CallInstruction beforeCurr = method.GetCurrent() as CallInstruction;
+				InlineMethodInstruction beforeCurr = method.GetCurrent() as InlineMethodInstruction;
 				int beforeOffset = method.GetPosition();
 				AnalysisResult[] beforeTokenList = null;
 				if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodBitmap) ||
