@@ -55,11 +55,11 @@ public class ResourceAnalyzer : Analyzer
 
 			foreach (MemberRef methodBase in methodBases)
 			{
-				CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+				CallSite ctor = reader.ReadMethodInfo(methodBase);
 				var ctorParameters = ctor.GetParameters();
 				if (ctorParameters.Length != 2)
 					continue;
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType == null)
 					continue;
 				if (reader.GetTypeName(paramType.GetTypeToken()) != "System.Type")
@@ -90,7 +90,7 @@ public class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				m_MethodResourceFileName == null)
@@ -103,7 +103,7 @@ public class ResourceAnalyzer : Analyzer
 			else if (ctorParameters.Length == 2 &&
 				m_MethodResourceTypeName == null)
 			{
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType != null)
 				{
 					if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type" &&
@@ -132,7 +132,7 @@ public class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
@@ -170,12 +170,12 @@ public class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				m_MethodResMgrType == null)	//ResourceManager(Type)
 			{
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType != null)
 				{
 					if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type")
@@ -189,7 +189,7 @@ public class ResourceAnalyzer : Analyzer
 			{
 				if (ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
 				{
-					TypeRef paramType = ctorParameters[1].GetParameterType() as TypeRef;
+					TypeRef paramType = ctorParameters[1].GetParameterType();
 					if (paramType != null)
 					{
 						if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Reflection.Assembly")
@@ -204,12 +204,12 @@ public class ResourceAnalyzer : Analyzer
 			{
 				if (ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
 				{
-					TypeRef paramType = ctorParameters[1].GetParameterType() as TypeRef;
+					TypeRef paramType = ctorParameters[1].GetParameterType();
 					if (paramType != null)
 					{
 						if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Reflection.Assembly")
 						{
-							paramType = ctorParameters[2].GetParameterType() as TypeRef;
+							paramType = ctorParameters[2].GetParameterType();
 							if (paramType != null)
 							{
 								if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type")
@@ -244,7 +244,7 @@ public class ResourceAnalyzer : Analyzer
 
 			foreach (MemberRef methodBase in methodBases)
 			{
-				CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+				CallSite ctor = reader.ReadMethodInfo(methodBase);
 				var ctorParameters = ctor.GetParameters();
 				if (ctorParameters.Length == 0)
 					continue;
@@ -403,7 +403,7 @@ public class ResourceAnalyzer : Analyzer
 	/// </summary>
 	protected AnalysisResult[] CreateNamedResourceBinding(AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
 		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
 		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 2));
@@ -447,7 +447,7 @@ public class ResourceAnalyzer : Analyzer
 	/// </summary>
 	protected AnalysisResult[] CreateStringResourceBinding(AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
 		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
 		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 1));
@@ -472,7 +472,7 @@ public class ResourceAnalyzer : Analyzer
 	protected AnalysisResult[] CreateResourceSetBinding(
 		AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
 		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
 		int ldstrPos = method.FindForwardOpCode(
