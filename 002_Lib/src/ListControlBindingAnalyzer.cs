@@ -68,7 +68,7 @@ public class ListControlBindingAnalyzer : Analyzer
         while (target.GetCurrent() != null)
         {
             OpCode opCode = target.GetCurrent().GetOpCode();
-            if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
+            if (opCode.OperandType == OperandType.InlineMethod && opCode.Value == OpCodes.Callvirt.Value)
             {
                 // Call
                 InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
@@ -228,7 +228,7 @@ public class ListControlBindingAnalyzer : Analyzer
             target.SeekInstruction(i);
 
             OpCode opCode = target.GetCurrent().GetOpCode();
-            if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
+            if (opCode.OperandType == OperandType.InlineMethod && opCode.Value == OpCodes.Callvirt.Value)
             {
                 // Call
                 InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
