@@ -18,7 +18,6 @@ public interface Analyzer
 public class AnalysisResult
 {
 	public static readonly AnalysisResult[] Empty = new AnalysisResult[0];
-	public static readonly AnalysisResult[] EmptyArray = Empty;
 
 	private readonly MemberRef owner;
 	private readonly MemberRef member;

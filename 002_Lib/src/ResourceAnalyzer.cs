@@ -306,7 +306,7 @@ public class ResourceAnalyzer : Analyzer
 			return new AnalysisResult[] { new AnalysisResult(null, null, tokens, true) };
 		}
 		else
-			return AnalysisResult.EmptyArray;
+			return AnalysisResult.Empty;
 	}
 
 	public virtual AnalysisResult[] AnalyzeMethodBody(AnalysisTarget method)
@@ -380,7 +380,7 @@ public class ResourceAnalyzer : Analyzer
 			return (AnalysisResult[]) list.ToArray(typeof(AnalysisResult));
 		}
 		else
-			return AnalysisResult.EmptyArray;
+			return AnalysisResult.Empty;
 	}
 
 	public string Description()
