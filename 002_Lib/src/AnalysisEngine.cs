@@ -22,7 +22,7 @@ public class AnalysisEngine
 	{
 	}
 
-	public AnalysisEngine(AssemblyCatalog catalog, AnalysisSource source, bool initialize)
+	public AnalysisEngine(AssemblyCatalog catalog, AnalysisSource source, bool selectedOnly)
 	{
 		this.catalog	= catalog;
 		this.source		= source;
@@ -32,7 +32,7 @@ public class AnalysisEngine
         this.reports = new Hashtable(catalog.GetFiles().Count);
         this.typeIndex = new Hashtable();
 
-        this.InitializeAnalyzers(initialize);
+        this.InitializeAnalyzers(selectedOnly);
 	}
     #endregion Constructors
 
