@@ -16,11 +16,6 @@ public static class AnalysisExtensions
 		return new MemberRef(instruction.GetToken());
 	}
 
-	public static MemberRef GetMethodCodeInfo(this InlineMethodInstruction instruction)
-	{
-		return GetMethod(instruction);
-	}
-
 	public static TypeRef GetParameterType(this MethodSig parameter)
 	{
 		return new TypeRef(parameter.GetReturnType());

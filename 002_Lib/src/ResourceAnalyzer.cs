@@ -324,41 +324,41 @@ public class ResourceAnalyzer : Analyzer
 				InlineMethodInstruction beforeCurr = method.GetCurrent() as InlineMethodInstruction;
 				int beforeOffset = method.GetPosition();
 				AnalysisResult[] beforeTokenList = null;
-				if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodBitmap) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodIcon) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceTypeName))
+				if (beforeCurr.GetMethod().Equals(m_MethodBitmap) ||
+					beforeCurr.GetMethod().Equals(m_MethodIcon) ||
+					beforeCurr.GetMethod().Equals(m_MethodResourceTypeName))
 				{
 					beforeTokenList = CreateNamedResourceBinding(method,
-						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
-				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceFileName) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceInfo) ||
+				else if (beforeCurr.GetMethod().Equals(m_MethodResourceFileName) ||
+					beforeCurr.GetMethod().Equals(m_MethodResourceInfo) ||
 					(m_MethodResMgrGetObject != null && Array.IndexOf(m_MethodResMgrGetObject,
-					beforeCurr.GetMethodCodeInfo()) != -1) ||
+					beforeCurr.GetMethod()) != -1) ||
 					(m_MethodResMgrGetStream != null && Array.IndexOf(m_MethodResMgrGetStream,
-					beforeCurr.GetMethodCodeInfo()) != -1) ||
+					beforeCurr.GetMethod()) != -1) ||
 					(m_MethodResMgrGetString != null && Array.IndexOf(m_MethodResMgrGetString,
-					beforeCurr.GetMethodCodeInfo()) != -1))
+					beforeCurr.GetMethod()) != -1))
 				{
 					beforeTokenList = CreateStringResourceBinding(method,
-						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
-				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrType) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrTypeAssembly) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrNameAssemblyLocation))
+				else if (beforeCurr.GetMethod().Equals(m_MethodResMgrType) ||
+					beforeCurr.GetMethod().Equals(m_MethodResMgrTypeAssembly) ||
+					beforeCurr.GetMethod().Equals(m_MethodResMgrNameAssemblyLocation))
 				{
 					beforeTokenList = CreateResourceSetBinding(method,
-						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
 				else if (m_MethodResourceNames != null &&
-					Array.IndexOf(m_MethodResourceNames, beforeCurr.GetMethodCodeInfo()) != -1)
+					Array.IndexOf(m_MethodResourceNames, beforeCurr.GetMethod()) != -1)
 				{
 					beforeTokenList = OutputInlineResource(
-						method.GetContext().GetDeclaringType(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
 				if (beforeTokenList != null)
 				{
