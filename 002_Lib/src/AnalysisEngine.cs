@@ -38,7 +38,6 @@ public class AnalysisEngine
 
     #region Properties and Indexers
 
-    [SpecialName]
     public int ModuleCount()
     {
         if (this.modules == null)
@@ -47,7 +46,6 @@ public class AnalysisEngine
         return this.modules.Count;
     }
 
-    [SpecialName]
 	public Analyzer[] Analyzers()
 	{
         if (this.analyzers == null)
@@ -63,14 +61,12 @@ public class AnalysisEngine
     public delegate void StageHandler(StageEventArgs args);
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	[SpecialName]
 	public void SubscribeStageChanged(StageHandler value)
 	{
 		stageChanged += value;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	[SpecialName]
 	public void UnsubscribeStageChanged(StageHandler value)
 	{
 		stageChanged -= value;
@@ -328,25 +324,21 @@ public class StageEventArgs : EventArgs
         this.report = report;
     }
 
-    [SpecialName]
     public AnalysisEngine.AnalysisStage GetStage()
     {
         return stage;
     }
 
-    [SpecialName]
     public ModuleReport GetReport()
     {
         return report;
     }
 
-    [SpecialName]
     public bool IsCancelled()
     {
         return isCancelled;
     }
 
-    [SpecialName]
     public void SetCancelled(bool value)
     {
         isCancelled = value;
@@ -374,13 +366,11 @@ public class MemberPair : IComparable
         this.target = target;
     }
 
-    [SpecialName]
     public MemberRef Source()
     {
         return source;
     }
 
-    [SpecialName]
     public MemberRef Target()
     {
         return target;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Reflection.Emit;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [Guid("B5A41C6E-23B8-43D5-ABC4-F31E42B9309D")]
@@ -102,7 +101,6 @@ public class ListControlBindingAnalyzer : Analyzer
         return AnalysisResult.Empty;
     }
 
-	[SpecialName]
 	public string Description()
 	{
 		return "ListControlDataBindingAnalyzer.Info";

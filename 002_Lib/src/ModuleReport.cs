@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 public class ModuleReport
 {
@@ -14,19 +13,16 @@ public class ModuleReport
         this.findingsByReference = new Hashtable();
 	}
 
-    [SpecialName]
 	public string GetModuleName()
 	{
 		return context.GetFileName();
 	}
 
-    [SpecialName]
     public ArrayList GetFindings()
     {
         return findings;
     }
 
-    [SpecialName]
 	public Hashtable GetFindingsByReference()
 	{
 		return findingsByReference;
