@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Data;
 using System.IO;
 using Table = MetadataConstants.ElementType;
 
