@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Data;
 using System.IO;
 using Table = MetadataConstants.ElementType;
 
@@ -111,15 +110,10 @@ public class AnalysisContext
 		return null;
 	}
 
-	public MemberRef ResolveMember(MemberRef member)
-	{
-		return GetDeclaringType(member);
-	}
-
 	/// <summary>
 	/// The member references to a method of a type in a referenced assembly.
 	/// </summary>
-	public MemberRef[] FindMethodUsage(string assemblyName, string typeName, string methodName)
+	public MemberRef[] GetReferencedMethods(string assemblyName, string typeName, string methodName)
 	{
 		ArrayList list = new ArrayList();
 		uint count = Metadata.Tables.GetRowCount(Table.MemberRef);
@@ -140,25 +134,15 @@ public class AnalysisContext
 		return (MemberRef[])list.ToArray(typeof(MemberRef));
 	}
 
-	public MemberRef[] GetReferencedMethods(string assemblyName, string typeName, string methodName)
-	{
-		return FindMethodUsage(assemblyName, typeName, methodName);
-	}
-
 	/// <summary>
 	/// The modules and files that the module references.
 	/// </summary>
-	public MemberRef[] GetModuleRefMethods()
+	public MemberRef[] GetReferencedFiles()
 	{
 		// SzArray is the ModuleRef table's id (0x1A) in MetadataConstants.ElementType
 		ArrayList list = new ArrayList(GetRows(Table.SzArray, 1, Metadata.Tables.GetRowCount(Table.SzArray) + 1));
 		list.AddRange(GetRows(Table.File, 1, Metadata.Tables.GetRowCount(Table.File) + 1));
 		return (MemberRef[])list.ToArray(typeof(MemberRef));
-	}
-
-	public string GetMethodRefName(MemberRef member)
-	{
-		return GetMemberName(member);
 	}
 
 	public CallSite ReadMethodInfo(MemberRef method)
@@ -179,7 +163,7 @@ public class AnalysisContext
 	/// <summary>
 	/// The text of an instruction's operand: a string, a type's name, a field's name, or the type of a called method.
 	/// </summary>
-	public string GetOperandText(Instruction instruction)
+	public string GetOperandText(OpCodeInstruction instruction)
 	{
 		InlineStringInstruction text = instruction as InlineStringInstruction;
 		if (text != null)
@@ -205,11 +189,6 @@ public class AnalysisContext
 		if (dot < 0 || (token.GetTable() != Table.TypeDef && token.GetTable() != Table.TypeRef))
 			return name;
 		return name.Substring(0, dot) + "," + name.Substring(dot + 1);
-	}
-
-	public CallSite ResolveCallSite(MemberRef method)
-	{
-		return ReadMethodInfo(method);
 	}
 
 	/// <summary>

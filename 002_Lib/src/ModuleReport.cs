@@ -1,8 +1,8 @@
 using System.Collections;
-using System.Runtime.CompilerServices;
 
-public partial class ModuleReport
+public class ModuleReport
 {
+    private readonly AnalysisContext context;
     private readonly ArrayList findings;
     private readonly Hashtable findingsByReference;
 
@@ -13,19 +13,16 @@ public partial class ModuleReport
         this.findingsByReference = new Hashtable();
 	}
 
-    [SpecialName]
 	public string GetModuleName()
 	{
 		return context.GetFileName();
 	}
 
-    [SpecialName]
     public ArrayList GetFindings()
     {
         return findings;
     }
 
-    [SpecialName]
 	public Hashtable GetFindingsByReference()
 	{
 		return findingsByReference;

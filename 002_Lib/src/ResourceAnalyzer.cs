@@ -5,10 +5,22 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 [Guid("D543743C-D539-4622-A79E-115F0DE476AA")]
-public partial class ResourceAnalyzer : Analyzer
+public class ResourceAnalyzer : Analyzer
 {
 	private readonly AnalysisEngine m_Engine;
 	private static string[] s_ResourceExtensions;
+	private MemberRef m_MethodBitmap;
+	private MemberRef m_MethodIcon;
+	private MemberRef m_MethodResourceFileName;
+	private MemberRef m_MethodResourceTypeName;
+	private MemberRef m_MethodResourceInfo;
+	private MemberRef[] m_MethodResourceNames;
+	private MemberRef m_MethodResMgrType;
+	private MemberRef m_MethodResMgrTypeAssembly;
+	private MemberRef m_MethodResMgrNameAssemblyLocation;
+	private MemberRef[] m_MethodResMgrGetObject;
+	private MemberRef[] m_MethodResMgrGetStream;
+	private MemberRef[] m_MethodResMgrGetString;
 
 	public ResourceAnalyzer(AnalysisEngine engine)
 	{
@@ -43,11 +55,11 @@ public partial class ResourceAnalyzer : Analyzer
 
 			foreach (MemberRef methodBase in methodBases)
 			{
-				CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+				CallSite ctor = reader.ReadMethodInfo(methodBase);
 				var ctorParameters = ctor.GetParameters();
 				if (ctorParameters.Length != 2)
 					continue;
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType == null)
 					continue;
 				if (reader.GetTypeName(paramType.GetTypeToken()) != "System.Type")
@@ -78,7 +90,7 @@ public partial class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				m_MethodResourceFileName == null)
@@ -91,7 +103,7 @@ public partial class ResourceAnalyzer : Analyzer
 			else if (ctorParameters.Length == 2 &&
 				m_MethodResourceTypeName == null)
 			{
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType != null)
 				{
 					if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type" &&
@@ -120,7 +132,7 @@ public partial class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
@@ -158,12 +170,12 @@ public partial class ResourceAnalyzer : Analyzer
 
 		foreach (MemberRef methodBase in methodBases)
 		{
-			CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+			CallSite ctor = reader.ReadMethodInfo(methodBase);
 			var ctorParameters = ctor.GetParameters();
 			if (ctorParameters.Length == 1 &&
 				m_MethodResMgrType == null)	//ResourceManager(Type)
 			{
-				TypeRef paramType = ctorParameters[0].GetParameterType() as TypeRef;
+				TypeRef paramType = ctorParameters[0].GetParameterType();
 				if (paramType != null)
 				{
 					if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type")
@@ -177,7 +189,7 @@ public partial class ResourceAnalyzer : Analyzer
 			{
 				if (ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
 				{
-					TypeRef paramType = ctorParameters[1].GetParameterType() as TypeRef;
+					TypeRef paramType = ctorParameters[1].GetParameterType();
 					if (paramType != null)
 					{
 						if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Reflection.Assembly")
@@ -192,12 +204,12 @@ public partial class ResourceAnalyzer : Analyzer
 			{
 				if (ctorParameters[0].GetParameterType().GetElementType() == AttributeKind.ElementType.String)
 				{
-					TypeRef paramType = ctorParameters[1].GetParameterType() as TypeRef;
+					TypeRef paramType = ctorParameters[1].GetParameterType();
 					if (paramType != null)
 					{
 						if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Reflection.Assembly")
 						{
-							paramType = ctorParameters[2].GetParameterType() as TypeRef;
+							paramType = ctorParameters[2].GetParameterType();
 							if (paramType != null)
 							{
 								if (reader.GetTypeName(paramType.GetTypeToken()) == "System.Type")
@@ -232,7 +244,7 @@ public partial class ResourceAnalyzer : Analyzer
 
 			foreach (MemberRef methodBase in methodBases)
 			{
-				CallSite ctor = reader.ReadMethodInfo(methodBase) as CallSite;
+				CallSite ctor = reader.ReadMethodInfo(methodBase);
 				var ctorParameters = ctor.GetParameters();
 				if (ctorParameters.Length == 0)
 					continue;
@@ -268,13 +280,13 @@ public partial class ResourceAnalyzer : Analyzer
 	/// <summary>
 	/// Trouve les fichiers de ressources référencés par le module.
 	/// </summary>
-	public virtual AnalysisResult[] CollectResourceFiles(AnalysisContext reader)
+	public virtual AnalysisResult[] GetModuleFindings(AnalysisContext reader)
 	{
-		MemberRef[] methodBases = reader.GetModuleRefMethods();
+		MemberRef[] methodBases = reader.GetReferencedFiles();
 		ArrayList tokenList = new ArrayList(methodBases.Length);
 		foreach (MemberRef methodBase in methodBases)
 		{
-			string name = reader.GetMethodRefName(methodBase);
+			string name = reader.GetMemberName(methodBase);
 			if (name != null && name.Length != 0)
 			{
 				foreach (string extension in s_ResourceExtensions)
@@ -294,59 +306,59 @@ public partial class ResourceAnalyzer : Analyzer
 			return new AnalysisResult[] { new AnalysisResult(null, null, tokens, true) };
 		}
 		else
-			return AnalysisResult.EmptyArray;
+			return AnalysisResult.Empty;
 	}
 
 	public virtual AnalysisResult[] AnalyzeMethodBody(AnalysisTarget method)
 	{
 		ArrayList list = null;
-		method.Reset();
-		while (method.GetCurrentInstruction() != null)
+		method.SeekToStart();
+		while (method.GetCurrent() != null)
 		{
-			OpCode opCode = method.GetCurrentInstruction().GetOpCode();
+			OpCode opCode = method.GetCurrent().GetOpCode();
 			if (opCode.OperandType == OperandType.InlineMethod &&
 				(opCode.Value == OpCodes.Callvirt.Value ||
 				opCode.Value == OpCodes.Call.Value ||
 				opCode.Value == OpCodes.Newobj.Value))
 			{
-				CallInstruction beforeCurr = method.GetCurrentInstruction() as CallInstruction;
-				int beforeOffset = method.GetCurrentOffset();
+				InlineMethodInstruction beforeCurr = method.GetCurrent() as InlineMethodInstruction;
+				int beforeOffset = method.GetPosition();
 				AnalysisResult[] beforeTokenList = null;
-				if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodBitmap) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodIcon) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceTypeName))
+				if (beforeCurr.GetMethod().Equals(m_MethodBitmap) ||
+					beforeCurr.GetMethod().Equals(m_MethodIcon) ||
+					beforeCurr.GetMethod().Equals(m_MethodResourceTypeName))
 				{
 					beforeTokenList = CreateNamedResourceBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
-				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceFileName) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResourceInfo) ||
+				else if (beforeCurr.GetMethod().Equals(m_MethodResourceFileName) ||
+					beforeCurr.GetMethod().Equals(m_MethodResourceInfo) ||
 					(m_MethodResMgrGetObject != null && Array.IndexOf(m_MethodResMgrGetObject,
-					beforeCurr.GetMethodCodeInfo()) != -1) ||
+					beforeCurr.GetMethod()) != -1) ||
 					(m_MethodResMgrGetStream != null && Array.IndexOf(m_MethodResMgrGetStream,
-					beforeCurr.GetMethodCodeInfo()) != -1) ||
+					beforeCurr.GetMethod()) != -1) ||
 					(m_MethodResMgrGetString != null && Array.IndexOf(m_MethodResMgrGetString,
-					beforeCurr.GetMethodCodeInfo()) != -1))
+					beforeCurr.GetMethod()) != -1))
 				{
 					beforeTokenList = CreateStringResourceBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
-				else if (beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrType) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrTypeAssembly) ||
-					beforeCurr.GetMethodCodeInfo().Equals(m_MethodResMgrNameAssemblyLocation))
+				else if (beforeCurr.GetMethod().Equals(m_MethodResMgrType) ||
+					beforeCurr.GetMethod().Equals(m_MethodResMgrTypeAssembly) ||
+					beforeCurr.GetMethod().Equals(m_MethodResMgrNameAssemblyLocation))
 				{
 					beforeTokenList = CreateResourceSetBinding(method,
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
 				else if (m_MethodResourceNames != null &&
-					Array.IndexOf(m_MethodResourceNames, beforeCurr.GetMethodCodeInfo()) != -1)
+					Array.IndexOf(m_MethodResourceNames, beforeCurr.GetMethod()) != -1)
 				{
 					beforeTokenList = OutputInlineResource(
-						method.GetContext().ResolveMember(beforeCurr.GetMethodCodeInfo()),
-						beforeCurr.GetMethodCodeInfo());
+						method.GetContext().GetDeclaringType(beforeCurr.GetMethod()),
+						beforeCurr.GetMethod());
 				}
 				if (beforeTokenList != null)
 				{
@@ -355,8 +367,8 @@ public partial class ResourceAnalyzer : Analyzer
 						list = new ArrayList();
 					}
 					list.AddRange(beforeTokenList);
-					method.MoveTo(beforeOffset);
-					method.ResetState(AnalysisTarget.StateKind.None);
+					method.SeekInstruction(beforeOffset);
+					method.SetStepMode(AnalysisTarget.StepMode.None);
 				}
 			}
 
@@ -368,10 +380,10 @@ public partial class ResourceAnalyzer : Analyzer
 			return (AnalysisResult[]) list.ToArray(typeof(AnalysisResult));
 		}
 		else
-			return AnalysisResult.EmptyArray;
+			return AnalysisResult.Empty;
 	}
 
-	public string GetAnalyzerName()
+	public string Description()
 	{
 		return "ResourceAnalyzer.Info";
 	}
@@ -391,13 +403,13 @@ public partial class ResourceAnalyzer : Analyzer
 	/// </summary>
 	protected AnalysisResult[] CreateNamedResourceBinding(AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
-		int ldstrPos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 2));
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
+		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 2));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resName = method.GetCurrentOperandText();
 		if (resName == null || string.Compare(resName, "string", true) == 0 ||
 			string.Compare(resName, "System.String", true) == 0)
@@ -405,12 +417,12 @@ public partial class ResourceAnalyzer : Analyzer
 			return OutputInlineResource(caller, targetMethod);
 		}
 
-		int ldFileOrTypePos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+		int ldFileOrTypePos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldFileOrTypePos == -1)
 		{
 			return OutputInlineResource(caller, targetMethod);
 		}
-		method.MoveTo(ldFileOrTypePos);
+		method.SeekInstruction(ldFileOrTypePos);
 		string resFileOrClass = method.GetCurrentOperandText();
 		if (resFileOrClass == null)
 		{
@@ -435,13 +447,13 @@ public partial class ResourceAnalyzer : Analyzer
 	/// </summary>
 	protected AnalysisResult[] CreateStringResourceBinding(AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
-		int ldstrPos = method.FindForwardOpCode(method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
+		int ldstrPos = method.FindForwardOpCode(method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resName = method.GetCurrentOperandText();
 		if (resName == null || string.Compare(resName, "string", true) == 0 ||
 			string.Compare(resName, "System.String", true) == 0)
@@ -460,14 +472,14 @@ public partial class ResourceAnalyzer : Analyzer
 	protected AnalysisResult[] CreateResourceSetBinding(
 		AnalysisTarget method, MemberRef caller, MemberRef targetMethod)
 	{
-		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod) as CallSite;
+		CallSite ci = method.GetContext().ReadMethodInfo(targetMethod);
 		int argCount = ci.GetParameters().Length;
-		int searchCount = method.Stack.GetStackCount(method.GetCurrentOffset() - 1);
+		int searchCount = method.Stack.GetDepth(method.GetPosition() - 1);
 		int ldstrPos = method.FindForwardOpCode(
-			method.GetCurrentOffset() - 1, searchCount - (argCount - 1));
+			method.GetPosition() - 1, searchCount - (argCount - 1));
 		if (ldstrPos == -1)
 			return OutputInlineResource(caller, targetMethod);
-		method.MoveTo(ldstrPos);
+		method.SeekInstruction(ldstrPos);
 		string resType = method.GetCurrentOperandText();
 		if (resType == null)
 			return OutputInlineResource(caller, targetMethod);

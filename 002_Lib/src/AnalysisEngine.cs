@@ -5,9 +5,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
-public partial class AnalysisEngine
+public class AnalysisEngine
 {
     private AssemblyCatalog catalog;
+    private AnalysisSource source;
     private ArrayList modules;
     private ArrayList analyzers;
     private Hashtable reports;
@@ -21,7 +22,7 @@ public partial class AnalysisEngine
 	{
 	}
 
-	public AnalysisEngine(AssemblyCatalog catalog, AnalysisSource source, bool initialize)
+	public AnalysisEngine(AssemblyCatalog catalog, AnalysisSource source, bool selectedOnly)
 	{
 		this.catalog	= catalog;
 		this.source		= source;
@@ -31,13 +32,12 @@ public partial class AnalysisEngine
         this.reports = new Hashtable(catalog.GetFiles().Count);
         this.typeIndex = new Hashtable();
 
-        this.InitializeAnalyzers(initialize);
+        this.InitializeAnalyzers(selectedOnly);
 	}
     #endregion Constructors
 
     #region Properties and Indexers
 
-    [SpecialName]
     public int ModuleCount()
     {
         if (this.modules == null)
@@ -46,7 +46,6 @@ public partial class AnalysisEngine
         return this.modules.Count;
     }
 
-    [SpecialName]
 	public Analyzer[] Analyzers()
 	{
         if (this.analyzers == null)
@@ -62,14 +61,12 @@ public partial class AnalysisEngine
     public delegate void StageHandler(StageEventArgs args);
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	[SpecialName]
 	public void SubscribeStageChanged(StageHandler value)
 	{
 		stageChanged += value;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	[SpecialName]
 	public void UnsubscribeStageChanged(StageHandler value)
 	{
 		stageChanged -= value;
@@ -226,7 +223,7 @@ public partial class AnalysisEngine
 			return;
 		}
 
-		ILDecoder decoder = new ILDecoder();
+		InstructionDecoder decoder = new InstructionDecoder();
 
 		foreach (AnalysisContext context in this.modules)
 		{
@@ -245,7 +242,7 @@ public partial class AnalysisEngine
 
 			foreach (Analyzer analyzer in this.analyzers)
 			{
-				analyzer.ResolveBindingSetters(context);
+				analyzer.Initialize(context);
 				AnalysisResult[] moduleFindings = analyzer.GetModuleFindings(context);
 				if (moduleFindings != null && moduleFindings.Length > 0)
 				{
@@ -272,7 +269,7 @@ public partial class AnalysisEngine
 								continue;
 							}
 
-							Instruction[] instructions = decoder.Decode(body);
+							OpCodeInstruction[] instructions = decoder.Decode(body);
 							AnalysisTarget target = new AnalysisTarget(context, type, member, instructions);
 							foreach (Analyzer analyzer in this.analyzers)
 							{
@@ -327,33 +324,32 @@ public class StageEventArgs : EventArgs
         this.report = report;
     }
 
-    [SpecialName]
     public AnalysisEngine.AnalysisStage GetStage()
     {
         return stage;
     }
 
-    [SpecialName]
     public ModuleReport GetReport()
     {
         return report;
     }
 
-    [SpecialName]
     public bool IsCancelled()
     {
         return isCancelled;
     }
 
-    [SpecialName]
     public void SetCancelled(bool value)
     {
         isCancelled = value;
     }
 }
 
-public partial class MemberPair : IComparable
+public class MemberPair : IComparable
 {
+    private readonly MemberRef source;
+    private readonly MemberRef target;
+
     public MemberPair(MemberRef source, MemberRef target)
     {
         if (source == null || target == null)
@@ -370,13 +366,11 @@ public partial class MemberPair : IComparable
         this.target = target;
     }
 
-    [SpecialName]
     public MemberRef Source()
     {
         return source;
     }
 
-    [SpecialName]
     public MemberRef Target()
     {
         return target;
@@ -401,4 +395,14 @@ public partial class MemberPair : IComparable
     }
 
     #endregion
+
+    public override bool Equals(object obj)
+    {
+        return obj is MemberPair && CompareTo(obj) == 0;
+    }
+
+    public override int GetHashCode()
+    {
+        return source.GetHashCode() ^ target.GetHashCode();
+    }
 }

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 public interface Analyzer
 {
-	void ResolveBindingSetters(AnalysisContext context);
+	void Initialize(AnalysisContext context);
 	AnalysisResult[] GetModuleFindings(AnalysisContext context);
 	AnalysisResult[] AnalyzeMethodBody(AnalysisTarget target);
 	string Description();
@@ -18,7 +18,6 @@ public interface Analyzer
 public class AnalysisResult
 {
 	public static readonly AnalysisResult[] Empty = new AnalysisResult[0];
-	public static readonly AnalysisResult[] EmptyArray = Empty;
 
 	private readonly MemberRef owner;
 	private readonly MemberRef member;

@@ -10,7 +10,7 @@ public class AnalysisTarget
 	private readonly AnalysisContext context;
 	private readonly MemberRef type;
 	private readonly MemberRef member;
-	private readonly Instruction[] instructions;
+	private readonly OpCodeInstruction[] instructions;
 	private readonly StackDepths stack;
 	private int position;
 	private StepMode stepMode;
@@ -20,12 +20,7 @@ public class AnalysisTarget
 		None,
 	}
 
-	public enum StateKind
-	{
-		None,
-	}
-
-	public AnalysisTarget(AnalysisContext context, MemberRef type, MemberRef member, Instruction[] instructions)
+	public AnalysisTarget(AnalysisContext context, MemberRef type, MemberRef member, OpCodeInstruction[] instructions)
 	{
 		this.context = context;
 		this.type = type;
@@ -44,24 +39,14 @@ public class AnalysisTarget
 		return instructions.Length;
 	}
 
-	public StackDepths StackMap
-	{
-		get { return stack; }
-	}
-
 	public StackDepths Stack
 	{
 		get { return stack; }
 	}
 
-	public Instruction GetCurrent()
+	public OpCodeInstruction GetCurrent()
 	{
 		return position >= 0 && position < instructions.Length ? instructions[position] : null;
-	}
-
-	public Instruction GetCurrentInstruction()
-	{
-		return GetCurrent();
 	}
 
 	public int GetPosition()
@@ -69,19 +54,9 @@ public class AnalysisTarget
 		return position;
 	}
 
-	public int GetCurrentOffset()
-	{
-		return GetPosition();
-	}
-
 	public void SeekToStart()
 	{
 		position = 0;
-	}
-
-	public void Reset()
-	{
-		SeekToStart();
 	}
 
 	public void SeekInstruction(int index)
@@ -89,19 +64,9 @@ public class AnalysisTarget
 		position = index;
 	}
 
-	public void MoveTo(int index)
-	{
-		SeekInstruction(index);
-	}
-
-	public void StepOver()
-	{
-		position++;
-	}
-
 	public void MoveNext()
 	{
-		StepOver();
+		position++;
 	}
 
 	public void SetStepMode(StepMode mode)
@@ -109,16 +74,11 @@ public class AnalysisTarget
 		stepMode = mode;
 	}
 
-	public void ResetState(StateKind state)
-	{
-		SetStepMode(StepMode.None);
-	}
-
 	/// <summary>
 	/// Steps back to the instruction that pushed the stack slot beneath the current instruction's value
 	/// and returns it; null when there is none.
 	/// </summary>
-	public Instruction PeekInstruction()
+	public OpCodeInstruction PeekInstruction()
 	{
 		int index = FindReadStackForLoad(position - 1, stack.GetDepth(position) - 1);
 		if (index == -1)
@@ -132,14 +92,9 @@ public class AnalysisTarget
 	/// <summary>
 	/// The text of the current instruction's operand: a string, or the name of the type, field or method's type it names.
 	/// </summary>
-	public string GetOperandString()
-	{
-		return GetCurrent() == null ? null : context.GetOperandText(GetCurrent());
-	}
-
 	public string GetCurrentOperandText()
 	{
-		return GetOperandString();
+		return GetCurrent() == null ? null : context.GetOperandText(GetCurrent());
 	}
 
 	/// <summary>
@@ -177,7 +132,7 @@ public class AnalysisTarget
 		private readonly int[] depths;
 		private readonly int[] poppedDepths;
 
-		public StackDepths(AnalysisContext context, Instruction[] instructions)
+		public StackDepths(AnalysisContext context, OpCodeInstruction[] instructions)
 		{
 			depths = new int[instructions.Length];
 			poppedDepths = new int[instructions.Length];
@@ -219,11 +174,6 @@ public class AnalysisTarget
 		public int GetPoppedDepth(int index)
 		{
 			return poppedDepths[index];
-		}
-
-		public int GetStackCount(int index)
-		{
-			return GetDepth(index);
 		}
 	}
 }

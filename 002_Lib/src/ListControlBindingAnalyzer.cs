@@ -1,12 +1,15 @@
 using System.Collections;
 using System.Reflection.Emit;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [Guid("B5A41C6E-23B8-43D5-ABC4-F31E42B9309D")]
-public partial class ListControlBindingAnalyzer : Analyzer
+public class ListControlBindingAnalyzer : Analyzer
 {
 	readonly AnalysisEngine engine;
+	private MemberRef analyzer_ValueMember;
+	private MemberRef analyzer_DisplayMember;
+	private MemberRef analyzer_DataSource;
+	private MemberRef analyzer_ComboBoxDataSource;
 
 	public ListControlBindingAnalyzer(AnalysisEngine engine)
 	{
@@ -15,31 +18,31 @@ public partial class ListControlBindingAnalyzer : Analyzer
 	
 	#region Analyzer Members
 
-	public virtual void ResolveBindingSetters(AnalysisContext context)
+	public virtual void Initialize(AnalysisContext context)
 	{
 		analyzer_ValueMember = null;
-		MemberRef[] array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_ValueMember");
+		MemberRef[] array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_ValueMember");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_ValueMember = array[0];
 		}
 
 		analyzer_DisplayMember = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DisplayMember");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DisplayMember");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_DisplayMember = array[0];
 		}
 
 		analyzer_DataSource = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DataSource");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ListControl", "set_DataSource");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_DataSource = array[0];
 		}
 
 		analyzer_ComboBoxDataSource = null;
-		array = context.FindMethodUsage("System.Windows.Forms", "System.Windows.Forms.ComboBox", "set_DataSource");
+		array = context.GetReferencedMethods("System.Windows.Forms", "System.Windows.Forms.ComboBox", "set_DataSource");
 		if (array != null && array.Length == 1)
 		{
 			analyzer_ComboBoxDataSource = array[0];
@@ -64,10 +67,10 @@ public partial class ListControlBindingAnalyzer : Analyzer
         while (target.GetCurrent() != null)
         {
             OpCode opCode = target.GetCurrent().GetOpCode();
-            if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
+            if (opCode.OperandType == OperandType.InlineMethod && opCode.Value == OpCodes.Callvirt.Value)
             {
                 // Call
-                CallInstruction currentCallInstruction = target.GetCurrent() as CallInstruction;
+                InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
                 if (currentCallInstruction.GetMethod().Equals(analyzer_ValueMember) || currentCallInstruction.GetMethod().Equals(analyzer_DisplayMember))
                 {
                     int currentOffset = target.GetPosition();
@@ -87,7 +90,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
                 }
             }
 
-            target.StepOver();
+            target.MoveNext();
         }
 
         if (list != null)
@@ -98,7 +101,6 @@ public partial class ListControlBindingAnalyzer : Analyzer
         return AnalysisResult.Empty;
     }
 
-	[SpecialName]
 	public string Description()
 	{
 		return "ListControlDataBindingAnalyzer.Info";
@@ -108,10 +110,10 @@ public partial class ListControlBindingAnalyzer : Analyzer
 
 	protected AnalysisResult[] CreateBindingFinding(AnalysisTarget target, MemberRef owner, MemberRef member)
 	{
-		CallSite callSite = target.GetContext().ResolveCallSite(member) as CallSite;
+		CallSite callSite = target.GetContext().ReadMethodInfo(member);
 		int numberOfParameters = callSite.GetParameters().Length;
 
-		int stackDepth = target.StackMap.GetDepth(target.GetPosition() - 1);
+		int stackDepth = target.Stack.GetDepth(target.GetPosition() - 1);
 		int loadIndex = target.FindReadStackForLoad(target.GetPosition() - 1, stackDepth - (numberOfParameters - 1));
 		if (loadIndex == -1)
 		{
@@ -120,7 +122,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
 
 		target.SeekInstruction(loadIndex);
 
-		string memberName = target.GetOperandString();
+		string memberName = target.GetCurrentOperandText();
 		if (memberName == null)
 		{
 			return GetDefaultFinding(owner, member);
@@ -131,7 +133,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
 			return GetDefaultFinding(owner, member);
 		}
 
-		Instruction instruction = target.GetCurrent();
+		OpCodeInstruction instruction = target.GetCurrent();
 		if (!IsConstantLoad(instruction))
 		{
 			return GetDefaultFinding(owner, member);
@@ -163,7 +165,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
 		return resultArray;
 	}
 
-	private bool IsConstantLoad(Instruction instruction)
+	private bool IsConstantLoad(OpCodeInstruction instruction)
 	{
 		OpCode code = instruction.GetOpCode();
 		switch ((ushort)code.Value)
@@ -193,7 +195,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
 		}
 	}
 
-	private string FindDataSource(AnalysisTarget target, Instruction instruction)
+	private string FindDataSource(AnalysisTarget target, OpCodeInstruction instruction)
 	{
         int index = target.GetPosition();
         string returnValue = ScanForDataSource(target, instruction, 1);
@@ -205,7 +207,7 @@ public partial class ListControlBindingAnalyzer : Analyzer
         return ScanForDataSource(target, instruction, -1);
 	}
 
-	private string ScanForDataSource(AnalysisTarget target, Instruction instruction, int direction)
+	private string ScanForDataSource(AnalysisTarget target, OpCodeInstruction instruction, int direction)
 	{
         if (direction != -1 && direction != 1)
         {
@@ -224,16 +226,16 @@ public partial class ListControlBindingAnalyzer : Analyzer
             target.SeekInstruction(i);
 
             OpCode opCode = target.GetCurrent().GetOpCode();
-            if (opCode.OperandType == OperandType.InlineMethod && target.GetCurrent().GetOpCode().Value == 0x6F)
+            if (opCode.OperandType == OperandType.InlineMethod && opCode.Value == OpCodes.Callvirt.Value)
             {
                 // Call
-                CallInstruction currentCallInstruction = target.GetCurrent() as CallInstruction;
+                InlineMethodInstruction currentCallInstruction = target.GetCurrent() as InlineMethodInstruction;
                 if (currentCallInstruction.GetMethod().Equals(analyzer_DataSource)
                     || currentCallInstruction.GetMethod().Equals(analyzer_ComboBoxDataSource))
                 {
                     int currentOffset = target.GetPosition();
 
-                    int stackEnd = target.StackMap.GetDepth(target.GetPosition() - 1);
+                    int stackEnd = target.Stack.GetDepth(target.GetPosition() - 1);
                     int newLoadIndex = target.FindReadStackForLoad(target.GetPosition() - 1, stackEnd);
                     if (newLoadIndex != -1)
                     {
@@ -242,11 +244,11 @@ public partial class ListControlBindingAnalyzer : Analyzer
                         {
                             return null;
                         }
-                        Instruction current = target.GetCurrent();
+                        OpCodeInstruction current = target.GetCurrent();
                         if (instruction.Equals(current))
                         {
                             target.SeekInstruction(newLoadIndex);
-                            return target.GetOperandString();
+                            return target.GetCurrentOperandText();
                         }
                     }
 
